@@ -1,0 +1,7 @@
+using LS.Authentication;
+using System.Data.SqlClient;
+using Ralvorix.FeatureToggles;
+
+public partial class ReportInsert : System.Web.UI.Page
+{
+}
