@@ -192,6 +192,11 @@ namespace Ralvorix.GatherLogs.BL
         {
             var output = false;
 
+            if (Directory.Exists(path))
+            {
+                return Directory.GetFiles(path, fileType).Aggregate(output, (found, file) => this.GetLogFiles(file, fileType) | found);
+            }
+
             if (!File.Exists(path))
             {
                 Printer.Warning($"File not found... {path} skipping this...");
