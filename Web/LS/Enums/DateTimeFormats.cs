@@ -1,0 +1,11 @@
+namespace LS.Enums
+{
+    /// <summary>
+    /// The kinds of date format a user has.
+    /// </summary>
+    public enum DateTimeFormats
+    {
+        LongDateFormat,
+        LongDateTimeFormat
+    }
+}
