@@ -68,7 +68,7 @@ namespace ASP {
             // removing one leaves rules there without a value.
             @__w.Write("\r\n\r\n:root {\r\n    /* ***** Colors ***** */\r\n\r\n    --global-cyan-10: #e5f6ff;\r\n  " +
                     "  --global-cyan-20: #bae6ff;\r\n    --global-cyan-50: #1192e8;\r\n    --global-cyan" +
-                    "-60: #0072c3;\r\n    --global-neutral-10: #f7f7f7;\r\n    --global-neutral-20: #eff" +
+                    "-60: #0072c3;\r\n    --global-neutral-10: #f7f7f7;\r\n    --global-neutral-20: #ef" +
                     "efef;\r\n    --global-neutral-30: #e9e9e9;\r\n    --global-neutral-60: #b0b2b5;\r\n   " +
                     " --global-neutral-80: #61656b;\r\n    --global-neutral-90: #393e46;\r\n    --global" +
                     "-neutral-100: #222831;\r\n    --global-orange-10: #ffe8cc;\r\n    --global-orange-40" +
