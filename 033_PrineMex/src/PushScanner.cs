@@ -37,7 +37,6 @@ using PrineMex.Utilities.Strings;
 using PrineMex.Utilities.Threading;
 using PrineMex.Utilities.Wmi;
 using PrineMex.Utilities.Xml;
-using PrineMex.EventLogScanning;
 using PrineMex.Interfaces;
 using PrineMex.Recognition;
 using Newtonsoft.Json;

@@ -8,7 +8,7 @@ namespace PrineMex
 	/// </summary>
 	public class AppDomainDelegate : MarshalByRefObject
 	{
-		private PrineMex _myService;
+		private PrineMexService _myService;
 
 		/// <summary>
 		/// Returning null gives the proxy an unlimited lease, so the remote object is not collected
@@ -27,7 +27,7 @@ namespace PrineMex
 		{
 			if (_myService == null)
 			{
-				_myService = new PrineMex();
+				_myService = new PrineMexService();
 			}
 			_myService.Start();
 		}

@@ -10,12 +10,12 @@ using log4net.Config;
 
 namespace PrineMex
 {
-    public class PrineMex : IPrineMex
+    public class PrineMexService : IPrineMex
     {
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         private IServiceStart serviceStart;
 
-        public PrineMex()
+        public PrineMexService()
         {
             // Loads Log4Net.config from the assembly folder, not the working directory, which for
             // a service is often elsewhere.

@@ -34,8 +34,6 @@ using PrineMex.Nbtstat;
 using PrineMex.Recognition;
 using PrineMex.VproAmt;
 
-namespace PrineMex.Implementation
-{
     internal sealed partial class ComputerScanner : IComputerScanning
     {
         private bool DoNormalScan(
@@ -670,4 +668,3 @@ namespace PrineMex.Implementation
             }
         }
     }
-}
