@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Net;
+using System.Runtime.InteropServices;
+using System.Security;
+
+namespace PrineMex.Utilities.Strings;
+
+public static class StringHelpers
+{
+    public static bool CaseInsensitiveEquals(this string text, string other) => string.Equals(text, other, StringComparison.OrdinalIgnoreCase);
+
+    public static bool CaseInsensitiveContains(this string text, string value) =>
+        text != null && value != null && text.IndexOf(value, StringComparison.OrdinalIgnoreCase) >= 0;
+
+    public static bool CaseInsensitiveContains(this IEnumerable<string> items, string value) => items?.Any(i => i.CaseInsensitiveEquals(value)) == true;
+
+    /// <summary>
+    /// Decodes the entities of XML text (&amp;lt; &amp;amp; &amp;#13; ...).
+    /// </summary>
+    public static string XMLDecode(this string text) => WebUtility.HtmlDecode(text);
+
+    /// <summary>
+    /// Drops control and zero-width characters, which WMI and the registry can leave in text.
+    /// </summary>
+    public static string RemoveInvisibleChars(this string text) =>
+        text == null ? null : new string(text.Where(c => !char.IsControl(c) && char.GetUnicodeCategory(c) != UnicodeCategory.Format).ToArray());
+
+    public static string RemoveJunk(this string text) => text.RemoveInvisibleChars()?.Trim();
+
+    public static string SecureStringToString(this SecureString secure)
+    {
+        if (secure == null) return "";
+        var ptr = Marshal.SecureStringToGlobalAllocUnicode(secure);
+        try
+        {
+            return Marshal.PtrToStringUni(ptr);
+        }
+        finally
+        {
+            Marshal.ZeroFreeGlobalAllocUnicode(ptr);
+        }
+    }
+}
