@@ -1,6 +1,7 @@
 // Stand-in for Microsoft SQL Server: one client connection, from its login to its SQL batches and procedure calls.
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
@@ -32,6 +33,8 @@ namespace Stubs.SqlServer
         private string database;
         private string loginDatabase;
         private long transaction;
+        private bool formatOnly;
+        private bool browse;
 
         internal Session(TcpClient client, string folder, string user, string password)
         {
@@ -176,7 +179,9 @@ namespace Stubs.SqlServer
         /// </summary>
         private void Execute(string batch, List<SqliteParameter> parameters, bool inProc)
         {
-            var statements = TSql.Translate(batch);
+            // SqlClient's key-info reads (SqlCommandBuilder) set FMTONLY and NO_BROWSETABLE, not always after a ';'
+            var statements = TSql.Translate(batch).SelectMany(s => Regex.Split(s, @"(?=\bSET\s+(?:FMTONLY|NO_BROWSETABLE)\s)", RegexOptions.IgnoreCase))
+                .Select(s => s.Trim()).Where(s => s.Length > 0).ToList();
 
             for (var i = 0; i < statements.Count; i++)
             {
@@ -209,6 +214,16 @@ namespace Stubs.SqlServer
                         continue;
                     }
 
+                    var option = Regex.Match(statement, @"^SET\s+(FMTONLY|NO_BROWSETABLE)\s+(ON|OFF)$", RegexOptions.IgnoreCase);
+                    if (option.Success)
+                    {
+                        var on = option.Groups[2].Value.ToUpperInvariant() == "ON";
+                        this.formatOnly = option.Groups[1].Value.ToUpperInvariant() == "FMTONLY" ? on : this.formatOnly;
+                        this.browse = option.Groups[1].Value.ToUpperInvariant() == "NO_BROWSETABLE" ? on : this.browse;
+                        this.tds.Done(more, 0, 0, inProc ? (byte)0xFF : (byte)0xFD);
+                        continue;
+                    }
+
                     if (Regex.IsMatch(statement, @"\bsys\s*\.", RegexOptions.IgnoreCase))
                     {
                         Catalog.Refresh(this.db);
@@ -217,15 +232,18 @@ namespace Stubs.SqlServer
                     using (var command = new SqliteCommand(statement, this.db))
                     {
                         command.Parameters.AddRange(parameters.ToArray());
-                        using (var reader = command.ExecuteReader())
+                        using (var reader = command.ExecuteReader(this.browse ? CommandBehavior.KeyInfo : CommandBehavior.Default))
                         {
+                            // Browse mode answers each column's base table and key; FMTONLY the columns alone
+                            var keyInfo = this.browse ? reader.GetSchemaTable() : null;
                             var result = Result.Read(reader);
+                            result.Rows.RemoveAll(row => this.formatOnly);
                             var query = result.Columns.Count > 0;
                             var counted = query || Regex.IsMatch(statement, @"^(INSERT|UPDATE|DELETE)\b", RegexOptions.IgnoreCase);
 
                             if (query)
                             {
-                                this.tds.Result(result);
+                                this.tds.Result(result, keyInfo);
                             }
 
                             this.tds.Done((ushort)(more | (counted ? 0x10 : 0)), (ushort)(query ? 0xC1 : 0xC3), query ? result.Rows.Count : result.RecordsAffected, inProc ? (byte)0xFF : (byte)0xFD);
@@ -278,7 +296,10 @@ namespace Stubs.SqlServer
                 values.Add(new SqliteParameter(name.ToLowerInvariant(), Parameter.Read(data) ?? DBNull.Value));
             }
 
+            // SET options made in the call end with it, as they do in a procedure
+            var options = (this.formatOnly, this.browse);
             this.Execute((string)values[0].Value, values.Skip(2).ToList(), true);
+            (this.formatOnly, this.browse) = options;
         }
 
         /// <summary>

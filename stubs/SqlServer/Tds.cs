@@ -1,5 +1,6 @@
 // Stand-in for Microsoft SQL Server: the TDS packets and tokens that SqlClient exchanges with it.
 using System;
+using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -136,7 +137,7 @@ namespace Stubs.SqlServer
             });
         }
 
-        internal void Result(Result result)
+        internal void Result(Result result, DataTable keyInfo = null)
         {
             this.W.Write((byte)0x81);
             this.W.Write((ushort)result.Columns.Count);
@@ -144,7 +145,7 @@ namespace Stubs.SqlServer
             foreach (var column in result.Columns)
             {
                 this.W.Write(0u);
-                this.W.Write((ushort)0x0001);
+                this.W.Write((ushort)0x0009); // nullable, updatable unknown (not read-only)
                 this.W.Write(column.Type);
 
                 if (column.Type == 0xE7 || column.Type == 0xA5)
@@ -164,6 +165,11 @@ namespace Stubs.SqlServer
                 BVarChar(this.W, column.Name);
             }
 
+            if (keyInfo != null)
+            {
+                this.BrowseInfo(keyInfo.Rows.Cast<DataRow>().ToList());
+            }
+
             foreach (var row in result.Rows)
             {
                 this.W.Write((byte)0xD1);
@@ -172,6 +178,36 @@ namespace Stubs.SqlServer
                     this.Value(result.Columns[i], row[i]);
                 }
             }
+        }
+
+        /// <summary>
+        /// Browse mode: the base tables (TABNAME), then each column's table, its expression, key, hidden and
+        /// different-name bits, and its base name when that differs (COLINFO)
+        /// </summary>
+        private void BrowseInfo(System.Collections.Generic.List<DataRow> columns)
+        {
+            var tables = columns.Select(c => c["BaseTableName"] as string).Where(t => !string.IsNullOrEmpty(t)).Distinct().ToList();
+            this.Token(0xA4, w => tables.ForEach(t =>
+            {
+                w.Write((byte)1);
+                UsVarChar(w, t);
+            }));
+            this.Token(0xA5, w =>
+            {
+                for (var i = 0; i < columns.Count; i++)
+                {
+                    var table = tables.IndexOf(columns[i]["BaseTableName"] as string) + 1;
+                    var baseName = columns[i]["BaseColumnName"] as string;
+                    var renamed = table > 0 && !string.IsNullOrEmpty(baseName) && baseName != columns[i]["ColumnName"] as string;
+                    w.Write((byte)(i + 1));
+                    w.Write((byte)table);
+                    w.Write((byte)((table == 0 ? 0x04 : 0) | (columns[i]["IsKey"] is true ? 0x08 : 0) | (columns[i]["IsHidden"] is true ? 0x10 : 0) | (renamed ? 0x20 : 0)));
+                    if (renamed)
+                    {
+                        BVarChar(w, baseName);
+                    }
+                }
+            });
         }
 
         private static void BVarChar(BinaryWriter w, string text)

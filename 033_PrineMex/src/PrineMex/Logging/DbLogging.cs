@@ -1,9 +1,8 @@
 using System;
-using System.Configuration;
 using System.Data;
-using System.Data.SqlClient;
 using System.IO;
 using System.Runtime.CompilerServices;
+using PrineMex.DL.Infrastructure;
 using PrineMex.Utilities.BaseClasses;
 
 namespace PrineMex.Logging;
@@ -18,12 +17,9 @@ public static class DbLogging
     {
         try
         {
-            using (var conn = new SqlConnection(ConfigurationManager.ConnectionStrings["ralvorix"].ConnectionString))
-            {
-                conn.Open();
-                Execute(conn, "INSERT INTO tsyserrors (Errortype, Errortext, Servername, Added) VALUES (@type, @text, @server, GETDATE())",
-                    ("@type", (int)type), ("@text", text), ("@server", server));
-            }
+            var db = DB.Instance;
+            db.ExecuteNonQuery("INSERT INTO tsyserrors (Errortype, Errortext, Servername, Added) VALUES (@type, @text, @server, GETDATE())",
+                db.NewDBParameter("@type", type), db.NewDBParameter("@text", text), db.NewDBParameter("@server", server));
         }
         catch (Exception ex)
         {
@@ -35,8 +31,9 @@ public static class DbLogging
     {
         try
         {
-            Execute(conn, "INSERT INTO tblAssetErrors (AssetID, Errortype, Errortext, Section, Added) VALUES (@id, @type, @text, @section, GETDATE())",
-                ("@id", assetId), ("@type", (int)type), ("@text", text), ("@section", section));
+            var db = DB.Instance;
+            db.ExecuteNonQuery(conn, "INSERT INTO tblAssetErrors (AssetID, Errortype, Errortext, Section, Added) VALUES (@id, @type, @text, @section, GETDATE())",
+                db.NewDBParameter("@id", assetId), db.NewDBParameter("@type", type), db.NewDBParameter("@text", text), db.NewDBParameter("@section", section));
         }
         catch (Exception ex)
         {
@@ -48,21 +45,4 @@ public static class DbLogging
     /// The file of the calling code, which names a connection in the connection log.
     /// </summary>
     public static string GetFileName([CallerFilePath] string path = "") => Path.GetFileName(path.Replace('\\', '/'));
-
-    private static void Execute(IDbConnection conn, string sql, params (string Name, object Value)[] parameters)
-    {
-        using (var cmd = conn.CreateCommand())
-        {
-            cmd.CommandText = sql;
-            foreach (var (name, value) in parameters)
-            {
-                var p = cmd.CreateParameter();
-                p.ParameterName = name;
-                p.Value = value ?? DBNull.Value;
-                cmd.Parameters.Add(p);
-            }
-
-            cmd.ExecuteNonQuery();
-        }
-    }
 }

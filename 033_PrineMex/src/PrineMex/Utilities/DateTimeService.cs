@@ -1,12 +1,11 @@
 using System;
-using System.Configuration;
-using System.Data.SqlClient;
+using PrineMex.DL.Infrastructure;
 
 namespace PrineMex.Utilities;
 
 /// <summary>
 /// Database time is this machine's time shifted by the offset to the database server's clock
-/// (connection string "ralvorix"), measured on <see cref="Reset"/>; until then this machine's clock.
+/// (<see cref="DB.Instance"/>), measured on <see cref="Reset"/>; until then this machine's clock.
 /// </summary>
 public class DateTimeService : IDateTimeService
 {
@@ -27,18 +26,10 @@ public class DateTimeService : IDateTimeService
 
     public void Reset()
     {
-        using (var conn = new SqlConnection(ConfigurationManager.ConnectionStrings["ralvorix"].ConnectionString))
-        using (var cmd = new SqlCommand("SELECT GETDATE(), GETUTCDATE()", conn))
-        {
-            conn.Open();
-            using (var reader = cmd.ExecuteReader())
-            {
-                reader.Read();
-                var now = reader.GetDateTime(0);
-                databaseOffset = now - DateTime.Now;
-                databaseUtcDifference = Round(now - reader.GetDateTime(1));
-            }
-        }
+        var row = DB.Instance.ExecuteDataset("SELECT GETDATE(), GETUTCDATE()").Rows[0];
+        var now = Convert.ToDateTime(row[0]);
+        databaseOffset = now - DateTime.Now;
+        databaseUtcDifference = Round(now - Convert.ToDateTime(row[1]));
     }
 
     /// <summary>
