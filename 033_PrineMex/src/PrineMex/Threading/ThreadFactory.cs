@@ -3,8 +3,6 @@ namespace PrineMex.Threading
     using System;
     using System.Threading;
     using PrineMex.Utilities.BaseClasses;
-    using PrineMex.Utilities.Controller;
-    using PrineMex.Utilities.Scanner;
 
     /// <summary>
     /// The thread factory.
