@@ -12,6 +12,8 @@ namespace Ralvorix.FeatureToggles
 
         public static bool IsProductivityDisplaysEnabled => IsEnabled("ProductivityDisplays");
 
+        public static bool IsCloudAwarenessEnabled => IsEnabled("CloudAwareness");
+
         private static bool IsEnabled(string name)
         {
             return bool.TryParse(ConfigurationManager.AppSettings["FeatureToggle." + name], out var on) && on;

@@ -1,5 +1,8 @@
 using System.Configuration;
+using System.Data;
+using System.Linq;
 using System.Web;
+using LS.Utility;
 
 namespace LS
 {
@@ -24,6 +27,40 @@ namespace LS
         public static int GetNavigationLeftWidth()
         {
             return int.TryParse(ConfigurationManager.AppSettings["NavigationLeftWidth"], out var width) ? width : 250;
+        }
+
+        /// <summary>
+        /// The height in pixels of the menu bar at the top of the pages.
+        /// </summary>
+        public static int GetMenuHeight()
+        {
+            return ApplicationProperties.IsUiModernizationEnabled() ? 88 : 40;
+        }
+
+        /// <summary>
+        /// The site's version (this assembly's): major.minor.build, or all four parts when full.
+        /// The pages put it after their style and script addresses, so that a new version is fetched anew.
+        /// </summary>
+        public static string GetWebversion(bool full)
+        {
+            return typeof(General).Assembly.GetName().Version.ToString(full ? 4 : 3);
+        }
+
+        /// <summary>
+        /// The oldest version that a scanning server runs (tsysASServers.Version); empty with no servers.
+        /// </summary>
+        public static string GetLowestServiceVersion()
+        {
+            return DB.ExecuteDataset("SELECT Version FROM tsysASServers").AsEnumerable().Select(row => row.Field<string>("Version"))
+                .Where(version => System.Version.TryParse(version, out _)).OrderBy(System.Version.Parse).FirstOrDefault() ?? string.Empty;
+        }
+
+        /// <summary>
+        /// Sends a user without website access to the login page.
+        /// </summary>
+        public static void CheckWebsiteAccess()
+        {
+            User.Current().CheckUserWebsiteAccess();
         }
     }
 }

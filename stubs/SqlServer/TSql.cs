@@ -27,6 +27,9 @@ namespace Stubs.SqlServer
             Rule(@"\bSCOPE_IDENTITY\s*\(\s*\)|@@IDENTITY\b", m => "last_insert_rowid()"),
             Rule(@"\bTRAN\b", m => "TRANSACTION"),
 
+            // an IDENTITY(1,1) primary key column becomes SQLite's own counter (other IDENTITY columns are not taken)
+            Rule(@"\b(?:int|integer)\s+IDENTITY\s*\(\s*1\s*,\s*1\s*\)\s*(?:NOT\s+NULL\s+)?PRIMARY\s+KEY\b", m => "INTEGER PRIMARY KEY AUTOINCREMENT NOT NULL"),
+
             // parameter names, matched without regard to case
             Rule(@"@\w+", m => m.Value.ToLowerInvariant()),
         };

@@ -6,6 +6,8 @@ namespace LS.Enums
     public enum DateTimeFormats
     {
         LongDateFormat,
-        LongDateTimeFormat
+        LongDateTimeFormat,
+        DateShort,
+        DateTimeShort
     }
 }

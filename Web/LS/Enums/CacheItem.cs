@@ -1,0 +1,10 @@
+namespace LS.Enums
+{
+    /// <summary>
+    /// What LS.Controllers.CacheController keeps for the whole site.
+    /// </summary>
+    public enum CacheItem
+    {
+        License
+    }
+}
