@@ -1,37 +1,78 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using Tests.SqlServer;
 using Xunit;
 
 namespace Tests.Web
 {
     /// <summary>
-    /// Requests the web console's pages as Web/start serves them (nginx and fastcgi-mono-server4)
-    /// on a free port of 127.0.0.1; Web/stop ends both afterwards.
+    /// Requests the web console's pages as Web/start serves them (nginx and fastcgi-mono-server4) on
+    /// a free port of 127.0.0.1, from a copy of the site whose web.config points at a database that
+    /// the schema scripts made in the SQL Server stand-in, with the signed-in user RALVORIX\admin
+    /// (an administrator); Web/stop ends it afterwards. The copy also holds tests/Web/ConfigPage.aspx
+    /// as ~/configuration/TestPage.aspx, a page on the configuration master.
     /// </summary>
-    public class SiteTests : IDisposable
+    public sealed class Site : IDisposable
     {
-        private readonly string site;
-        private readonly int port;
+        private readonly string site = Path.Combine(Path.GetTempPath(), "site-" + Guid.NewGuid().ToString("N"));
 
-        public SiteTests()
+        public Site()
         {
-            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "Web", "Web.csproj"))) dir = dir.Parent;
-            this.site = Path.Combine(dir.FullName, "Web");
+            var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!File.Exists(Path.Combine(root.FullName, "Web", "Web.csproj"))) root = root.Parent;
+            var web = Path.Combine(root.FullName, "Web");
+            foreach (var file in Directory.GetFiles(web, "*", SearchOption.AllDirectories).Where(f => !f.StartsWith(Path.Combine(web, "obj"))))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(file.Replace(web, this.site)));
+                File.Copy(file, file.Replace(web, this.site));
+            }
+
+            File.Copy(Path.Combine(root.FullName, "tests", "Web", "ConfigPage.aspx"), Path.Combine(Directory.CreateDirectory(Path.Combine(this.site, "configuration")).FullName, "TestPage.aspx"));
+            var config = Path.Combine(this.site, "web.config");
+            File.WriteAllText(config, File.ReadAllText(config).Replace("Data Source=127.0.0.1,1433;Initial Catalog=ralvorix;User ID=sa;Password=Stand-in.1", this.Sql.ConnectionString("ralvorix")));
+            Assert.Equal(0, Run(Path.Combine(root.FullName, "033_PrineMex", "Schema", "create"), $"\"{this.Sql.ConnectionString("master").Replace(";Initial Catalog=master", string.Empty)}\" ralvorix \"RALVORIX\\admin\""));
+
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            this.port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            this.Port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            Assert.Equal(0, this.Run("start"));
+            Assert.Equal(0, Run(Path.Combine(this.site, "start"), this.Port.ToString()));
         }
+
+        public SqlServerFixture Sql { get; } = new SqlServerFixture();
+
+        public int Port { get; }
 
         public void Dispose()
         {
-            this.Run("stop");
-            Directory.Delete(Path.Combine(Path.GetTempPath(), "web-console-" + this.port), true);
+            Run(Path.Combine(this.site, "stop"), this.Port.ToString());
+            Directory.Delete(Path.Combine(Path.GetTempPath(), "web-console-" + this.Port), true);
+            Directory.Delete(this.site, true);
+            this.Sql.Dispose();
+        }
+
+        private static int Run(string file, string arguments)
+        {
+            using (var process = Process.Start(new ProcessStartInfo(file, arguments) { UseShellExecute = false }))
+            {
+                process.WaitForExit();
+                return process.ExitCode;
+            }
+        }
+    }
+
+    public class SiteTests : IClassFixture<Site>
+    {
+        private readonly Site site;
+
+        public SiteTests(Site site)
+        {
+            this.site = site;
+            site.Sql.Execute("ralvorix", "UPDATE htblusers SET roleid = (SELECT RoleID FROM tsysRoles WHERE Name = N'Administrator'), dateformat = @p0, timeformat = @p1", "dd-MM-yyyy", "HH:mm");
         }
 
         [Fact]
@@ -39,7 +80,7 @@ namespace Tests.Web
         {
             using (var client = new WebClient())
             {
-                string css = client.DownloadString($"http://127.0.0.1:{this.port}/css/style.aspx");
+                string css = client.DownloadString($"http://127.0.0.1:{this.site.Port}/css/style.aspx");
                 Assert.Equal("text/css", client.ResponseHeaders["Content-Type"]);
                 // The path prefix of the site at the root, and the modern look that web.config sets.
                 Assert.Contains("background: url(\"/images/Windows16.png\") no-repeat center;", css);
@@ -47,12 +88,46 @@ namespace Tests.Web
             }
         }
 
-        private int Run(string script)
+        [Fact]
+        public void SignedInUserGetsAConfigurationPageInsideTheMainMasterAndItsScript()
         {
-            using (var process = Process.Start(new ProcessStartInfo(Path.Combine(this.site, script), this.port.ToString()) { UseShellExecute = false }))
+            using (var client = new WebClient())
             {
-                process.WaitForExit();
-                return process.ExitCode;
+                string page = client.DownloadString($"http://127.0.0.1:{this.site.Port}/configuration/TestPage.aspx");
+                Assert.Contains("<p id=\"testcontent\">A page on the configuration master</p>", page);
+                Assert.Contains("<span id=\"menuUsername\"><b>admin</b></span>", page);
+                Assert.Contains("<div class=\"navigation-frame\"><span>Installation settings</span>", page);
+                Assert.Contains("js/main.master.js.aspx?webversion=0.0.0&amp;canconfigure=1&amp;agent=1&amp;servers=0", page);
+
+                // The main master's script, with the user's id and date formats, and the licence as refused.
+                string script = client.DownloadString($"http://127.0.0.1:{this.site.Port}/js/main.master.js.aspx?webversion=0.0.0&canconfigure=1&agent=1&servers=0");
+                Assert.Contains("var curu = '1';", script);
+                Assert.Contains("nextDateFormat = 'DD-MM-YYYY HH:mm';", script);
+                Assert.Contains("updatejson.aspx?state=InvalidKey&type=Freeware&", script);
+            }
+        }
+
+        [Fact]
+        public void UserWithoutThePermissionIsSentAway()
+        {
+            this.site.Sql.Execute("ralvorix", "INSERT INTO tsysRoles (Name) VALUES (@p0); INSERT INTO tsysRolePermissions (RoleID, PermissionID) SELECT RoleID, 1 FROM tsysRoles WHERE Name = @p0", "Viewer");
+            this.site.Sql.Execute("ralvorix", "UPDATE htblusers SET roleid = (SELECT RoleID FROM tsysRoles WHERE Name = @p0)", "Viewer");
+            Assert.Equal("/Default.aspx", this.Location("configuration/TestPage.aspx"));
+
+            // A role named for the user's own name overrides the user's row; one without website access sends to the login page.
+            this.site.Sql.Execute("ralvorix", "INSERT INTO tsysRoles (Name) VALUES (@p0); INSERT INTO tsysRoleMembers (RoleID, Member) SELECT RoleID, @p1 FROM tsysRoles WHERE Name = @p0", "Nothing", "ralvorix\\ADMIN");
+            Assert.Equal("/login.aspx", this.Location("configuration/TestPage.aspx"));
+            this.site.Sql.Execute("ralvorix", "DELETE FROM tsysRoleMembers");
+        }
+
+        private string Location(string path)
+        {
+            var request = (HttpWebRequest)WebRequest.Create($"http://127.0.0.1:{this.site.Port}/{path}");
+            request.AllowAutoRedirect = false;
+            using (var response = (HttpWebResponse)request.GetResponse())
+            {
+                Assert.Equal(HttpStatusCode.Found, response.StatusCode);
+                return response.Headers["Location"];
             }
         }
     }
