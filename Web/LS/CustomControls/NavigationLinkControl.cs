@@ -6,7 +6,7 @@ namespace LS.CustomControls
 {
     /// <summary>
     /// A link of the left navigation: its image (from images/), its text, and a chevron when it
-    /// opens the popup PopupId; the link of the page being shown is marked active.
+    /// opens the popup PopupId.
     /// </summary>
     public class NavigationLinkControl : LsControl
     {
@@ -30,13 +30,11 @@ namespace LS.CustomControls
 
         protected override void Write(HtmlTextWriter w)
         {
-            var path = HttpContext.Current.Request.Path.TrimEnd('/');
-            var active = !string.IsNullOrEmpty(this.Link) && this.Link != "#" && path.StartsWith(this.Link.TrimEnd('/'), System.StringComparison.OrdinalIgnoreCase);
             w.Write("<div class=\"navigation-link\"");
             Attribute(w, "id", this.ID);
             w.Write("><a");
             Attribute(w, "href", this.Link);
-            Attribute(w, "class", (this.CssClass + (active ? " active" : string.Empty)).Trim());
+            Attribute(w, "class", this.CssClass);
             Attribute(w, "rel", this.Rel);
             Attribute(w, "data-cy", this.CypressAttribute);
             Attribute(w, "data-popup", this.PopupId);
