@@ -1,0 +1,18 @@
+using System;
+using System.Web.UI;
+
+namespace LS
+{
+    /// <summary>
+    /// The base of the site's pages: they keep no view state, as their content comes from the
+    /// database on every request.
+    /// </summary>
+    public class NoViewStatePage : Page
+    {
+        protected override void OnInit(EventArgs e)
+        {
+            this.EnableViewState = false;
+            base.OnInit(e);
+        }
+    }
+}
