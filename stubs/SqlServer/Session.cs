@@ -176,7 +176,17 @@ namespace Stubs.SqlServer
         /// </summary>
         private void Execute(string batch, List<SqliteParameter> parameters, bool inProc)
         {
-            var statements = TSql.Translate(batch);
+            List<string> statements;
+            try
+            {
+                statements = TSql.Translate(batch);
+            }
+            catch (SqlError e)
+            {
+                this.tds.Error(e.Number, e.Severity, e.Message);
+                this.tds.Done(0x02, 0, 0, inProc ? (byte)0xFE : (byte)0xFD);
+                return;
+            }
 
             for (var i = 0; i < statements.Count; i++)
             {

@@ -29,6 +29,7 @@ namespace Stubs.SqlServer
 
             // an IDENTITY(1,1) primary key column becomes SQLite's own counter (other IDENTITY columns are not taken)
             Rule(@"\b(?:int|integer)\s+IDENTITY\s*\(\s*1\s*,\s*1\s*\)\s*(?:NOT\s+NULL\s+)?PRIMARY\s+KEY\b", m => "INTEGER PRIMARY KEY AUTOINCREMENT NOT NULL"),
+            Rule(@"\bIDENTITY\s*\(", m => throw new SqlError(102, 16, "The stand-in takes IDENTITY only as IDENTITY(1,1) on an int PRIMARY KEY column.")),
 
             // parameter names, matched without regard to case
             Rule(@"@\w+", m => m.Value.ToLowerInvariant()),
