@@ -5,5 +5,7 @@ namespace PrineMex.Utilities;
 /// </summary>
 public enum WinOsVersion
 {
+    Win2000 = 50,
+    WinVista = 60,
     WinServer2008r2 = 61
 }

@@ -1,0 +1,57 @@
+using System;
+
+namespace PrineMex.Domain.Enums;
+
+/// <summary>
+/// How a wait-time row (tsysWaitTime.Mode) lets its section be scanned. Plain sections use
+/// Active and the Disabled kinds, warranty Active and ScanOnceATime, logs SingleEvent and
+/// RecurringTimed, Hyper-V Enabled and Default, Exchange Always and AlwaysAllowFailOver.
+/// </summary>
+public enum ScanItemMode
+{
+    Active, Disabled, DisabledForLsAgent, DisabledForLsPush, ScanOnceATime, SingleEvent, RecurringTimed,
+    Enabled, Default, Always, AlwaysAllowFailOver, Deferred
+}
+
+/// <summary>
+/// Wait-time rows that the code asks for by id (tsysWaitTime.ID).
+/// </summary>
+public enum ScanItem
+{
+    HyperV = 85,
+    WindowsClusterLog = 86
+}
+
+/// <summary>
+/// The scans that have seen an asset (tblAssets.ScannedBy), one bit each.
+/// </summary>
+[Flags]
+public enum ScannedBy
+{
+    NotScanned = 0, Ip = 1, Active = 2, ScheduledAdsi = 4, Workgroup = 8, QuickScanNetwork = 16, ScanServer = 32,
+    Sccm = 64, OptionalAsset = 128
+}
+
+/// <summary>
+/// What made an asset (tblAssets.CreatedBy).
+/// </summary>
+public enum AssetCreatedBy
+{
+    Unknown, IpScan, WindowsScan, ScannerIp
+}
+
+/// <summary>
+/// Where an asset is hosted when it is not a plain network device (tblAssets.HostTypeId).
+/// </summary>
+public enum HostType
+{
+    None, Aws, AzureManagementPortal, AzureAD, Intune, AirWatch
+}
+
+/// <summary>
+/// How an agent's scan reached the server.
+/// </summary>
+public enum LsAgentScanSource
+{
+    Database, Service, Relay, Update
+}
