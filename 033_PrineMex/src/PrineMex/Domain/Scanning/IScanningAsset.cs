@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Security;
 using PrineMex.BaseClasses;
 using PrineMex.Domain.Enums;
+using PrineMex.Domain.Mac;
 using PrineMex.Logging;
 using PrineMex.Utilities;
 using PrineMex.Utilities.BaseClasses;
@@ -107,5 +108,6 @@ public partial interface IScanningAsset : IHasLoggingDescription
     ExtraDebugInfo DebugInfo { get; }
     Printer MyPrinterInfo { get; set; }
     List<Relation> Relations { get; set; }
+    MacScanResult MacScanResult { get; set; }
     bool OkToScan(string section);
 }

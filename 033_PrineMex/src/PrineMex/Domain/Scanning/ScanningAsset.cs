@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Security;
 using PrineMex.BaseClasses;
 using PrineMex.Domain.Enums;
+using PrineMex.Domain.Mac;
 using PrineMex.Domain.PerformanceCounters;
 using PrineMex.Utilities;
 using PrineMex.Utilities.BaseClasses;
@@ -177,6 +178,7 @@ public partial class ScanningAsset : IScanningAsset
     public ISnmp SnmpInfo { get; set; }
     public IUpnp UpnpInfo { get; set; }
     public List<Relation> Relations { get; set; }
+    public MacScanResult MacScanResult { get; set; }
 
     public string LoggingDescription =>
         string.IsNullOrEmpty(AssetName) ? IpAddress : string.IsNullOrEmpty(IpAddress) ? AssetName : AssetName + " (" + IpAddress + ")";
