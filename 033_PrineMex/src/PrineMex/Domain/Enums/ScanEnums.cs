@@ -55,3 +55,67 @@ public enum LsAgentScanSource
 {
     Database, Service, Relay, Update
 }
+
+/// <summary>
+/// The state of a scanned asset's row (tblAssetCustom.State); a new asset starts New.
+/// </summary>
+public enum ScanningState
+{
+    New = 1
+}
+
+/// <summary>
+/// The custom-field state of an asset (tblAssetCustom.State) that the cleanup sets.
+/// </summary>
+public enum AssetCustomStateEnum
+{
+    Active = 1, NonActive = 2
+}
+
+/// <summary>
+/// Where an asset's data lives (tblAssets.CloudStatusId); a scan server's assets are local.
+/// </summary>
+public enum CloudStatus
+{
+    Local
+}
+
+/// <summary>
+/// The protocol whose answer device recognition is given, with the text it saw.
+/// </summary>
+public enum CaptureProtocol
+{
+    Wmi, Windows, Linux, Unix, Mac, Snmp, Http, Ftp, Smb, Netbios, RawSSH, TelnetBanner, UdpProbe, DnsSd, Upnp
+}
+
+/// <summary>
+/// How an auto-update of the service ended.
+/// </summary>
+public enum AutoUpdateStatus
+{
+    UptoDate, Applied, FailedBackup, RevertedVersion
+}
+
+/// <summary>
+/// The extra values an Active Directory user scan hands on, under these names.
+/// </summary>
+public enum ExtraAdUserParameter
+{
+    DomainControllers, LogonDomainControllers, LastLogon, PasswordMinAge, PasswordMaxAge, PwdExpiration, PwdChangeable
+}
+
+/// <summary>
+/// Wait-time rows that last-scan records are kept under (TsysLastscan.CFGcode).
+/// </summary>
+public enum WaitTimeType
+{
+    ScanInfoSeconds = 87
+}
+
+/// <summary>
+/// Win32_OperatingSystem's ProductType.
+/// </summary>
+public static class VersionNT
+{
+    public const int WorkStation = 1;
+}

@@ -99,7 +99,7 @@ public partial interface IScanningAsset : IHasLoggingDescription
     bool ScanSuccessful { get; set; }
     bool StopScanning { get; set; }
     List<AssetError> AssetErrors { get; }
-    CredentialCollection Credentials { get; }
+    KeyRing Credentials { get; }
     List<ICredential> CredentialsTried { get; }
     List<ICredential> CredentialsUsed { get; }
     Dictionary<string, ScannedItemInterval> TblWaitTime { get; set; }

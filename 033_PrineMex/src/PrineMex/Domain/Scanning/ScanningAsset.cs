@@ -158,7 +158,7 @@ public partial class ScanningAsset : IScanningAsset
     public bool ScanSuccessful { get; set; }
     public bool StopScanning { get; set; }
     public List<AssetError> AssetErrors { get; } = new List<AssetError>();
-    public CredentialCollection Credentials { get; } = new CredentialCollection();
+    public KeyRing Credentials { get; } = new KeyRing();
     public List<ICredential> CredentialsTried { get; } = new List<ICredential>();
     public List<ICredential> CredentialsUsed { get; } = new List<ICredential>();
 

@@ -5,9 +5,9 @@ using System.Linq;
 namespace PrineMex.Utilities.Credentials;
 
 /// <summary>
-/// The credentials that apply to an asset, in the order they are to be tried.
+/// The credentials that apply to an asset or a domain, in the order they are to be tried.
 /// </summary>
-public class CredentialCollection : IEnumerable<ICredential>
+public class KeyRing : IEnumerable<ICredential>
 {
     private readonly List<ICredential> credentials = new List<ICredential>();
 
@@ -41,5 +41,5 @@ public class CredentialCollection : IEnumerable<ICredential>
 
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
-    public override string ToString() => string.Join(", ", credentials.Select(c => c.DisplayName));
+    public override string ToString() => string.Join(", ", credentials);
 }

@@ -1,0 +1,21 @@
+namespace PrineMex.Domain;
+
+/// <summary>
+/// A scanning server of the installation (tsysASServers).
+/// </summary>
+public class AsServer
+{
+    public string Servername { get; set; }
+
+    /// <summary>
+    /// From how many devices seen behind one switch port that port counts as an uplink; unset until set at start.
+    /// </summary>
+    public int? NumberOfDevicesToSetInterfaceAsUplink { get; set; }
+}
+
+/// <summary>
+/// A message text of the event logs, stored once (tblNtlogMessage).
+/// </summary>
+public class NtlogMessage
+{
+}

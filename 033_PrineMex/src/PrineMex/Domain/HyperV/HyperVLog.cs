@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+
+namespace PrineMex.Domain.HyperV;
+
+/// <summary>
+/// A Hyper-V event log entry of a host; its text is stored once as an <see cref="NtlogMessage"/>.
+/// </summary>
+public class HyperVLog
+{
+    public string MessageContent { get; set; }
+    public NtlogMessage NtlogMessage { get; set; }
+}
+
+public class HyperVLogScanResult
+{
+    public List<HyperVLog> Logs { get; set; } = new List<HyperVLog>();
+}
+
+/// <summary>
+/// A Hyper-V guest as stored, linked to its asset.
+/// </summary>
+public class HyperVGuest
+{
+    public int Id { get; set; }
+    public int AssetId { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace PrineMex.Domain.Lec.Enums;
+
+public enum CloudConfigurationStatus
+{
+    Active, UpdatingCredentials
+}

@@ -1,0 +1,9 @@
+namespace PrineMex.Domain.Recognition;
+
+/// <summary>
+/// An operating system of the device catalog, by the id recognition gives.
+/// </summary>
+public class CatalogOs
+{
+    public string FullName { get; set; }
+}
