@@ -119,3 +119,11 @@ public static class VersionNT
 {
     public const int WorkStation = 1;
 }
+
+/// <summary>
+/// The web console permissions that an access group is given (PermissionId).
+/// </summary>
+public enum SystemPermission
+{
+    SuperAdministration = 1, Configuration, Scanning, GroupMemberOnly
+}

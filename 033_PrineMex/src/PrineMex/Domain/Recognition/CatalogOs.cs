@@ -7,3 +7,10 @@ public class CatalogOs
 {
     public string FullName { get; set; }
 }
+
+/// <summary>
+/// A device that asset radar (passive scanning) saw on the network, to be prefilled into recognition.
+/// </summary>
+public class AssetRadarDevice
+{
+}
