@@ -9,10 +9,11 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using System.Net.Http.Headers;
 using Microsoft.Graph;
+using Microsoft.Graph.Models;
 using Microsoft.Identity.Client;
 using System.Drawing;
 using Newtonsoft.Json.Linq;
-using Message = Microsoft.Graph.Message;
+using Message = Microsoft.Graph.Models.Message;
 
 public sealed partial class MailTestForm : Form
 {
