@@ -9,8 +9,6 @@ using PrineMex.Utilities.BaseClasses;
 using PrineMex.Utilities.Strings;
 using PrineMex.Domain.Scanning;
 using PrineMex.Domain.Scanning.IpScanning;
-using PrineMex.BL.IpScanning.Sstp;
-using PrineMex.ISA;
 using PrineMex.Utilities.IpScanning;
 using System.Web;
 using Newtonsoft.Json.Linq;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using SimpleInjector;
 using PrineMex.Utilities;
-using PrineMex.Utilities.Values;
 using PrineMex.Domain;
 using PrineMex.Logging;
 using System.Threading.Tasks;

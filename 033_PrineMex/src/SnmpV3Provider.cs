@@ -7,6 +7,7 @@ using PrineMex.Domain;
 using PrineMex.Logging;
 using LogSection = PrineMex.Logging.LogSection;
 using SnmpSharpNet;
+using Oid = SnmpSharpNet.Oid;
 
 internal sealed class SnmpV3Provider : SnmpProvider
 {

@@ -1,7 +1,5 @@
 using PrineMex.BL;
-using PrineMex.Domain.Logic.Matching.MatchesRow;
 using PrineMex.Domain.Scanning;
-using PrineMex.SA.Helpers;
 using PrineMex.Utilities.BaseClasses;
 using HtmlAgilityPack;
 using System;
