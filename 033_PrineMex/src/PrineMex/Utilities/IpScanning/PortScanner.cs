@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading.Tasks;
+using System.Threading;
 
 namespace PrineMex.Utilities.IpScanning;
 
@@ -27,10 +27,14 @@ public class PortScanner
     }
 
     /// <summary>
-    /// Probes the TCP ports not probed yet, side by side.
+    /// Probes the TCP ports not probed yet, side by side, a thread each (pool threads would wait for one another).
     /// </summary>
-    public void ScanOpenPortTCP(params int[] ports) =>
-        Parallel.ForEach(ports.Where(p => p > 0).Distinct().Where(p => !tcp.ContainsKey(p)), p => CheckOpenPortTcp(p));
+    public void ScanOpenPortTCP(params int[] ports)
+    {
+        var threads = ports.Where(p => p > 0).Distinct().Where(p => !tcp.ContainsKey(p)).Select(p => new Thread(() => CheckOpenPortTcp(p))).ToList();
+        threads.ForEach(t => t.Start());
+        threads.ForEach(t => t.Join());
+    }
 
     /// <summary>
     /// Whether a TCP connection to the port is accepted.
@@ -40,7 +44,7 @@ public class PortScanner
         try
         {
             using (var client = new TcpClient())
-                return client.ConnectAsync(host, p).Wait(timeout) && client.Connected;
+                return client.BeginConnect(host, p, null, null).AsyncWaitHandle.WaitOne(timeout) && client.Connected;
         }
         catch (Exception)
         {
