@@ -6,7 +6,7 @@ namespace Ralvorix.FeatureToggles
     /// Features that are switched on or off in the running program's settings file: the setting
     /// FeatureToggle.&lt;name&gt; is "true" or "false", and a feature without one is off.
     /// </summary>
-    public static class FeatureTogglesProvider
+    public static partial class FeatureTogglesProvider
     {
         public static bool IsUiNotificationsEnabled => IsEnabled("UiNotifications");
 
