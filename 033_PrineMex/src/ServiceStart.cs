@@ -332,7 +332,7 @@ internal sealed partial class ServiceStart : IServiceStart, IDisposable
             // A DateTime of 0 ticks (0001-01-01) is passed as the reference time for this refresh.
             // installStatus must be read from the database first, which is why the separate
             // context is opened just above.
-            ScanConfig.LicenseCache.RefreshLicense(new DateTime(0), conn, installStatus, LicenseHashes.agu());
+            ScanConfig.LicenseCache.RefreshLicense(new DateTime(0), conn, installStatus, LicenseHashes.GetKnownHashes());
             traceSpan?.AddTag("LicenseStatus", ScanConfig.LicenseCache.HasLicense ? ScanConfig.LicenseCache.LicenseStatus.ToString() : "None");
 
             // Despite its name, this is true only when FirstRun is explicitly false, meaning
@@ -401,7 +401,7 @@ internal sealed partial class ServiceStart : IServiceStart, IDisposable
             if (ScanConfig.IsSqlServer && (asServerCount == 0 || asServerCount == 1))
             {
                 string connectionString = ScanConfig.ConnectionString;
-                PasswordChanger.ChangeDefaultPassword(ref conn, ref connectionString, ScanConfig.LicenseCache, ScanConfig.TsysConfig.Config.InstallStatus, LicenseHashes.agu());
+                PasswordChanger.ChangeDefaultPassword(ref conn, ref connectionString, ScanConfig.LicenseCache, ScanConfig.TsysConfig.Config.InstallStatus, LicenseHashes.GetKnownHashes());
                 // Writes the possibly changed connection string back so that later connections use
                 // it.
                 ScanConfig.ConnectionString = connectionString;

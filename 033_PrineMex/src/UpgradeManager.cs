@@ -1756,7 +1756,7 @@ internal sealed class UpgradeManager
             using var context = DbContextFactory.Create(connection);
             var installStatus = _systemConfigRepository.GetConfig(context).InstallStatus;
             ScanConfig.LicenseCache = ScanConfig.BuildLicenseCache();
-            ScanConfig.LicenseCache.RefreshLicense(new DateTime(), connection, (int)installStatus, LicenseHashes.GetLicenseKey());
+            ScanConfig.LicenseCache.RefreshLicense(new DateTime(), connection, (int)installStatus, LicenseHashes.GetKnownHashes());
             var license = ScanConfig.LicenseCache.License;
             // Freeware, already expired, already flagged by automation, validated, or a key that
             // matches the order reference all leave the install unchanged. The order matters,
@@ -1769,7 +1769,7 @@ internal sealed class UpgradeManager
                 return;
             if (license.Validated)
                 return;
-            if (Hash.LicenseHashMatch(LicenseHashes.GetLicenseKey(), ScanConfig.LicenseCache.License.OrderReference))
+            if (Hash.LicenseHashMatch(LicenseHashes.GetKnownHashes(), ScanConfig.LicenseCache.License.OrderReference))
                 return;
 
             // The install status gets the LicenseExpiredAutomation flag. The popup is scheduled 7
