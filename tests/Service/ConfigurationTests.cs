@@ -133,6 +133,14 @@ namespace Tests.Service
             }
         }
 
+        [Fact]
+        public void TheServiceResourcesServeTheVendorListThatMacVendorsReads()
+        {
+            Assert.True(PrineMex.Helper.MacVendors.TryGetValue("002272", out string vendor));
+            Assert.Equal("American Micro-Fuel Device Corp.", vendor);
+            Assert.Contains(LicenseHashes.GetResourceManager().GetResourceSet(System.Globalization.CultureInfo.CurrentUICulture, true, true).Cast<System.Collections.DictionaryEntry>(), e => (string)e.Key == "MacVendors");
+        }
+
         /// <summary>
         /// An object of the interface whose named members give the values given; the others their default.
         /// </summary>

@@ -51,7 +51,11 @@ public static class LicenseHashes
             this.prefix = prefix;
         }
 
+        public override object GetObject(string name) => GetString(name, null);
+
         public override object GetObject(string name, CultureInfo culture) => GetString(name, culture);
+
+        public override string GetString(string name) => GetString(name, null);
 
         public override string GetString(string name, CultureInfo culture)
         {

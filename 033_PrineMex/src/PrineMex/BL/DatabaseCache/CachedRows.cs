@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Net;
-using System.Text.RegularExpressions;
 using PrineMex.Enums;
 using PrineMex.IBL.DatabaseCache;
 using PrineMex.Utilities.BaseClasses;

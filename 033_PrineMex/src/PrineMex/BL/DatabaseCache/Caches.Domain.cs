@@ -18,5 +18,5 @@ public partial class TsysConfigCachedRow
 {
     public InstallStatus InstallStatus { get; set; }
 
-    public InstallationMode? InstallationMode { get; set; }
+    public InstallationMode InstallationMode { get; set; }
 }
