@@ -18,7 +18,7 @@ namespace PrineMex.BL;
 /// ScanConfiguration holds it. The members whose types come with other parts of the service are
 /// in the other IScanConfig.*.cs files.
 /// </summary>
-public partial interface IScanConfig
+public partial interface IScanConfig : IDataTranslator
 {
     string ThisServer { get; }
     string SiteId { get; }
@@ -111,8 +111,6 @@ public partial interface IScanConfig
     /// The AD sites that this server scans in a domain; none when it has no site filter.
     /// </summary>
     List<string> GetAllowedSites(string netBiosDomainName);
-
-    string TranslateSerial(string serial);
 
     // Lookup tables of values already stored (the uni tables), each with the lock its writers take.
     Hashtable SoftwareUniTable { get; }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using PrineMex.Utilities.Caching;
 
 namespace PrineMex.IBL.DatabaseCache;
 
@@ -17,14 +18,6 @@ public interface ICache<out TRow>
 public interface IKeyedCache<in TKey, out TRow> : ICache<TRow>
 {
     TRow GetData(TKey key);
-}
-
-/// <summary>
-/// A cached row that is named by its Id, as the exclusions are.
-/// </summary>
-public interface ICachedData<out T>
-{
-    T Id { get; }
 }
 
 /// <summary>

@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using PrineMex.BL.Licenses.Counters;
 using PrineMex.DL.Infrastructure;
 using PrineMex.Utilities.Hashing;
+using PrineMex.Utilities.License.Permissions;
 
 namespace PrineMex.Utilities.License;
 
@@ -27,7 +29,7 @@ public enum LicenseStatus
 /// What a licence key grants. A key that is not verified grants nothing: Status Invalid, edition
 /// Freeware, no features and no assets.
 /// </summary>
-public class LicenseInformation
+public class LicenseInformation : IDeploymentPermission, ISqlServerScanningPermission, IWindowsClusterScanningPermission
 {
     public string Key { get; set; }
     public LicenseStatus Status { get; set; }
@@ -55,6 +57,10 @@ public class LicenseInformation
 
     public bool IsDeploymentAllowed() => HasAccessToFeatures();
 
+    public bool IsSqlServerScanningAllowed() => HasAccessToFeatures();
+
+    public bool IsWindowsClusterScanningAllowed() => HasAccessToFeatures();
+
     /// <summary>
     /// Whether the assets that count (not excluded) have reached what the licence covers; without a
     /// verified licence that is none, so it is reached at once.
@@ -62,7 +68,7 @@ public class LicenseInformation
     public bool IsOverAssetLimit(IDbConnection connection)
     {
         if (Status != LicenseStatus.Valid) return true;
-        return Assets > 0 && Convert.ToInt32(DB.Instance.ExecuteScalar(connection, "SELECT COUNT(1) FROM tblAssets WHERE Exclude = 0")) >= Assets;
+        return Assets > 0 && new LicensedAssetCounter().Count(connection) >= Assets;
     }
 
     public override string ToString() => $"{Type} ({Status})";
