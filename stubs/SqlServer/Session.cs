@@ -179,9 +179,19 @@ namespace Stubs.SqlServer
         /// </summary>
         private void Execute(string batch, List<SqliteParameter> parameters, bool inProc)
         {
-            // SqlClient's key-info reads (SqlCommandBuilder) set FMTONLY and NO_BROWSETABLE, not always after a ';'
-            var statements = TSql.Translate(batch).SelectMany(s => Regex.Split(s, @"(?=\bSET\s+(?:FMTONLY|NO_BROWSETABLE)\s)", RegexOptions.IgnoreCase))
-                .Select(s => s.Trim()).Where(s => s.Length > 0).ToList();
+            List<string> statements;
+            try
+            {
+                // SqlClient's key-info reads (SqlCommandBuilder) set FMTONLY and NO_BROWSETABLE, not always after a ';'
+                statements = TSql.Translate(batch).SelectMany(s => Regex.Split(s, @"(?=\bSET\s+(?:FMTONLY|NO_BROWSETABLE)\s)", RegexOptions.IgnoreCase))
+                    .Select(s => s.Trim()).Where(s => s.Length > 0).ToList();
+            }
+            catch (SqlError e)
+            {
+                this.tds.Error(e.Number, e.Severity, e.Message);
+                this.tds.Done(0x02, 0, 0, inProc ? (byte)0xFE : (byte)0xFD);
+                return;
+            }
 
             for (var i = 0; i < statements.Count; i++)
             {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using PrineMex.BL.DatabaseCache;
+using PrineMex.Domain.Scanning;
 using PrineMex.IBL.DatabaseCache;
 using PrineMex.Utilities.BaseClasses;
 using PrineMex.Utilities.Data;
@@ -54,6 +55,13 @@ public partial interface IScanConfig : IDataTranslator
     IPasswordEncoder CredentialEncryption { get; }
 
     IMacAddressBlackListFilter MacAddressBlackListFilter { get; }
+
+    /// <summary>
+    /// Whether the asset's name, domain, IP address or type is excluded from scanning.
+    /// </summary>
+    bool AssetIsExcluded(IScanningAsset myAsset);
+
+    TsysWaitTimeCache TsysWaitTime { get; }
 
     TblAssetGroupsCache TblAssetGroups { get; }
     TsysAdsiScheduleCache TsysAdsiSchedule { get; }

@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Net;
 using System.Security;
+using PrineMex.Domain.Scanning;
 using PrineMex.IBL;
 using PrineMex.IBL.DatabaseCache;
 using PrineMex.IBL.Helpdesk;
@@ -195,6 +196,14 @@ public class TsysSystemSkuTranslationCache : TableCache<TsysSystemSkuTranslation
 public class TsysOidLookupCache : KeyedCache<string, TsysOidLookupCachedRow>
 {
     public TsysOidLookupCache() : base("SELECT * FROM tsysOidLookup", r => r.Oid) { }
+}
+
+/// <summary>
+/// How often each section of a scan is scanned (tsysWaitTime), by its Id.
+/// </summary>
+public class TsysWaitTimeCache : KeyedCache<int, ScannedItemInterval>
+{
+    public TsysWaitTimeCache() : base("SELECT * FROM tsysWaitTime", r => r.Id) { }
 }
 
 public class TsysMacBlacklistCache : TableCache<TsysMacBlacklistCachedRow>

@@ -3,16 +3,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using PrineMex.Logging;
+using PrineMex.Utilities.Filters;
 
 namespace PrineMex.BL.DatabaseCache;
 
 /// <summary>
 /// Tells the MAC addresses that name no single device (tsysMacBlacklist) from those that do.
 /// </summary>
-public interface IMacAddressBlackListFilter
+public interface IMacAddressBlackListFilter : IFilter<string>
 {
-    bool IsMatch(string macAddress);
-
     /// <summary>
     /// True when every address is blacklisted, so none of them can name the device.
     /// </summary>
