@@ -11,6 +11,10 @@ public class AsServer
     /// From how many devices seen behind one switch port that port counts as an uplink; unset until set at start.
     /// </summary>
     public int? NumberOfDevicesToSetInterfaceAsUplink { get; set; }
+
+    public bool? EnableAssetRecognition { get; set; }
+    public PrineMex.Domain.Enums.AutoUpdateType AutoUpdateType { get; set; }
+    public string Version { get; set; }
 }
 
 /// <summary>

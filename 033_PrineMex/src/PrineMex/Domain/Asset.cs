@@ -39,6 +39,8 @@ public class Asset
 /// </summary>
 public class AssetCustom
 {
+    public int AssetID { get; set; }
+    public int State { get; set; }
     public string Manufacturer { get; set; }
     public bool ManufacturerLock { get; set; }
     public string Model { get; set; }

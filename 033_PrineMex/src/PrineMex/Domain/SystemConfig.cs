@@ -16,6 +16,10 @@ public interface ISystemConfig
 
 public class SystemConfig : ISystemConfig
 {
+    public int Config { get; set; }
+    public string AssetState { get; set; }
+    public PrineMex.Domain.Enums.InstallStatus InstallStatus { get; set; }
+    public string WebsiteAccess { get; set; }
     public string LatestLsAgentClientVersion { get; set; }
     public string LatestLspushVersion { get; set; }
     public int Schemaversion { get; set; }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
-using PrineMex.Enums;
 using PrineMex.IBL.DatabaseCache;
 using PrineMex.Utilities.BaseClasses;
 using PrineMex.Utilities.IpAddresses;
@@ -221,8 +220,9 @@ public class TsysEventAlertsCachedRow
 public class TsysEventfilterCachedRow
 {
     public int AlertID { get; set; }
-    public CompareEnum Compare { get; set; }
-    public Operator Operator { get; set; }
+    // A CompareEnum and an Operator, as the numbers that the event alert filters compare.
+    public int Compare { get; set; }
+    public int Operator { get; set; }
     public string CompareValue { get; set; }
 }
 
@@ -298,6 +298,7 @@ public class TsysOidLookupCachedRow
 /// </summary>
 public class TsysIPScanRangesCachedRow
 {
+    public int RangeID { get; set; }
     public decimal StartIP { get; set; }
     public decimal EndIP { get; set; }
     public bool NoSsh { get; set; }

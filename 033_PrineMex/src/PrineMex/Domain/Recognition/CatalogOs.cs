@@ -5,6 +5,7 @@ namespace PrineMex.Domain.Recognition;
 /// </summary>
 public class CatalogOs
 {
+    public int Id { get; set; }
     public string FullName { get; set; }
 }
 
@@ -13,4 +14,9 @@ public class CatalogOs
 /// </summary>
 public class AssetRadarDevice
 {
+    public int Id { get; set; }
+    public string MacAddress { get; set; }
+    public string Ipv4Address { get; set; }
+    public string Ipv6Address { get; set; }
+    public bool DetectedDuringFreshInstall { get; set; }
 }

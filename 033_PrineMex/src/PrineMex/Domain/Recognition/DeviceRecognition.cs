@@ -1,3 +1,4 @@
+using System;
 using PrineMex.Utilities.BaseClasses;
 
 namespace PrineMex.Domain.Recognition;
@@ -7,6 +8,8 @@ namespace PrineMex.Domain.Recognition;
 /// </summary>
 public class DeviceRecognition
 {
+    public int Id { get; set; }
+    public DateTime LastChanged { get; set; }
     public string MacAddress { get; set; }
     public AssetTypes Type { get; set; }
     public string Brand { get; set; }

@@ -41,7 +41,10 @@ public partial class ScanningAsset : IScanningAsset
     public string IpAddress { get; set; } = "";
     public string IpAddressV6 { get; set; } = "";
     public string OldIpAddress { get; set; } = "";
-    public string Mac { get; set; } = "";
+    /// <summary>
+    /// The address the asset is known by: the first of its MAC addresses, where the scanners put it.
+    /// </summary>
+    public string Mac { get => MacAddresses.GetFirst() ?? ""; set => MacAddresses.AddFirst(value); }
     public MacAddressCollection MacAddresses { get; set; } = new MacAddressCollection();
     public bool SameSubnet { get; set; }
     public bool IpForwarding { get; set; }
