@@ -900,7 +900,7 @@ CREATE TABLE tblUsersInGroup (
 )
 GO
 CREATE TABLE tblAutorun (
-    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, AssetID int, AutorunUNI int, LocationID int,
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, AssetID int, AutorunUNI int, LocationID int, Username nvarchar(250),
     lastchanged datetime DEFAULT (GETDATE())
 )
 GO
@@ -1079,7 +1079,7 @@ CREATE TABLE tblSNMPInfo (
     ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, AssetID int, IfIndex int, Uplink bit, IfDescription nvarchar(255),
     IfType int, IfMTU int, IfSpeed bigint, IfIPAddress nvarchar(50), IfMask nvarchar(50), IfName nvarchar(255),
     IfAlias nvarchar(255), Vlan nvarchar(2048), DefaultGateway nvarchar(50), IfMacaddress nvarchar(50),
-    IfAdminstatus int, IfOperstatus int, lastchanged datetime DEFAULT (GETDATE())
+    IfAdminstatus int, IfOperstatus int, PortName nvarchar(250), lastchanged datetime DEFAULT (GETDATE())
 )
 GO
 CREATE TABLE tblSNMPAssetMac (
@@ -1758,7 +1758,7 @@ CREATE TABLE tblUsersInGrouphist (
 GO
 CREATE TABLE tblAutorunhist (
     Trackercode int IDENTITY(1,1) NOT NULL PRIMARY KEY, Action int, AssetID int, AutorunUNI int, LocationID int,
-    lastchanged datetime DEFAULT (GETDATE())
+    Username nvarchar(250), lastchanged datetime DEFAULT (GETDATE())
 )
 GO
 CREATE TABLE tblBootConfigurationhist (
