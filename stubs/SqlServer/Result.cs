@@ -49,7 +49,7 @@ namespace Stubs.SqlServer
         internal bool Plp { get; private set; }
 
         /// <summary>
-        /// Types a column from its declared type; one with none (an expression) from its values
+        /// Types a column from its declared type; one with none (an expression) from its values, text in the form dates are kept in as datetime
         /// </summary>
         internal static Column For(string name, string declared, IEnumerable<object> values)
         {
@@ -61,7 +61,8 @@ namespace Stubs.SqlServer
             {
                 type = given.All(v => v is long) ? (given.All(v => (long)v == (int)(long)v) ? "int" : "bigint")
                     : given.All(v => v is long || v is double) ? "float"
-                    : given.All(v => v is byte[]) ? "varbinary" : "nvarchar";
+                    : given.All(v => v is byte[]) ? "varbinary"
+                    : given.All(v => v is string text && Regex.IsMatch(text, @"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d(\.\d+)?$")) ? "datetime" : "nvarchar";
             }
 
             var tds = Types.TryGetValue(type, out var known) ? known : Tuple.Create((byte)0xE7, (byte)0);

@@ -35,6 +35,8 @@ namespace Stubs.SqlServer
         private long transaction;
         private bool formatOnly;
         private bool browse;
+        private long mark;
+        private long done;
 
         internal Session(TcpClient client, string folder, string user, string password)
         {
@@ -179,107 +181,158 @@ namespace Stubs.SqlServer
         /// </summary>
         private void Execute(string batch, List<SqliteParameter> parameters, bool inProc)
         {
-            List<string> statements;
+            this.done = -1;
+            this.mark = this.tds.Mark;
             try
             {
-                // SqlClient's key-info reads (SqlCommandBuilder) set FMTONLY and NO_BROWSETABLE, not always after a ';'
-                statements = TSql.Translate(batch).SelectMany(s => Regex.Split(s, @"(?=\bSET\s+(?:FMTONLY|NO_BROWSETABLE)\s)", RegexOptions.IgnoreCase))
-                    .Select(s => s.Trim()).Where(s => s.Length > 0).ToList();
+                this.Run(TSql.Parse(batch, this.database), parameters, inProc);
             }
-            catch (SqlError e)
+            catch (Exception e)
             {
-                this.tds.Error(e.Number, e.Severity, e.Message);
+                this.tds.Undo(this.mark);
+                var error = e as SqlError;
+                var message = e is SqliteException ? e.Message.Substring(e.Message.IndexOf('\n') + 1) : e.Message;
+                var number = error?.Number ?? SqliteErrors.Where(known => message.Contains(known.Text)).Select(known => known.Number).FirstOrDefault();
+                this.tds.Error(number == 0 ? 50000 : number, error?.Severity ?? 16, message);
                 this.tds.Done(0x02, 0, 0, inProc ? (byte)0xFE : (byte)0xFD);
                 return;
-            }
-
-            for (var i = 0; i < statements.Count; i++)
-            {
-                var mark = this.tds.Mark;
-                var more = (ushort)(inProc || i < statements.Count - 1 ? 0x01 : 0x00);
-                try
-                {
-                    var statement = statements[i];
-                    var special = Regex.Match(statement, @"^(USE|CREATE\s+DATABASE)\s+\[?([^\]\s]+)\]?$", RegexOptions.IgnoreCase);
-
-                    if (special.Success && special.Groups[1].Value.ToUpperInvariant() == "USE")
-                    {
-                        var previous = this.database;
-                        this.Open(special.Groups[2].Value);
-                        this.tds.EnvChange(1, this.database, previous);
-                        this.tds.Done(more, 0, 0, inProc ? (byte)0xFF : (byte)0xFD);
-                        continue;
-                    }
-
-                    if (special.Success)
-                    {
-                        var file = this.File(special.Groups[2].Value);
-                        if (System.IO.File.Exists(file))
-                        {
-                            throw new SqlError(1801, 16, $"Database '{special.Groups[2].Value}' already exists. Choose a different database name.");
-                        }
-
-                        SqliteConnection.CreateFile(file);
-                        this.tds.Done(more, 0, 0, inProc ? (byte)0xFF : (byte)0xFD);
-                        continue;
-                    }
-
-                    var option = Regex.Match(statement, @"^SET\s+(FMTONLY|NO_BROWSETABLE)\s+(ON|OFF)$", RegexOptions.IgnoreCase);
-                    if (option.Success)
-                    {
-                        var on = option.Groups[2].Value.ToUpperInvariant() == "ON";
-                        this.formatOnly = option.Groups[1].Value.ToUpperInvariant() == "FMTONLY" ? on : this.formatOnly;
-                        this.browse = option.Groups[1].Value.ToUpperInvariant() == "NO_BROWSETABLE" ? on : this.browse;
-                        this.tds.Done(more, 0, 0, inProc ? (byte)0xFF : (byte)0xFD);
-                        continue;
-                    }
-
-                    if (Regex.IsMatch(statement, @"\bsys\s*\.", RegexOptions.IgnoreCase))
-                    {
-                        Catalog.Refresh(this.db);
-                    }
-
-                    using (var command = new SqliteCommand(statement, this.db))
-                    {
-                        command.Parameters.AddRange(parameters.ToArray());
-                        using (var reader = command.ExecuteReader(this.browse ? CommandBehavior.KeyInfo : CommandBehavior.Default))
-                        {
-                            // Browse mode answers each column's base table and key; FMTONLY the columns alone
-                            var keyInfo = this.browse ? reader.GetSchemaTable() : null;
-                            var result = Result.Read(reader);
-                            result.Rows.RemoveAll(row => this.formatOnly);
-                            var query = result.Columns.Count > 0;
-                            var counted = query || Regex.IsMatch(statement, @"^(INSERT|UPDATE|DELETE)\b", RegexOptions.IgnoreCase);
-
-                            if (query)
-                            {
-                                this.tds.Result(result, keyInfo);
-                            }
-
-                            this.tds.Done((ushort)(more | (counted ? 0x10 : 0)), (ushort)(query ? 0xC1 : 0xC3), query ? result.Rows.Count : result.RecordsAffected, inProc ? (byte)0xFF : (byte)0xFD);
-                        }
-                    }
-                }
-                catch (Exception e)
-                {
-                    this.tds.Undo(mark);
-                    var error = e as SqlError;
-                    var message = e is SqliteException ? e.Message.Substring(e.Message.IndexOf('\n') + 1) : e.Message;
-                    var number = error?.Number ?? SqliteErrors.Where(known => message.Contains(known.Text)).Select(known => known.Number).FirstOrDefault();
-                    this.tds.Error(number == 0 ? 50000 : number, error?.Severity ?? 16, message);
-                    this.tds.Done(0x02, 0, 0, inProc ? (byte)0xFE : (byte)0xFD);
-                    return;
-                }
             }
 
             if (inProc)
             {
                 this.tds.Done(0, 0, 0, 0xFE);
             }
-            else if (statements.Count == 0)
+            else if (this.done >= 0)
+            {
+                this.tds.NoMore(this.done);
+            }
+            else
             {
                 this.tds.Done(0, 0, 0);
             }
+        }
+
+        /// <summary>
+        /// Runs statements, blocks, declarations (variables start as NULL) and IF, whose condition chooses the branch
+        /// </summary>
+        private void Run(IEnumerable<TSql.Node> nodes, List<SqliteParameter> parameters, bool inProc)
+        {
+            foreach (var node in nodes)
+            {
+                switch (node)
+                {
+                    case TSql.Statement statement:
+                        // SqlClient's key-info reads (SqlCommandBuilder) set FMTONLY and NO_BROWSETABLE, not always after a ';'
+                        foreach (var part in Regex.Split(statement.Sql, @"(?=\bSET\s+(?:FMTONLY|NO_BROWSETABLE)\s)", RegexOptions.IgnoreCase).Where(p => p.Trim().Length > 0))
+                        {
+                            this.Statement(part.Trim(), parameters, inProc);
+                        }
+
+                        break;
+                    case TSql.Block block:
+                        this.Run(block.Nodes, parameters, inProc);
+                        break;
+                    case TSql.Declare declare:
+                        parameters.AddRange(declare.Names.Where(n => parameters.All(p => p.ParameterName != n)).Select(n => new SqliteParameter(n, DBNull.Value)));
+                        break;
+                    case TSql.If test:
+                        this.mark = this.tds.Mark;
+                        TSql.Node branch;
+                        using (var command = this.Command($"SELECT CASE WHEN {test.Condition} THEN 1 ELSE 0 END", parameters))
+                        {
+                            branch = Convert.ToInt64(command.ExecuteScalar()) == 1 ? test.Then : test.Else;
+                        }
+
+                        this.Run(branch == null ? new TSql.Node[0] : new[] { branch }, parameters, inProc);
+                        break;
+                }
+            }
+        }
+
+        private SqliteCommand Command(string sql, List<SqliteParameter> parameters)
+        {
+            if (Regex.IsMatch(sql, @"\bsys\s*\.", RegexOptions.IgnoreCase))
+            {
+                Catalog.Refresh(this.db, this.folder);
+            }
+
+            var command = new SqliteCommand(sql, this.db);
+            command.Parameters.AddRange(parameters.ToArray());
+            return command;
+        }
+
+        /// <summary>
+        /// One statement: its rows or row count, then a DONE that says more follows (the batch's last one is told apart at its end)
+        /// </summary>
+        private void Statement(string statement, List<SqliteParameter> parameters, bool inProc)
+        {
+            this.mark = this.tds.Mark;
+            var token = inProc ? (byte)0xFF : (byte)0xFD;
+            var special = Regex.Match(statement, @"^(USE|CREATE\s+DATABASE)\s+\[?([^\]\s]+)\]?$", RegexOptions.IgnoreCase);
+            var option = Regex.Match(statement, @"^SET\s+(FMTONLY|NO_BROWSETABLE)\s+(ON|OFF)$", RegexOptions.IgnoreCase);
+            var assigned = new List<string>();
+            var query = !Regex.IsMatch(statement, @"^SELECT\s+@\w+\s*=(?!=)", RegexOptions.IgnoreCase) ? statement
+                : Regex.Replace(statement, @"(?<=^SELECT\s+|,\s*)(@\w+)\s*=(?!=)", m =>
+                {
+                    assigned.Add(m.Groups[1].Value);
+                    return string.Empty;
+                }, RegexOptions.IgnoreCase);
+
+            if (special.Success && special.Groups[1].Value.ToUpperInvariant() == "USE")
+            {
+                var previous = this.database;
+                this.Open(special.Groups[2].Value);
+                this.tds.EnvChange(1, this.database, previous);
+            }
+            else if (special.Success)
+            {
+                var file = this.File(special.Groups[2].Value);
+                if (System.IO.File.Exists(file))
+                {
+                    throw new SqlError(1801, 16, $"Database '{special.Groups[2].Value}' already exists. Choose a different database name.");
+                }
+
+                SqliteConnection.CreateFile(file);
+            }
+            else if (option.Success)
+            {
+                var on = option.Groups[2].Value.ToUpperInvariant() == "ON";
+                this.formatOnly = option.Groups[1].Value.ToUpperInvariant() == "FMTONLY" ? on : this.formatOnly;
+                this.browse = option.Groups[1].Value.ToUpperInvariant() == "NO_BROWSETABLE" ? on : this.browse;
+            }
+            else
+            {
+                using (var command = this.Command(query, parameters))
+                using (var reader = command.ExecuteReader(this.browse ? CommandBehavior.KeyInfo : CommandBehavior.Default))
+                {
+                    // Browse mode answers each column's base table and key; FMTONLY the columns alone
+                    var keyInfo = this.browse ? reader.GetSchemaTable() : null;
+                    var result = Result.Read(reader);
+                    result.Rows.RemoveAll(row => this.formatOnly);
+                    var rows = result.Columns.Count > 0;
+                    var counted = rows || Regex.IsMatch(statement, @"^(INSERT|UPDATE|DELETE)\b", RegexOptions.IgnoreCase);
+
+                    // SELECT @v = ...: each variable takes its value from the last row, and no rows are answered
+                    if (assigned.Count > 0)
+                    {
+                        for (var i = 0; i < assigned.Count && result.Rows.Count > 0; i++)
+                        {
+                            parameters.First(p => p.ParameterName == assigned[i]).Value = result.Rows.Last()[i];
+                        }
+                    }
+                    else if (rows)
+                    {
+                        this.tds.Result(result, keyInfo);
+                    }
+
+                    this.done = this.tds.Mark;
+                    this.tds.Done((ushort)(0x01 | (counted ? 0x10 : 0)), (ushort)(rows ? 0xC1 : 0xC3), rows ? result.Rows.Count : result.RecordsAffected, token);
+                    return;
+                }
+            }
+
+            this.done = this.tds.Mark;
+            this.tds.Done(0x01, 0, 0, token);
         }
 
         /// <summary>

@@ -87,6 +87,11 @@ namespace Stubs.SqlServer
 
         internal void Undo(long mark) => this.reply.SetLength(mark);
 
+        /// <summary>
+        /// Clears the more-follows bit of the DONE token written at the given place, the batch's last
+        /// </summary>
+        internal void NoMore(long done) => this.reply.GetBuffer()[done + 1] &= 0xFE;
+
         internal void Done(ushort status, ushort command, long rows, byte token = 0xFD)
         {
             this.W.Write(token);
