@@ -14,7 +14,7 @@ namespace Ralvorix.FeatureToggles
 
         public static bool IsCloudAwarenessEnabled => IsEnabled("CloudAwareness");
 
-        private static bool IsEnabled(string name)
+        internal static bool IsEnabled(string name)
         {
             return bool.TryParse(ConfigurationManager.AppSettings["FeatureToggle." + name], out var on) && on;
         }
