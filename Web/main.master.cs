@@ -36,8 +36,7 @@ public partial class main : MasterPage
         {
             if (!this.cloudConfigRead)
             {
-                var rows = DB.ExecuteDataset("SELECT SiteName FROM tsysCloudConfiguration").Rows;
-                this.cloudConfigOverView = rows.Count > 0 ? new CloudConfigOverview { SiteName = rows[0]["SiteName"].ToString() } : null;
+                this.cloudConfigOverView = CloudConfigOverview.Read();
                 this.cloudConfigRead = true;
             }
 

@@ -9,6 +9,8 @@ using System.Web.UI.WebControls.WebParts;
 
 public partial class configuration_LicenseSaveKey : LS.NoViewStatePage
 {
+    protected HtmlTextArea licensekey;
+
     protected void Page_Load(object sender, EventArgs e)
     {
         // The role check comes first, so the license key is only loaded for users holding the

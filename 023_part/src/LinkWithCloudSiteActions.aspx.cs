@@ -17,6 +17,12 @@ public partial class configuration_LinkWithCloudSite_LinkWithCloudSiteActions : 
     /// </summary>
     public CloudOptionsViewModel ViewModel;
 
+    // The dialogs' forms and the link form's fields, which the compiled page (048) builds.
+    protected HtmlForm confirmunlinkinstallationForm, confirmretryinitialpushForm, CheckPrerequisitesForm, addCloudConfigurationForm;
+    protected HtmlInputText displayName, description;
+    protected HtmlInputHidden selectedDuplicateSiteKeys;
+    protected HtmlInputCheckBox enableAutoUpdateCheckbox;
+
     protected void Page_Load(object sender, EventArgs e)
     {
         // Runs on every request, postbacks included, so the actions are reloaded each time.

@@ -13,7 +13,7 @@ namespace ASP
     /// The parts of the compiled ~/main.master that 040_ASP lacks: its constructor and the builders
     /// of its head and body. The head links the site's styles and scripts (the main master's script
     /// with the user's flags and the number of scanning servers) and holds the HeadContent
-    /// placeholder; the body holds the menu bar and the server form around MainContent.
+    /// placeholder; the body holds the top bar (MainMaster/TopBar.aspx) and the server form around MainContent.
     /// </summary>
     public partial class main_master
     {
@@ -95,12 +95,10 @@ namespace ASP
 
         private void __Render__control4(HtmlTextWriter __w, Control parameterContainer)
         {
-            __w.Write("\r\n    <div id=\"MenuTOP\" class=\"grtop\" style=\"height: " + General.GetMenuHeight() + "px;\">\r\n");
-            __w.Write("        <a id=\"menuLogo\" href=\"" + General.PathPrefix() + "\"><img src=\"" + General.PathPrefix() + "images/logo.png\" alt=\"\" height=\"32\" /></a>\r\n");
-            __w.Write("        <span id=\"MenuVersion\">" + HttpUtility.HtmlEncode(General.GetWebversion(false)) + "</span>\r\n");
-            __w.Write("        <span id=\"menuUsername\"><b>" + HttpUtility.HtmlEncode(User.Current().Displayname) + "</b></span>\r\n");
-            __w.Write("        <a id=\"userdetails\" href=\"#\"><img width=\"18\" height=\"18\" alt=\"\" src=\"" + General.PathPrefix() + "images/gearb24.png\" /></a>\r\n");
-            __w.Write("        <div id=\"userdetailsdiv\" style=\"display: none;\"></div>\r\n    </div>\r\n    <div id=\"Maincontent\">\r\n");
+            // The top bar (with the notices and the main menu) is the page MainMaster/TopBar.aspx.
+            __w.Write("\r\n");
+            this.Server.Execute(General.PathPrefix() + "MainMaster/TopBar.aspx", __w, false);
+            __w.Write("\r\n    <div id=\"Maincontent\">\r\n");
 
             // Controls[0] is the server form around MainContent.
             parameterContainer.Controls[0].RenderControl(__w);

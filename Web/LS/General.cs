@@ -56,6 +56,21 @@ namespace LS
         }
 
         /// <summary>
+        /// The hidden field that carries the session's anti-forgery token in a form, made when the
+        /// session first needs it.
+        /// </summary>
+        public static string GetCsrfHtml()
+        {
+            var session = HttpContext.Current.Session;
+            if (!(session["CsrfToken"] is string token))
+            {
+                session["CsrfToken"] = token = System.Guid.NewGuid().ToString("N");
+            }
+
+            return "<input type=\"hidden\" name=\"csrftoken\" value=\"" + token + "\" />";
+        }
+
+        /// <summary>
         /// Sends a user without website access to the login page.
         /// </summary>
         public static void CheckWebsiteAccess()

@@ -7,6 +7,7 @@ using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Configuration;
 using LS.Enums;
+using LS.Models;
 
 namespace LS
 {
@@ -89,7 +90,7 @@ namespace LS
         /// What the session keeps for its pages, a Dictionary&lt;string, object&gt;: "assetcount", the
         /// number of assets the licence counts, and "newticket", the number of the session's next new ticket.
         /// </summary>
-        public object SessionObjects
+        public Dictionary<string, object> SessionObjects
         {
             get
             {
@@ -108,6 +109,43 @@ namespace LS
                 }
 
                 return objects;
+            }
+        }
+
+        /// <summary>
+        /// True for a browser that the site no longer supports (Internet Explorer).
+        /// </summary>
+        public bool IsBrowserDeprecated => Regex.IsMatch(HttpContext.Current.Request.UserAgent ?? string.Empty, @"MSIE |Trident/");
+
+        /// <summary>
+        /// The first message of tsysLoginPopups due for the user (shown from WhenToShowUtc on, to users
+        /// holding its PermissionId when it has one) that the user has not seen; null when none is.
+        /// </summary>
+        public LoginPopup LoginPopup
+        {
+            get
+            {
+                if (this.UserId.Length == 0)
+                {
+                    return null;
+                }
+
+                return DB.ExecuteDataset("SELECT Id, Title, Description, PermissionId FROM tsysLoginPopups p WHERE WhenToShowUtc <= @now AND NOT EXISTS (SELECT 1 FROM tsysLoginPopupUsers u WHERE u.LoginPopupId = p.Id AND u.UserId = @user) ORDER BY WhenToShowUtc, Id",
+                        DB.NewDBParameter("@now", DateTime.UtcNow), DB.NewDBParameter("@user", int.Parse(this.UserId))).AsEnumerable()
+                    .Where(row => !(row["PermissionId"] is int permission) || this.IsInRole((Permission)(1L << permission)))
+                    .Select(row => new LoginPopup { Id = (int)row["Id"], Title = row["Title"] as string, Description = row["Description"] as string }).FirstOrDefault();
+            }
+        }
+
+        /// <summary>
+        /// Marks the message that LoginPopup gives as seen by the user.
+        /// </summary>
+        public void UpdateLoginPopup()
+        {
+            var popup = this.LoginPopup;
+            if (popup != null)
+            {
+                DB.Execute("INSERT INTO tsysLoginPopupUsers (LoginPopupId, UserId) VALUES (@popup, @user)", DB.NewDBParameter("@popup", popup.Id), DB.NewDBParameter("@user", int.Parse(this.UserId)));
             }
         }
 

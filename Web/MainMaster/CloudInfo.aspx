@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="CloudInfo.aspx.cs" Inherits="MainMaster_CloudInfo" %><% if (Info != null) { %>
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="MainMaster_CloudInfo" %><% if (Info != null) { %>
     <style type="text/css">
         .ui-dialog-buttonset {
             float: left !important;

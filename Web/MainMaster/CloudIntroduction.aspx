@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="CloudIntroduction.aspx.cs" Inherits="MainMaster_CloudIntroduction" EnableViewState="false" %>
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="MainMaster_CloudIntroduction" EnableViewState="false" %>
 <% if (!IsPostBack) %>
 <% { %>
     <script type="text/javascript">

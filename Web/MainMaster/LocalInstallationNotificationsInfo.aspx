@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="LocalInstallationNotificationsInfo.aspx.cs" Inherits="LocalInstallationNotificationsInfo" ValidateRequest="false" %>
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="LocalInstallationNotificationsInfo" ValidateRequest="false" %>
 <% var localInstallationNotification = (LocalInstallationNotification) Session["localInstallationNotification"]; %>
 
 <table id="localInstallationNotificationTable<%:localInstallationNotification.Id%>" style="width: 100%; border-spacing: 5px; border-collapse: separate">

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="WarningsFeaturesInfo.cs" Inherits="MainMaster_WarningsFeaturesInfo" %>
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="MainMaster_WarningsFeaturesInfo" %>
 <%@ Import Namespace="System.Linq" %>
 <%@ Import Namespace="Ralvorix.FeatureToggles" %>
 <%@ Import Namespace="LS" %>

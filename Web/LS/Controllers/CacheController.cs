@@ -22,5 +22,13 @@ namespace LS.Controllers
 
             return value;
         }
+
+        /// <summary>
+        /// Drops what the cache keeps of the item, so that the next read takes it from the database.
+        /// </summary>
+        public static void Remove(CacheItem item)
+        {
+            HttpRuntime.Cache.Remove("LS.CacheItem." + item);
+        }
     }
 }

@@ -8,3 +8,14 @@ namespace LS.Enums
         MenuCloudInfoLink = 1
     }
 }
+
+namespace LS.Enums
+{
+    /// <summary>
+    /// What a counted click did, beside the links of WebsiteClicks: a cloud feature's information shown.
+    /// </summary>
+    public enum WebsiteClickType
+    {
+        CloudInfoShown = 2
+    }
+}

@@ -1,0 +1,104 @@
+using System.Collections.Generic;
+
+namespace LS.Models.ViewModels
+{
+    public class TopBarViewModel
+    {
+        public string Displayname { get; set; }
+
+        public string Version { get; set; }
+
+        public License License { get; set; }
+
+        /// <summary>
+        /// The linked cloud site; null when there is none.
+        /// </summary>
+        public string CloudSiteName { get; set; }
+    }
+
+    public class NavBarViewModel
+    {
+        /// <summary>
+        /// The menus the user may open: text, address (relative to the site's root) and image.
+        /// </summary>
+        public List<string[]> Items { get; set; }
+    }
+
+    public class MenuNotificationsViewModel
+    {
+        /// <summary>
+        /// The installation notices the user may see.
+        /// </summary>
+        public int NotificationCount { get; set; }
+    }
+
+    public class WarningsFeaturesInfoViewModel
+    {
+        public License License { get; set; }
+
+        public bool ShowNewFeatures { get; set; }
+
+        public List<NewFeature> NewFeatures { get; set; }
+
+        /// <summary>
+        /// The features that the licence lacks: image, name and the vendor page that enables it.
+        /// </summary>
+        public List<string[]> GatedFeatures { get; set; }
+
+        /// <summary>
+        /// The installation's details (order reference, edition, assets), Base64, for the vendor's pages.
+        /// </summary>
+        public string FeatureWarningQuerystring { get; set; }
+
+        public List<LocalInstallationNotification> LocalInstallationNotifications { get; set; }
+
+        public int TotalCount { get; set; }
+    }
+
+    public class FirstRunViewModel
+    {
+        public List<FirstRunPage> MenuItems { get; set; }
+
+        /// <summary>
+        /// The on-premises wizard (unlock, login, scanning) rather than the one that links with the cloud first.
+        /// </summary>
+        public bool Classic { get; set; }
+
+        public bool AdvancedScanningConfig { get; set; }
+
+        public bool IsCloudTokenFileFound { get; set; }
+
+        public bool AreAdminCredentialsFilledIn { get; set; }
+
+        public string ServerName { get; set; }
+    }
+
+    public class CloudOptionsViewModel
+    {
+        public List<ScanServer> ScanServers { get; set; }
+
+        public List<PrerequisiteObject> PrerequisitesList { get; set; }
+
+        /// <summary>
+        /// The cloud's sign-in address and the code the user enters there; Error when the cloud refused.
+        /// </summary>
+        public string LoginEndPoint { get; set; }
+
+        public string UserCode { get; set; }
+
+        public string Error { get; set; }
+
+        /// <summary>
+        /// The cloud's website.
+        /// </summary>
+        public string LecWebsite { get; set; }
+    }
+
+    public class LinkWithCloudSiteViewModel
+    {
+        /// <summary>
+        /// The sync server updates itself (tsysASServers.AutoUpdateType other than 0).
+        /// </summary>
+        public bool IsAutoUpdateEnabled { get; set; }
+    }
+}
