@@ -98,7 +98,7 @@ namespace ASP
             // The top bar (with the notices and the main menu) is the page MainMaster/TopBar.aspx.
             __w.Write("\r\n");
             this.Server.Execute(General.PathPrefix() + "MainMaster/TopBar.aspx", __w, false);
-            __w.Write("\r\n    <div id=\"Maincontent\">\r\n");
+            __w.Write("\r\n    <div id=\"Maincontent\" style=\"margin-top: " + General.GetMenuHeight() + "px;\">\r\n");
 
             // Controls[0] is the server form around MainContent.
             parameterContainer.Controls[0].RenderControl(__w);

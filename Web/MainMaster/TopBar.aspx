@@ -13,7 +13,7 @@
             <div id="Frame8">
                 <div id="CloudLinkInfo"><a href="<%= General.PathPrefix() %>configuration/LinkWithCloudSite/Default.aspx"><%: ViewModel.CloudSiteName == null ? LS.Utility.Constants.CloudPlatformPageLinkButton : "Linked with " + ViewModel.CloudSiteName %></a></div>
                 <div id="BarTool"><% Server.Execute(General.PathPrefix() + "MainMaster/MenuNotifications.aspx"); %></div>
-                <span id="menuUsername"><b><%: ViewModel.Displayname %></b></span>
+                <span id="menuUsername" style="color: #FFFFFF; margin: 0px 8px;"><b><%: ViewModel.Displayname %></b></span>
                 <a id="userdetails" href="#"><img width="18" height="18" alt="" src="<%= General.PathPrefix() %>images/gearb24.png" /></a>
                 <div id="userdetailsdiv" style="display: none;"></div>
             </div>

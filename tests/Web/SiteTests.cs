@@ -95,7 +95,7 @@ namespace Tests.Web
             {
                 string page = client.DownloadString($"http://127.0.0.1:{this.site.Port}/configuration/TestPage.aspx");
                 Assert.Contains("<p id=\"testcontent\">A page on the configuration master</p>", page);
-                Assert.Contains("<span id=\"menuUsername\"><b>admin</b></span>", page);
+                Assert.Contains("<span id=\"menuUsername\" style=\"color: #FFFFFF; margin: 0px 8px;\"><b>admin</b></span>", page);
                 Assert.Contains("<div class=\"navigation-frame\"><span>Installation settings</span>", page);
                 Assert.Contains("js/main.master.js.aspx?webversion=0.0.0&amp;canconfigure=1&amp;agent=1&amp;servers=0", page);
 
