@@ -65,26 +65,10 @@ namespace Ralvorix.FeatureToggles
         private static IEnumerable<FeatureToggle> GetAll() =>
             typeof(FeatureTogglesProvider).GetProperties(BindingFlags.Public | BindingFlags.Static)
                 .Where(p => p.PropertyType == typeof(bool))
-                .Select(p => new FeatureToggle(KeyOf(p.Name), (bool)p.GetValue(null)))
+                .Select(p => new FeatureToggle(KeyOf(p.Name)))
                 .OrderBy(t => t.Key);
 
         private static string KeyOf(string property) =>
             property.StartsWith("Use") ? property.Substring(3) : property.Substring(2, property.Length - "IsEnabled".Length);
-    }
-
-    /// <summary>
-    /// A switch: its name in the settings file, and whether it is on.
-    /// </summary>
-    public class FeatureToggle
-    {
-        public FeatureToggle(string key, bool isEnabled)
-        {
-            Key = key;
-            IsEnabled = isEnabled;
-        }
-
-        public string Key { get; }
-
-        public bool IsEnabled { get; }
     }
 }

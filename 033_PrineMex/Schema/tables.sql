@@ -156,7 +156,7 @@ CREATE TABLE tblState (
 )
 GO
 CREATE TABLE tsysAssetTypeExclude (
-    AssetType int NOT NULL PRIMARY KEY
+    AssetType int NOT NULL PRIMARY KEY, Servername nvarchar(150)
 )
 GO
 CREATE TABLE tblDeviceFingerPrint (
@@ -285,7 +285,7 @@ CREATE TABLE tsysIPScanRanges (
 )
 GO
 CREATE TABLE tsysIPExclude (
-    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Ipaddress nvarchar(100)
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Ipaddress nvarchar(100), Servername nvarchar(150)
 )
 GO
 CREATE TABLE tsysDoNotScan (
@@ -293,23 +293,23 @@ CREATE TABLE tsysDoNotScan (
 )
 GO
 CREATE TABLE tsysDomainExclude (
-    Domain nvarchar(150) NOT NULL PRIMARY KEY
+    Domain nvarchar(150) NOT NULL PRIMARY KEY, Servername nvarchar(150)
 )
 GO
 CREATE TABLE tsysAsDomains (
-    NetBiosName nvarchar(150) NOT NULL PRIMARY KEY
+    NetBiosName nvarchar(150) NOT NULL PRIMARY KEY, DnsName nvarchar(250), Servername nvarchar(150)
 )
 GO
 CREATE TABLE tsysAsSites (
-    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Domain nvarchar(150), Site nvarchar(150)
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Domain nvarchar(150), Site nvarchar(150), Servername nvarchar(150)
 )
 GO
 CREATE TABLE tsysAsOU (
-    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Servername nvarchar(150)
 )
 GO
 CREATE TABLE tsysAssetGroupScan (
-    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Servername nvarchar(150)
 )
 GO
 CREATE TABLE tsysASWorkgroups (
@@ -333,11 +333,11 @@ CREATE TABLE tsysLogSchedule (
 )
 GO
 CREATE TABLE tsysDomainControllers (
-    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Domain nvarchar(150), DomainControllerDns nvarchar(250)
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Domain nvarchar(150), DomainControllerDns nvarchar(250), Servername nvarchar(150)
 )
 GO
 CREATE TABLE tsysCredentials (
-    CredID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Credname nvarchar(250), Credtype int, Password nvarchar(max),
+    CredID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Credname nvarchar(250), Credtype int, Username nvarchar(250), Password nvarchar(max),
     Password2 nvarchar(max), SSHKey nvarchar(max), KeyHash nvarchar(100), KeyHashValid bit,
     CertificateThumbprint nvarchar(100), ApiKey nvarchar(max), JsonKey nvarchar(max)
 )
@@ -1810,3 +1810,72 @@ CREATE TABLE tblmonitorhist (
 )
 GO
 -- ===== End of the scanning service's tables =====
+
+-- ==== Web console: top bar, menus, first run, cloud link and licence pages ====
+
+-- Scanning servers: the service's report (LastSeen, with the computers it has scanned) and its auto-update (0 off)
+ALTER TABLE tsysASServers ADD LastSeen datetime NULL
+GO
+ALTER TABLE tsysASServers ADD TotalProcessed int NULL
+GO
+
+-- The cloud link: the scanning server that syncs with the site, and its Status (0 linked, 1 initial push, 2 unlinking)
+ALTER TABLE tsysCloudConfiguration ADD ScanningServerName nvarchar(150) NULL
+GO
+ALTER TABLE tsysCloudConfiguration ADD Status int NOT NULL DEFAULT 0
+GO
+
+-- Notices about the installation in the top bar, to users holding PermissionId (LS.Enums.Permission's
+-- number) when set; Category and Criticality are LS.Enums.Notification's numbers
+CREATE TABLE tsysLocalInstallationNotifications (
+    Id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Title nvarchar(250) NOT NULL,
+    Description nvarchar(max) NULL,
+    Icon nvarchar(100) NULL,
+    Category int NOT NULL DEFAULT 0,
+    Criticality int NOT NULL DEFAULT 2,
+    MenuUrl nvarchar(250) NULL,
+    KbUrl nvarchar(250) NULL,
+    IsDismissable bit NOT NULL DEFAULT 1,
+    PermissionId int NULL,
+    EventDate datetime NULL
+)
+GO
+
+-- Messages each user sees once, from WhenToShowUtc on (to users holding PermissionId when set), and who saw them
+CREATE TABLE tsysLoginPopups (
+    Id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Title nvarchar(250) NOT NULL,
+    Description nvarchar(max) NULL,
+    PermissionId int NULL,
+    WhenToShowUtc datetime NOT NULL
+)
+GO
+
+CREATE TABLE tsysLoginPopupUsers (
+    LoginPopupId int NOT NULL,
+    UserId int NOT NULL
+)
+GO
+
+-- Clicks the site counts: the part of the site, the kind of click (LS.Enums), the user and when
+CREATE TABLE tsysWebsiteClicks (
+    Section nvarchar(250) NOT NULL,
+    ClickType int NOT NULL,
+    UserId int NULL,
+    ClickDate datetime NOT NULL
+)
+GO
+
+-- The scanning server's network interfaces, with the IP range the first run scans on each (Enabled)
+CREATE TABLE tsysInitialNetworkInterfaces (
+    InterfaceId int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Servername nvarchar(150) NOT NULL,
+    Name nvarchar(250) NOT NULL,
+    IpStart nvarchar(50) NULL,
+    IpEnd nvarchar(50) NULL,
+    Enabled bit NOT NULL DEFAULT 1
+)
+GO
+
+-- ==== end of the web console's top bar, menus, first run, cloud link and licence tables ====
