@@ -1879,3 +1879,84 @@ CREATE TABLE tsysInitialNetworkInterfaces (
 GO
 
 -- ==== end of the web console's top bar, menus, first run, cloud link and licence tables ====
+
+-- ==== Scanning service, managers and repositories (issue 16, part A) ====
+-- Changes of an asset's tracked fields (AssetField) and where each new value came from (AssetChangeSource)
+CREATE TABLE tblAssetChangeLog (
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, AssetID int NOT NULL, Field int NOT NULL, OldValue nvarchar(max),
+    NewValue nvarchar(max), Source int NOT NULL, Changed datetime NOT NULL
+)
+GO
+-- Device recognition: what is known of a device by its MAC address, the data scans captured of it
+-- waiting to be handed on (Protocol a CaptureProtocol), the answers, and the operating systems of the catalog
+ALTER TABLE tblDeviceFingerPrint ADD AssetName nvarchar(200) NULL
+GO
+ALTER TABLE tblDeviceFingerPrint ADD Domain nvarchar(150) NULL
+GO
+ALTER TABLE tblDeviceFingerPrint ADD FQDN nvarchar(300) NULL
+GO
+ALTER TABLE tblDeviceFingerPrint ADD IPAddress nvarchar(200) NULL
+GO
+ALTER TABLE tblDeviceFingerPrint ADD LastSeen datetime NULL
+GO
+CREATE TABLE tblSystemRecognitionQueue (
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, MacAddress nvarchar(100) NOT NULL, Protocol int NOT NULL, Data nvarchar(max),
+    Added datetime NOT NULL
+)
+GO
+ALTER TABLE tblDeviceRecognition ADD MacAddress nvarchar(100) NULL
+GO
+ALTER TABLE tblDeviceRecognition ADD Brand nvarchar(200) NULL
+GO
+ALTER TABLE tblDeviceRecognition ADD Model nvarchar(200) NULL
+GO
+ALTER TABLE tblDeviceRecognition ADD Serial nvarchar(100) NULL
+GO
+ALTER TABLE tblDeviceRecognition ADD OsId int NULL
+GO
+ALTER TABLE tblDeviceRecognition ADD OsName nvarchar(200) NULL
+GO
+ALTER TABLE tblDeviceRecognition ADD OsVersion nvarchar(100) NULL
+GO
+ALTER TABLE tblDeviceRecognition ADD OsBuild nvarchar(100) NULL
+GO
+ALTER TABLE tblDeviceRecognition ADD LastChanged datetime NULL
+GO
+ALTER TABLE tblAssetRadarDevice ADD LastSeen datetime NULL
+GO
+CREATE TABLE tsysCatalogOs (
+    ID int NOT NULL PRIMARY KEY, FullName nvarchar(300)
+)
+GO
+-- The credentials a scan used on an asset (CredID null: an agent's own), and the LAPS passwords
+-- fetched for assets (encoded as the credentials are), until they expire
+CREATE TABLE tblScannedCredentials (
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, AssetID int NOT NULL, CredID int NULL, Username nvarchar(250),
+    Type nvarchar(50), LastUsed datetime
+)
+GO
+CREATE TABLE tblLapsCredentials (
+    CredID int IDENTITY(1,1) NOT NULL PRIMARY KEY, AssetUnique nvarchar(300) NOT NULL, Username nvarchar(250),
+    Password nvarchar(max), KeyHash int NULL, Expiration datetime NOT NULL
+)
+GO
+-- The users seen on an asset, and the asset groups' names
+ALTER TABLE tblAssetUserRelations ADD AssetID int NULL
+GO
+ALTER TABLE tblAssetUserRelations ADD Username nvarchar(150) NULL
+GO
+ALTER TABLE tblAssetUserRelations ADD Userdomain nvarchar(150) NULL
+GO
+ALTER TABLE tblAssetGroups ADD AssetGroup nvarchar(250) NULL
+GO
+-- Deployment schedules as each scanning server runs them, and the members of directory groups
+CREATE TABLE tsysPackageExecution (
+    ExecutionID int IDENTITY(1,1) NOT NULL PRIMARY KEY, PackageScheduleID int NOT NULL, Servername nvarchar(150) NOT NULL,
+    Running bit NOT NULL DEFAULT 0
+)
+GO
+CREATE TABLE tblADMembership (
+    ParentAdObjectID int NOT NULL, ChildAdObjectID int NOT NULL
+)
+GO
+-- ==== end of the scanning service's managers and repositories (issue 16, part A) ====

@@ -197,8 +197,11 @@ public class LocalInstallationNotificationManager : ILocalInstallationNotificati
         this.notifications = notifications;
     }
 
-    public LocalInstallationNotification AddAndSave(LocalInstallationNotification notification, IDbContext context = null) =>
-        DL.Repositories.AssetRepository.Own(context, c => notifications.AddAndSave(notification, c));
+    public LocalInstallationNotification AddAndSave(LocalInstallationNotification notification, IDbContext context = null)
+    {
+        notification.EventDate ??= DateTime.Now;
+        return DL.Repositories.AssetRepository.Own(context, c => notifications.AddAndSave(notification, c));
+    }
 
     /// <summary>
     /// The stored notification with the same title, or null.
@@ -210,7 +213,7 @@ public class LocalInstallationNotificationManager : ILocalInstallationNotificati
     {
         if (!notifications.FindBy(n => n.Title == title, context).Any())
         {
-            notifications.AddAndSave(new LocalInstallationNotification
+            AddAndSave(new LocalInstallationNotification
             {
                 Title = title, Description = description, Icon = "memory.png", Criticality = Criticality.High, Category = Category.Performance,
                 IsDismissable = true, PermissionId = (int)SystemPermission.SuperAdministration
@@ -219,8 +222,8 @@ public class LocalInstallationNotificationManager : ILocalInstallationNotificati
     }
 
     /// <summary>
-    /// Removes the notifications whose expiration date has passed.
+    /// Removes the notifications older than a month.
     /// </summary>
     public void DeleteLocalInstallationNotifications(IDbContext context) =>
-        DB.Instance.ExecuteNonQuery(context.Connection, "DELETE FROM tblNotification WHERE ExpirationDate < GETDATE()");
+        DB.Instance.ExecuteNonQuery(context.Connection, "DELETE FROM tsysLocalInstallationNotifications WHERE EventDate < DATEADD(day, -30, GETDATE())");
 }

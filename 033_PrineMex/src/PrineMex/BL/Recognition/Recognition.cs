@@ -144,33 +144,33 @@ namespace PrineMex.BL.Recognition
             DB.Instance.ExecuteNonQuery(context.Connection, "DELETE FROM tblAssetRadarDevice WHERE LastSeen < @d", RecognitionManager.P("@d", dateTimeService.GetDatabaseDateTime().AddDays(-days)));
 
         /// <summary>
-        /// Records this server's working network interfaces with an IPv4 address (tsysInitialNetworkInterfaces),
-        /// drops those it no longer has, and moves the cache time when they changed. On a first run
-        /// the devices asset radar saw so far are marked as seen during the install.
+        /// Records this server's working network interfaces with the IPv4 range of each
+        /// (tsysInitialNetworkInterfaces, the ranges a first run scans), drops those it no longer
+        /// has, and moves the cache time when they changed. On a first run the devices asset radar
+        /// saw so far are marked as seen during the install.
         /// </summary>
         public void SyncInterfaces(IDbConnection connection, bool isFirstRun)
         {
             var found = NetworkInterface.GetAllNetworkInterfaces()
                 .Where(n => n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback)
-                .SelectMany(n => n.GetIPProperties().UnicastAddresses.Where(a => a.Address.AddressFamily == AddressFamily.InterNetwork)
-                    .Select(a => (Id: n.Id, Name: n.Name, Mac: string.Join(":", n.GetPhysicalAddress().GetAddressBytes().Select(b => b.ToString("X2"))), Ip: a.Address.ToString(), Mask: a.IPv4Mask?.ToString())))
+                .SelectMany(n => n.GetIPProperties().UnicastAddresses.Where(a => a.Address.AddressFamily == AddressFamily.InterNetwork && a.IPv4Mask != null)
+                    .Select(a => (Name: n.Name, Start: Range(a.Address, a.IPv4Mask, false), End: Range(a.Address, a.IPv4Mask, true))))
                 .ToList();
-            var known = DB.Instance.ExecuteDataset(connection, "SELECT InterfaceId, Ipv4Address FROM tsysInitialNetworkInterfaces WHERE Servername = @s", RecognitionManager.P("@s", config.ThisServer))
-                .Rows.Cast<DataRow>().Select(r => (Id: r[0] as string, Ip: r[1] as string)).ToList();
+            var known = DB.Instance.ExecuteDataset(connection, "SELECT Name, IpStart FROM tsysInitialNetworkInterfaces WHERE Servername = @s", RecognitionManager.P("@s", config.ThisServer))
+                .Rows.Cast<DataRow>().Select(r => (Name: r[0] as string, Start: r[1] as string)).ToList();
             var changed = false;
-            foreach (var gone in known.Where(k => !found.Any(f => f.Id == k.Id && f.Ip == k.Ip)))
+            foreach (var gone in known.Where(k => !found.Any(f => f.Name == k.Name && f.Start == k.Start)))
             {
                 changed = true;
-                DB.Instance.ExecuteNonQuery(connection, "DELETE FROM tsysInitialNetworkInterfaces WHERE Servername = @s AND InterfaceId = @i AND Ipv4Address = @a",
-                    RecognitionManager.P("@s", config.ThisServer), RecognitionManager.P("@i", gone.Id), RecognitionManager.P("@a", gone.Ip));
+                DB.Instance.ExecuteNonQuery(connection, "DELETE FROM tsysInitialNetworkInterfaces WHERE Servername = @s AND Name = @n AND IpStart = @a",
+                    RecognitionManager.P("@s", config.ThisServer), RecognitionManager.P("@n", gone.Name), RecognitionManager.P("@a", gone.Start));
             }
 
-            foreach (var nic in found.Where(f => !known.Any(k => k.Id == f.Id && k.Ip == f.Ip)))
+            foreach (var nic in found.Where(f => !known.Any(k => k.Name == f.Name && k.Start == f.Start)))
             {
                 changed = true;
-                DB.Instance.ExecuteNonQuery(connection, "INSERT INTO tsysInitialNetworkInterfaces (Servername, InterfaceId, Name, MacAddress, Ipv4Address, SubnetMask, Enabled) VALUES (@s, @i, @n, @m, @a, @k, 1)",
-                    RecognitionManager.P("@s", config.ThisServer), RecognitionManager.P("@i", nic.Id), RecognitionManager.P("@n", nic.Name), RecognitionManager.P("@m", nic.Mac),
-                    RecognitionManager.P("@a", nic.Ip), RecognitionManager.P("@k", nic.Mask));
+                DB.Instance.ExecuteNonQuery(connection, "INSERT INTO tsysInitialNetworkInterfaces (Servername, Name, IpStart, IpEnd, Enabled) VALUES (@s, @n, @a, @e, 1)",
+                    RecognitionManager.P("@s", config.ThisServer), RecognitionManager.P("@n", nic.Name), RecognitionManager.P("@a", nic.Start), RecognitionManager.P("@e", nic.End));
             }
 
             if (isFirstRun)
@@ -183,5 +183,9 @@ namespace PrineMex.BL.Recognition
                 DB.Instance.ExecuteNonQuery(connection, "UPDATE tsysUpdate SET InitialNetworkInterfaces = GETDATE()");
             }
         }
+
+        // The first or the last address of the address's subnet.
+        private static string Range(System.Net.IPAddress address, System.Net.IPAddress mask, bool last) =>
+            new System.Net.IPAddress(address.GetAddressBytes().Zip(mask.GetAddressBytes(), (a, m) => (byte)(last ? a | ~m : a & m)).ToArray()).ToString();
     }
 }

@@ -102,8 +102,8 @@ public interface ISqlRepository
 
 public class SqlRepository : ISqlRepository
 {
-    // The asset groups every installation has: the network assets (0) that IP scans fill.
-    private static readonly (int Id, string Name)[] DefaultGroups = { (0, "Network assets") };
+    // The asset group every installation has: the network assets that IP scans fill.
+    private static readonly string[] DefaultGroups = { "Network assets" };
 
     public string GetCurrentDateSql => "GETDATE()";
 
@@ -149,8 +149,8 @@ public class SqlRepository : ISqlRepository
     {
         foreach (var group in DefaultGroups)
         {
-            db.ExecuteNonQuery(conn, "INSERT INTO tblAssetGroups (AssetGroupID, AssetGroup) SELECT @i, @n WHERE NOT EXISTS (SELECT 1 FROM tblAssetGroups WHERE AssetGroupID = @i)",
-                db.NewDBParameter("@i", group.Id), db.NewDBParameter("@n", group.Name));
+            db.ExecuteNonQuery(conn, "INSERT INTO tblAssetGroups (AssetGroup) SELECT @n WHERE NOT EXISTS (SELECT 1 FROM tblAssetGroups WHERE AssetGroup = @n)",
+                db.NewDBParameter("@n", group));
         }
     }
 
@@ -237,7 +237,7 @@ public class SqlRepository : ISqlRepository
     /// Records that the server's service runs, and how many assets it processed since it started.
     /// </summary>
     public void WriteServiceStatus(IDB db, string serverName, long totalProcessed) =>
-        db.ExecuteNonQuery("UPDATE tsysASServers SET LastServiceStatus = GETDATE(), TotalProcessed = @t WHERE Servername = @s",
+        db.ExecuteNonQuery("UPDATE tsysASServers SET LastSeen = GETDATE(), TotalProcessed = @t WHERE Servername = @s",
             db.NewDBParameter("@t", totalProcessed), db.NewDBParameter("@s", serverName));
 
     /// <summary>

@@ -160,7 +160,7 @@ public class MailConfigRepository : RepositoryBase<MailConfig>, IMailConfigRepos
 
 public class LoginPopupRepository : RepositoryBase<LoginPopup>, ILoginPopupRepository
 {
-    protected override string Table => "tsysLoginPopup";
+    protected override string Table => "tsysLoginPopups";
 }
 
 public class ScannedItemIntervalRepository : RepositoryBase<ScannedItemInterval>, IScannedItemIntervalRepository
@@ -180,7 +180,9 @@ public class LastScanRepository : RepositoryBase<LastScan>, ILastScanRepository
 
 public class LocalInstallationNotificationRepository : RepositoryBase<LocalInstallationNotification>, ILocalInstallationNotificationRepository
 {
-    protected override string Table => "tblNotification";
+    protected override string Table => "tsysLocalInstallationNotifications";
+
+    protected override string Key => "Id";
 }
 
 public class CatalogOsRepository : RepositoryBase<CatalogOs>, ICatalogOsRepository

@@ -5,7 +5,8 @@ using PrineMex.Domain.Enums.LocalInstallationNotification;
 namespace PrineMex.Domain.LocalInstallationNotifications
 {
     /// <summary>
-    /// A notification that the web console shows to the users holding its permission (tblNotification).
+    /// A notification that the web console's top bar shows to the users holding its permission
+    /// (tsysLocalInstallationNotifications).
     /// </summary>
     public class LocalInstallationNotification
     {
@@ -18,11 +19,11 @@ namespace PrineMex.Domain.LocalInstallationNotifications
         public Category Category { get; set; }
         public bool IsDismissable { get; set; }
         public int PermissionId { get; set; }
-        public DateTime? ExpirationDate { get; set; }
+        public DateTime? EventDate { get; set; }
     }
 
     /// <summary>
-    /// A message shown once at sign-in from its time on (tsysLoginPopup).
+    /// A message shown once at sign-in from its time on (tsysLoginPopups).
     /// </summary>
     public class LoginPopup
     {
@@ -41,15 +42,16 @@ namespace PrineMex.Domain.LocalInstallationNotifications
     }
 }
 
+// As the numbers that the web console's LS.Enums.Notification shows.
 namespace PrineMex.Domain.Enums.LocalInstallationNotification
 {
     public enum Criticality
     {
-        Low, Medium, High
+        High, Medium, Low
     }
 
     public enum Category
     {
-        General, Configuration, CloudConnector, Performance
+        General, Configuration, CloudConnector = Configuration, Performance = 3
     }
 }

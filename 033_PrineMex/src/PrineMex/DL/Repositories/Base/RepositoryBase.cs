@@ -165,7 +165,8 @@ public abstract class RepositoryBase<T>
         Columns.GetOrAdd(Table, t => DB.Instance.ExecuteDataset(context.Connection, $"SELECT * FROM {t} WHERE 1 = 0").Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToArray())
             .Where(c => Property(c) != null);
 
-    private object Value(T entity, string column) => Property(column).GetValue(entity);
+    // A date left unset is stored as NULL.
+    private object Value(T entity, string column) => Property(column).GetValue(entity) is var v && v is DateTime d && d == default ? null : v;
 
     private string KeyCondition() => string.Join(" AND ", Keys.Select((k, i) => $"{k} = @k{i}"));
 
