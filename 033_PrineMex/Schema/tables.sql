@@ -1959,4 +1959,81 @@ CREATE TABLE tblADMembership (
     ParentAdObjectID int NOT NULL, ChildAdObjectID int NOT NULL
 )
 GO
+-- The IP ranges each scanning server scans, as numbers (what its cache reads and the first run adds)
+ALTER TABLE tsysIPScanRanges ADD StartIP decimal(18, 0) NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD EndIP decimal(18, 0) NULL
+GO
+-- The agents: the relay that reaches them (Servername the scanning server it hands to), their
+-- groups' names, default and state, and what is known of each agent
+CREATE TABLE tsysLsAgentRelayConfig (
+    AgentKey uniqueidentifier NOT NULL PRIMARY KEY, RelayKey uniqueidentifier NULL, Servername nvarchar(150), Enabled bit NOT NULL DEFAULT 0,
+    RequestValidation bit NOT NULL DEFAULT 0, OverrideAvailable bit NOT NULL DEFAULT 0, RequestOverride bit NOT NULL DEFAULT 0,
+    RequestDisable bit NOT NULL DEFAULT 0, LastDataSync datetime NULL
+)
+GO
+ALTER TABLE tblLsAgentGroup ADD Name nvarchar(250) NULL
+GO
+ALTER TABLE tblLsAgentGroup ADD IsDefault bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE tblLsAgentGroup ADD Status int NOT NULL DEFAULT 0
+GO
+ALTER TABLE tblLsAgentGroup ADD LastChanged datetime NULL
+GO
+ALTER TABLE tblLsAgentAsset ADD AssetID int NULL
+GO
+ALTER TABLE tblLsAgentAsset ADD ComputerUnique nvarchar(300) NULL
+GO
+ALTER TABLE tblLsAgentAsset ADD AssetType int NULL
+GO
+ALTER TABLE tblLsAgentAsset ADD Version nvarchar(50) NULL
+GO
+ALTER TABLE tblLsAgentAsset ADD Status int NOT NULL DEFAULT 0
+GO
+ALTER TABLE tblLsAgentAsset ADD Created datetime NULL
+GO
+ALTER TABLE tblLsAgentAsset ADD LastChanged datetime NULL
+GO
+-- Settings and keys the cloud site set, and the data files that replace built-in ones (Type a ResourceType)
+CREATE TABLE tsysRemoteConfiguration (
+    Setting nvarchar(250) NOT NULL PRIMARY KEY, Value nvarchar(max)
+)
+GO
+CREATE TABLE tsysCloudEncryption (
+    KeyHash nvarchar(100) NOT NULL PRIMARY KEY, EncryptionKey nvarchar(max)
+)
+GO
+CREATE TABLE tblExternalResource (
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Type int NOT NULL, ResourceFile nvarchar(max), ResourceFileHash nvarchar(100)
+)
+GO
+-- What is known of the display models of the monitor assets, and which monitor is of which
+CREATE TABLE tblExtendedDisplayUni (
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Manufacturer nvarchar(250), Model nvarchar(250), DisplayName nvarchar(250),
+    ScreenSize decimal(9, 2) NULL, Resolution nvarchar(50), PanelType nvarchar(50)
+)
+GO
+CREATE TABLE tblExtendedDisplay (
+    AssetID int NOT NULL PRIMARY KEY, ExtendedDisplayUniID int NOT NULL
+)
+GO
+-- Software titles' store id, and the updates of the scanning servers (Status an AutoUpdateStatus)
+ALTER TABLE tblSoftwareUni ADD ApplicationId nvarchar(250) NULL
+GO
+CREATE TABLE tsysAsServerAutoUpdate (
+    Servername nvarchar(150) NOT NULL, Version nvarchar(50) NOT NULL, Status int NOT NULL DEFAULT 0
+)
+GO
+ALTER TABLE tsysAutoUpdateHistory ADD Version nvarchar(50) NULL
+GO
+ALTER TABLE tsysAutoUpdateHistory ADD PreviousVersion nvarchar(50) NULL
+GO
+ALTER TABLE tsysAutoUpdateHistory ADD Status int NULL
+GO
+ALTER TABLE tsysAutoUpdateHistory ADD Message nvarchar(max) NULL
+GO
+ALTER TABLE tsysAutoUpdateHistory ADD OsVersion nvarchar(250) NULL
+GO
+ALTER TABLE tsysAutoUpdateHistory ADD Date datetime NULL
+GO
 -- ==== end of the scanning service's managers and repositories (issue 16, part A) ====

@@ -181,13 +181,6 @@ public class AssetUserRelationManager : IAssetUserRelationManager
             DB.Instance.NewDBParameter("@u", username), DB.Instance.NewDBParameter("@d", userdomain));
 }
 
-public class LsFallBackListManager : ILsFallBackListManager
-{
-    public object LockLsFallBackList { get; } = new object();
-
-    public Dictionary<string, FallBackClass> LsFallBackProcessList { get; } = new Dictionary<string, FallBackClass>();
-}
-
 public class LocalInstallationNotificationManager : ILocalInstallationNotificationManager
 {
     private readonly ILocalInstallationNotificationRepository notifications;

@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using PrineMex.BL.Credentials;
 using PrineMex.BL.Deployment;
 using PrineMex.Domain.Deployment;
 using PrineMex.Domain.Scanning;
@@ -9,14 +8,10 @@ using PrineMex.Utilities.Collections;
 
 namespace PrineMex.BL;
 
-// The members whose types come with the deployment (issue 15) and the managers and repositories
+// The members whose types come with the deployment (issue 15) and the cloud scanning targets
 // (issue 16): out of the build until those are in it.
 public partial interface IScanConfig
 {
-    ICredentialManager CredentialManager { get; }
-
-    PrineMex.DL.Infrastructure.ISqlRepository SqlRepository { get; }
-
     PackageDeploymentQueuesV2 PackageDeploymentQueuesV2 { get; }
     List<DeploymentPackage> PackageScheduleList { get; }
     List<DeploymentPackage> PackageProcessList { get; }

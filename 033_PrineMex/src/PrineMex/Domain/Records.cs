@@ -51,6 +51,19 @@ namespace PrineMex.Domain
     }
 
     /// <summary>
+    /// A network interface of a scanning server and the IP range on it (tsysInitialNetworkInterfaces).
+    /// </summary>
+    public class SystemInitialNetworkInterface
+    {
+        public int InterfaceId { get; set; }
+        public string Servername { get; set; }
+        public string Name { get; set; }
+        public string IpStart { get; set; }
+        public string IpEnd { get; set; }
+        public bool Enabled { get; set; }
+    }
+
+    /// <summary>
     /// A helpdesk mailbox (htblEmailAccounts).
     /// </summary>
     public class EmailAccount

@@ -114,6 +114,10 @@ namespace PrineMex.IDL
     public interface ILocalInstallationNotificationRepository : IRepository<LocalInstallationNotification>
     {
     }
+
+    public interface ISystemInitialNetworkInterfaceRepository : IRepository<SystemInitialNetworkInterface>
+    {
+    }
 }
 
 namespace PrineMex.IDL.Recognition

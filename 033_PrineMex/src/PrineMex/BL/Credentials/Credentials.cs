@@ -33,7 +33,7 @@ namespace PrineMex.BL.Credentials
     /// </summary>
     public interface ICredentialManager
     {
-        KeyRing GetAllCredentialsForIp(string ipAddress, string macAddress);
+        KeyRing GetAllCredentialsForIp(string ipAddress, string macAddress = null);
 
         KeyRing GetAllCredentialsForDomain(string domain);
 
@@ -68,7 +68,7 @@ namespace PrineMex.BL.Credentials
             this.laps = laps;
         }
 
-        public KeyRing GetAllCredentialsForIp(string ipAddress, string macAddress)
+        public KeyRing GetAllCredentialsForIp(string ipAddress, string macAddress = null)
         {
             var ids = Unique(config.TsysUniqueIpCredentials, macAddress).Concat(Unique(config.TsysUniqueIpCredentials, ipAddress)).ToList();
             if (IPAddress.TryParse(ipAddress ?? string.Empty, out var ip))

@@ -185,6 +185,13 @@ public class LocalInstallationNotificationRepository : RepositoryBase<LocalInsta
     protected override string Key => "Id";
 }
 
+public class SystemInitialNetworkInterfaceRepository : RepositoryBase<SystemInitialNetworkInterface>, ISystemInitialNetworkInterfaceRepository
+{
+    protected override string Table => "tsysInitialNetworkInterfaces";
+
+    protected override string Key => "InterfaceId";
+}
+
 public class CatalogOsRepository : RepositoryBase<CatalogOs>, ICatalogOsRepository
 {
     protected override string Table => "tsysCatalogOs";

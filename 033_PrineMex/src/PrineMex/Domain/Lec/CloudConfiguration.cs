@@ -8,4 +8,11 @@ namespace PrineMex.Domain.Lec;
 public class CloudConfiguration
 {
     public CloudConfigurationStatus Status { get; set; }
+    public string SiteName { get; set; }
+    public string ScanningServerName { get; set; }
+
+    /// <summary>
+    /// Whether this installation's data is synced to the site: while it is linked.
+    /// </summary>
+    public bool CanSyncToCloud => Status == CloudConfigurationStatus.Active;
 }
