@@ -65,11 +65,33 @@ public class DatabaseContext : IDbContext
         return rows;
     }
 
+    public IEntitySet<T> Set<T>() where T : class => new EntitySet<T>(this);
+
     public void Dispose()
     {
         if (ownsConnection)
         {
             Connection.Dispose();
+        }
+    }
+}
+
+/// <summary>
+/// Adds entities to a context as inserts into the table of their repository.
+/// </summary>
+internal class EntitySet<T> : IEntitySet<T>
+    where T : class
+{
+    private readonly IDbContext context;
+
+    public EntitySet(IDbContext context) => this.context = context;
+
+    public void AddRange(IEnumerable<T> entities)
+    {
+        var repository = PrineMex.DL.Repositories.RepositoryBuilder.Of<T>();
+        foreach (var entity in entities)
+        {
+            repository.AddTo(context, entity);
         }
     }
 }

@@ -50,7 +50,7 @@ namespace PrineMex.IDL
 
         Asset AddOrUpdateAndSave(Asset asset, IDbContext context);
 
-        IList<Asset> GetAssetsWithDeviceRecognition(IDbContext context);
+        List<Asset> GetAssetsWithDeviceRecognition(IDbContext context);
 
         bool DoAnyLsAgentWindowsAssetsExist(IDbContext context);
     }

@@ -7,7 +7,6 @@ using PrineMex.Domain.Deployment;
 using PrineMex.Domain.Scanning;
 using PrineMex.Utilities;
 using PrineMex.Utilities.BaseClasses;
-using ScanConfig=PrineMex.BL.ScanConfig;
 
 namespace PrineMex.Interfaces;
 

@@ -5,7 +5,6 @@ using PrineMex.BL;
 using PrineMex.Domain.HyperV;
 using PrineMex.Domain.Scanning;
 using PrineMex.Utilities;
-using ScanConfig=PrineMex.BL.ScanConfig;
 
 namespace PrineMex.Interfaces;
 

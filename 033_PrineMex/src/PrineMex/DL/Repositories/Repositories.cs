@@ -55,7 +55,7 @@ public class AssetRepository : RepositoryBase<Asset>, IAssetRepository
     /// <summary>
     /// The assets whose MAC address device recognition knows.
     /// </summary>
-    public IList<Asset> GetAssetsWithDeviceRecognition(IDbContext context) =>
+    public List<Asset> GetAssetsWithDeviceRecognition(IDbContext context) =>
         Query(context, "SELECT a.* FROM tblAssets a WHERE a.Mac IN (SELECT MacAddress FROM tblDeviceRecognition)");
 
     public bool DoAnyLsAgentWindowsAssetsExist(IDbContext context) =>
@@ -307,4 +307,32 @@ public class SoftwareUniRepository : RepositoryBase<SoftwareUni>, ISoftwareUniRe
 public class SoftwareRepository : RepositoryBase<Software>, ISoftwareRepository
 {
     protected override string Table => "tblSoftware";
+}
+
+public class SoftwareHistoryRepository : RepositoryBase<SoftwareHistory>
+{
+    protected override string Table => "tblSoftwareHist";
+
+    protected override string Key => "Trackercode";
+
+    protected override string[] Renames => new[] { "softID=SoftwareId" };
+}
+
+/// <summary>
+/// The repository of an interface, outside the service's container: the class built on
+/// RepositoryBase that implements it.
+/// </summary>
+public static class RepositoryBuilder
+{
+    public static T GetRepository<T>() where T : class =>
+        (T)Activator.CreateInstance(typeof(AssetRepository).Assembly.GetTypes().First(t => !t.IsAbstract && typeof(T).IsAssignableFrom(t) && IsRepository(t)));
+
+    /// <summary>
+    /// The repository of the entity type, for a context to add entities with.
+    /// </summary>
+    internal static RepositoryBase<T> Of<T>() where T : class =>
+        (RepositoryBase<T>)Activator.CreateInstance(typeof(AssetRepository).Assembly.GetTypes().First(t => !t.IsAbstract && typeof(RepositoryBase<T>).IsAssignableFrom(t)));
+
+    private static bool IsRepository(Type type) =>
+        type.BaseType != null && (type.BaseType.IsGenericType && type.BaseType.GetGenericTypeDefinition() == typeof(RepositoryBase<>) || IsRepository(type.BaseType));
 }

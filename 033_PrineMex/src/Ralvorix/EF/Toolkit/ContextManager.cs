@@ -19,6 +19,15 @@ public sealed class ContextManager : IDisposable
 
     public IDbContext Context { get; }
 
+    /// <summary>
+    /// The context has no change detection to turn off: its changes are the statements added to it.
+    /// </summary>
+    public void DisableChangeDetection()
+    {
+    }
+
+    public int SaveChanges() => Context.SaveChanges();
+
     public void Dispose()
     {
         if (owned)

@@ -21,4 +21,15 @@ public interface IDbContext : IDisposable
     /// Writes the changes added since the last save in one transaction; gives the rows they touched.
     /// </summary>
     int SaveChanges();
+
+    /// <summary>
+    /// The entities of a type, to add to this context's changes.
+    /// </summary>
+    IEntitySet<T> Set<T>() where T : class;
+}
+
+public interface IEntitySet<in T>
+    where T : class
+{
+    void AddRange(System.Collections.Generic.IEnumerable<T> entities);
 }

@@ -69,6 +69,16 @@ public abstract class RepositoryBase<T>
         return entity;
     }
 
+    /// <summary>
+    /// Adds the insert of the entity to the context, to be written with its other changes.
+    /// </summary>
+    internal void AddTo(IDbContext context, T entity)
+    {
+        var columns = Mapped(context).Where(c => !c.Equals(Keys[0], StringComparison.OrdinalIgnoreCase) || Property(c).PropertyType != typeof(int)).ToList();
+        context.Add($"INSERT INTO {Table} ({string.Join(", ", columns)}) VALUES ({string.Join(", ", columns.Select((c, i) => "@v" + i))})",
+            columns.Select((c, i) => (object)P("@v" + i, Value(entity, c))).ToArray());
+    }
+
     public T UpdateAndSave(T entity, IDbContext context)
     {
         var columns = Mapped(context).Where(c => !Keys.Contains(c, StringComparer.OrdinalIgnoreCase)).ToList();
