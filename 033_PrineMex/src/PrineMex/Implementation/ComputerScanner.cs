@@ -10,7 +10,6 @@ using Ralvorix.Scanning.Windows.AzureAd;
 using Ralvorix.Scanning.Windows.Domain;
 using PrineMex.BL;
 using PrineMex.BL.Deployment;
-using PrineMex.Constants;
 using PrineMex.DL;
 using PrineMex.DL.Extensions;
 using PrineMex.Domain;
