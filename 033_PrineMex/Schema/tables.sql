@@ -1412,11 +1412,11 @@ CREATE TABLE tblAirWatchOrganizationGroup (
 )
 GO
 CREATE TABLE tblLsAgentAsset (
-    LsAgentAssetID nvarchar(100) NOT NULL PRIMARY KEY, LsAgentGroupID int
+    LsAgentAssetID nvarchar(100) NOT NULL PRIMARY KEY, LsAgentGroupID uniqueidentifier
 )
 GO
 CREATE TABLE tblLsAgentGroup (
-    LsAgentGroupID int IDENTITY(1,1) NOT NULL PRIMARY KEY, AutoUpdate bit
+    LsAgentGroupID uniqueidentifier NOT NULL PRIMARY KEY, AutoUpdate bit
 )
 GO
 
