@@ -46,4 +46,20 @@ public class AdProperty
 public class BitLockerRecoveryKey
 {
     public int AdObjectId { get; set; }
+    public string RecoveryGuid { get; set; }
+    public string VolumeGuid { get; set; }
+    public string RecoveryPassword { get; set; }
+    public DateTime? Created { get; set; }
+}
+
+/// <summary>
+/// A directory group whose members may use the website (tblWebsiteAdGroups).
+/// </summary>
+public class WebsiteAdGroup
+{
+    public string GroupName { get; set; }
+    public bool UacIssues { get; set; }
+    public bool WebsiteAccess { get; set; }
+    public bool FoundDuringLastScan { get; set; }
+    public DateTime LastChanged { get; set; }
 }

@@ -43,4 +43,31 @@ public static class StringHelpers
             Marshal.ZeroFreeGlobalAllocUnicode(ptr);
         }
     }
+
+    /// <summary>
+    /// An ADSI path without its "LDAP://server/" prefix.
+    /// </summary>
+    public static string FixAdsiPath(this string adsiPath)
+    {
+        adsiPath = (adsiPath ?? "").Trim();
+        if (!adsiPath.StartsWith("LDAP://", StringComparison.OrdinalIgnoreCase)) return adsiPath;
+        adsiPath = adsiPath.Substring(7);
+        var slash = adsiPath.IndexOf('/');
+        return slash < 0 || adsiPath.IndexOf('=') < slash ? adsiPath : adsiPath.Substring(slash + 1);
+    }
+
+    /// <summary>
+    /// "corp.local" from "cn=x,dc=corp,dc=local"; a path without "dc=" as it is.
+    /// </summary>
+    public static string GetDnsDomainFromAdsiPath(this string adsiPath)
+    {
+        adsiPath = adsiPath.FixAdsiPath();
+        var index = adsiPath.IndexOf("dc=", StringComparison.OrdinalIgnoreCase);
+        return index < 0 ? adsiPath : adsiPath.Substring(index + 3).Trim().Replace(",dc=", ".");
+    }
+
+    /// <summary>
+    /// "dc=corp,dc=local" from "corp.local"; blank gives "".
+    /// </summary>
+    public static string ConvertDnsToAdsi(this string dnsName) => string.IsNullOrWhiteSpace(dnsName) ? string.Empty : "dc=" + dnsName.Replace(".", ",dc=");
 }
