@@ -18,4 +18,6 @@ public class AsServer
 /// </summary>
 public class NtlogMessage
 {
+    public int Id { get; set; }
+    public string Message { get; set; }
 }

@@ -7,6 +7,11 @@ namespace PrineMex.Domain.HyperV;
 /// </summary>
 public class HyperVLog
 {
+    public int? HyperVGuestId { get; set; }
+    public int EventCode { get; set; }
+    public int EventType { get; set; }
+    public string SourceName { get; set; }
+    public System.DateTime TimeGenerated { get; set; }
     public string MessageContent { get; set; }
     public NtlogMessage NtlogMessage { get; set; }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace PrineMex.Domain.PerformanceCounters;
 
@@ -9,4 +10,9 @@ public class PerformanceCountersScan
 {
     public int AssetId { get; set; }
     public DateTime ScanDateTime { get; set; }
+
+    /// <summary>
+    /// The counters read, by name ("cpu", "memory", "disk", ...), as percentages.
+    /// </summary>
+    public Dictionary<string, double> Metrics { get; set; } = new Dictionary<string, double>();
 }

@@ -8,15 +8,25 @@ namespace PrineMex.Domain.WindowsCluster;
 public class WindowsCluster
 {
     public int Id { get; set; }
+    public string Name { get; set; }
+    public List<string> NodeNames { get; set; } = new List<string>();
 }
 
 public class WindowsClusterNode
 {
-    public int AssetId { get; set; }
+    public int Id { get; set; }
+    public int? AssetId { get; set; }
+    public int WindowsClusterId { get; set; }
+    public string Name { get; set; }
 }
 
 public class WindowsClusterLog
 {
+    public int? HyperVGuestId { get; set; }
+    public int EventCode { get; set; }
+    public int EventType { get; set; }
+    public string SourceName { get; set; }
+    public System.DateTime TimeGenerated { get; set; }
     public string MessageContent { get; set; }
     public NtlogMessage NtlogMessage { get; set; }
 }
