@@ -1879,3 +1879,70 @@ CREATE TABLE tsysInitialNetworkInterfaces (
 GO
 
 -- ==== end of the web console's top bar, menus, first run, cloud link and licence tables ====
+
+-- ==== the scanning service's managers and repositories, part B (issue 16): directory objects' extra ====
+-- ==== attributes, BitLocker keys, relations and website groups; logons; event logs of Hyper-V     ====
+-- ==== hosts and cluster nodes; clusters                                                            ====
+CREATE TABLE tsysADObjectPropertyTypes (
+    TypeID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Name nvarchar(150) NOT NULL
+)
+GO
+CREATE TABLE tblADObjectProperties (
+    ADObjectID int NOT NULL, TypeID int NOT NULL, Value nvarchar(max), LastChanged datetime
+)
+GO
+CREATE TABLE tblBitLockerRecoveryKeys (
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, ADObjectID int NOT NULL, RecoveryGuid nvarchar(50), VolumeGuid nvarchar(50),
+    RecoveryPassword nvarchar(100), Created datetime
+)
+GO
+CREATE TABLE tblADMembership (
+    ChildAdObjectID int NOT NULL, ParentAdObjectID int NOT NULL
+)
+GO
+CREATE TABLE tblWebsiteAdGroups (
+    GroupName nvarchar(250) NOT NULL PRIMARY KEY, UacIssues bit NOT NULL DEFAULT 0, WebsiteAccess bit NOT NULL DEFAULT 0,
+    FoundDuringLastScan bit NOT NULL DEFAULT 0, LastChanged datetime
+)
+GO
+CREATE TABLE tblWindowsCluster (
+    WindowsClusterId int IDENTITY(1,1) NOT NULL PRIMARY KEY, Name nvarchar(250)
+)
+GO
+ALTER TABLE tblCPlogoninfo ADD AssetID int NULL
+GO
+ALTER TABLE tblCPlogoninfo ADD Domain nvarchar(150) NULL
+GO
+ALTER TABLE tblCPlogoninfo ADD Username nvarchar(150) NULL
+GO
+ALTER TABLE tblCPlogoninfo ADD IPAddress nvarchar(50) NULL
+GO
+ALTER TABLE tblWindowsClusterNode ADD WindowsClusterId int NULL
+GO
+ALTER TABLE tblWindowsClusterNode ADD Name nvarchar(250) NULL
+GO
+ALTER TABLE tblHyperVLog ADD HyperVGuestId int NULL
+GO
+ALTER TABLE tblHyperVLog ADD EventCode int NULL
+GO
+ALTER TABLE tblHyperVLog ADD EventType int NULL
+GO
+ALTER TABLE tblHyperVLog ADD SourceName nvarchar(256) NULL
+GO
+ALTER TABLE tblHyperVLog ADD TimeGenerated datetime NULL
+GO
+ALTER TABLE tblHyperVLog ADD ScanDate datetime NULL
+GO
+ALTER TABLE tblWindowsClusterLog ADD HyperVGuestId int NULL
+GO
+ALTER TABLE tblWindowsClusterLog ADD EventCode int NULL
+GO
+ALTER TABLE tblWindowsClusterLog ADD EventType int NULL
+GO
+ALTER TABLE tblWindowsClusterLog ADD SourceName nvarchar(256) NULL
+GO
+ALTER TABLE tblWindowsClusterLog ADD TimeGenerated datetime NULL
+GO
+ALTER TABLE tblWindowsClusterLog ADD ScanDate datetime NULL
+GO
+-- ==== end of the managers and repositories, part B ====

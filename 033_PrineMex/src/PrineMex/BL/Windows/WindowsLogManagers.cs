@@ -6,7 +6,6 @@ using System.Management;
 using PrineMex.DL;
 using PrineMex.Domain;
 using PrineMex.Domain.HyperV;
-using PrineMex.Domain.WindowsCluster;
 using PrineMex.IBL;
 using PrineMex.IBL.HyperV;
 using PrineMex.IBL.WindowsCluster;
@@ -15,7 +14,7 @@ using PrineMex.Utilities.Credentials;
 using PrineMex.Utilities.Strings;
 using Ralvorix.EF.Toolkit;
 
-namespace PrineMex.BL
+namespace PrineMex.BL.HyperV
 {
     /// <summary>
     /// The event log entries of Hyper-V hosts and cluster nodes (tblHyperVLog, tblWindowsClusterLog),
@@ -130,14 +129,23 @@ namespace PrineMex.BL
         public void UpdateGuestAssetId(int assetId, int guestAssetId, IDbContext context) =>
             Sql.Run(context.Connection, "UPDATE tblHyperVGuest SET GuestAssetId = @g WHERE GuestAssetId = @a", "@g", guestAssetId, "@a", assetId);
     }
+}
+
+namespace PrineMex.BL.WindowsCluster
+{
+    using Cluster = PrineMex.Domain.WindowsCluster.WindowsCluster;
+    using WindowsLogs = PrineMex.BL.HyperV.WindowsLogs;
+    using WindowsClusterNode = PrineMex.Domain.WindowsCluster.WindowsClusterNode;
+    using WindowsClusterLog = PrineMex.Domain.WindowsCluster.WindowsClusterLog;
+    using WindowsClusterLogScanResult = PrineMex.Domain.WindowsCluster.WindowsClusterLogScanResult;
 
     public class WindowsClusterManager : IWindowsClusterManager
     {
-        public List<WindowsCluster> GetAll(IDbContext context) =>
+        public List<Cluster> GetAll(IDbContext context) =>
             Sql.Rows(context.Connection, "SELECT WindowsClusterId, Name FROM tblWindowsCluster").Rows.Cast<DataRow>()
-                .Select(r => new WindowsCluster { Id = Convert.ToInt32(r[0]), Name = r[1] as string }).ToList();
+                .Select(r => new Cluster { Id = Convert.ToInt32(r[0]), Name = r[1] as string }).ToList();
 
-        public void RemoveAndSave(WindowsCluster cluster, IDbContext context) =>
+        public void RemoveAndSave(Cluster cluster, IDbContext context) =>
             Sql.Run(context.Connection, "DELETE FROM tblWindowsCluster WHERE WindowsClusterId = @c", "@c", cluster.Id);
     }
 
@@ -156,13 +164,13 @@ namespace PrineMex.BL
         /// <summary>
         /// The cluster the asset's WMI (root\MSCluster) names, with its nodes; null without one.
         /// </summary>
-        public WindowsCluster ScanWindowsCluster(ManagementScope scope, ConnectionOptions options)
+        public Cluster ScanWindowsCluster(ManagementScope scope, ConnectionOptions options)
         {
             try
             {
                 var clusterScope = new ManagementScope(scope.Path.Path.Replace("cimv2", "MSCluster"), options);
                 using var clusters = new ManagementObjectSearcher(clusterScope, new ObjectQuery("SELECT Name FROM MSCluster_Cluster"));
-                var cluster = clusters.Get().Cast<ManagementBaseObject>().Select(c => new WindowsCluster { Name = c["Name"]?.ToString() }).FirstOrDefault();
+                var cluster = clusters.Get().Cast<ManagementBaseObject>().Select(c => new Cluster { Name = c["Name"]?.ToString() }).FirstOrDefault();
                 if (cluster == null) return null;
                 using var nodes = new ManagementObjectSearcher(clusterScope, new ObjectQuery("SELECT Name FROM MSCluster_Node"));
                 cluster.NodeNames = nodes.Get().Cast<ManagementBaseObject>().Select(n => n["Name"]?.ToString()).ToList();
@@ -180,7 +188,7 @@ namespace PrineMex.BL
         /// the assets of that name in the asset's domain.
         /// </summary>
         public void ScanAndSaveWindowsClusterNodeOfAsset(int assetId, bool isScanningAllowed, string domain, ManagementScope scope, ConnectionOptions options,
-            WindowsCluster cluster = null, IDbContext context = null)
+            Cluster cluster = null, IDbContext context = null)
         {
             if (!isScanningAllowed) return;
             cluster ??= scope == null ? null : ScanWindowsCluster(scope, options);

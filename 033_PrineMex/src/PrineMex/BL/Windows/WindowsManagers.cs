@@ -105,22 +105,25 @@ namespace PrineMex.BL
             }
         }
     }
+}
 
+namespace PrineMex.BL.Registry
+{
     public class RegistryManager : IRegistryManager
     {
         private const string Key = @"SOFTWARE\Ralvorix";
 
-        public string GetAssetStateFromRegistry() => Registry.LocalMachine.OpenSubKey(Key)?.GetValue("AssetState") as string;
+        public string GetAssetStateFromRegistry() => Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Key)?.GetValue("AssetState") as string;
 
         public void WriteAssetStateToRegistry(string assetState)
         {
-            using var key = Registry.LocalMachine.CreateSubKey(Key);
+            using var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(Key);
             key.SetValue("AssetState", assetState);
         }
 
         /// <summary>
         /// The installer's "smart install" (a value SmartInstall of 1, or "true").
         /// </summary>
-        public bool IsSmartInstall() => Registry.LocalMachine.OpenSubKey(Key)?.GetValue("SmartInstall")?.ToString() is string v && (v == "1" || v.Equals("true", StringComparison.OrdinalIgnoreCase));
+        public bool IsSmartInstall() => Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Key)?.GetValue("SmartInstall")?.ToString() is string v && (v == "1" || v.Equals("true", StringComparison.OrdinalIgnoreCase));
     }
 }

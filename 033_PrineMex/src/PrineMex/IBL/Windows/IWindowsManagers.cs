@@ -61,6 +61,10 @@ namespace PrineMex.IBL
         void SaveSqlServers(List<SqlServer> sqlServers, int assetId, bool replace, IDbContext context);
     }
 
+}
+
+namespace PrineMex.BL
+{
     /// <summary>
     /// This installation's values in the local registry (HKLM\SOFTWARE\Ralvorix).
     /// </summary>
