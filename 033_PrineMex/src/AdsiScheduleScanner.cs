@@ -31,8 +31,6 @@ using PrineMex.Utilities.Credentials;
 using PrineMex.Utilities.Data;
 using PrineMex.Utilities.ELinq;
 using PrineMex.Utilities.IpAddresses;
-using PrineMex.Utilities.Net;
-using PrineMex.Utilities.ScanningErrors;
 using PrineMex.Utilities.Strings;
 using PrineMex.Utilities.Threading;
 

@@ -241,7 +241,7 @@ namespace PrineMex
             ScanningAsset myassettobescanned;
 
             // Creating a dummy Domain object
-            var dummyDomain = new Domain();
+            var dummyDomain = new global::PrineMex.Utilities.BaseClasses.Domain();
             var loSearchResults = new List<SearchResultEntry>();
             var attrs = new[] { "cn", "DNShostname" };
             // Setting the return variables to empty/cleared values
