@@ -22,4 +22,6 @@ public class AsServer
 /// </summary>
 public class NtlogMessage
 {
+    public int Id { get; set; }
+    public string Message { get; set; }
 }
