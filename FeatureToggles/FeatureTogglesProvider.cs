@@ -14,6 +14,8 @@ namespace Ralvorix.FeatureToggles
 
         public static bool IsCloudAwarenessEnabled => IsEnabled("CloudAwareness");
 
+        public static bool IsViewLapsEnabled => IsEnabled("ViewLaps");
+
         internal static bool IsEnabled(string name)
         {
             return bool.TryParse(ConfigurationManager.AppSettings["FeatureToggle." + name], out var on) && on;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Web;
@@ -22,6 +23,10 @@ public partial class Configuration_Serveroptions_Default : Page
     public string Fetcher = "";
     public long AutoUpdateHistoryCount = 0;
     public bool AreAutoUpdatesEnabled = false;
+    public List<ScanServer> Servers = ManyServices.getServers();
+    public bool HasCloudConfiguration = LS.Models.Cloud.CloudConfigOverview.Read() != null;
+    // No file names where a maintenance period for the updates is kept: the script gets it empty.
+    public string AutoUpdateMaintenancePeriod;
 
     protected CheckBox MAKEACTIVE;
     protected CheckBox NACOMP;
@@ -124,7 +129,7 @@ public partial class Configuration_Serveroptions_Default : Page
 
         if (
             (Request.RequestType == "POST") &&
-            (Checksum.isValid(int.Parse(Request.Form["chksm"]), Request.Form["chkr"]))
+            (Checksum.isValid(Request.Form["chksm"], Request.Form["chkr"]))
            )
         {
             updateServerMaxThreads();

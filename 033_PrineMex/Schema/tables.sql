@@ -1879,3 +1879,20 @@ CREATE TABLE tsysInitialNetworkInterfaces (
 GO
 
 -- ==== end of the web console's top bar, menus, first run, cloud link and licence tables ====
+
+-- ==== Web console: configuration pages ====
+
+-- Scanning servers: the server their updates are fetched through
+ALTER TABLE tsysASServers ADD Fetcher nvarchar(150) NULL
+GO
+
+-- The scanning service's own settings per server (Listenport, Servicemaxthreads, Servicemaxipthreads,
+-- MaxDeploymentThreads), set on the server options page
+CREATE TABLE tsysRemoteConfiguration (
+    Servername nvarchar(150) NOT NULL,
+    Setting nvarchar(100) NOT NULL,
+    Value nvarchar(250) NULL
+)
+GO
+
+-- ==== end of the web console's configuration tables ====

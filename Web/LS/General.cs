@@ -71,6 +71,14 @@ namespace LS
         }
 
         /// <summary>
+        /// The request's query value of that name, or the default when it has none.
+        /// </summary>
+        public static string GetQueryValueWithDefault(string name, string defaultValue)
+        {
+            return HttpContext.Current.Request.QueryString[name] ?? defaultValue;
+        }
+
+        /// <summary>
         /// Sends a user without website access to the login page.
         /// </summary>
         public static void CheckWebsiteAccess()

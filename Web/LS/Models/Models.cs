@@ -106,9 +106,29 @@ namespace LS.Models
         public int ItemNumber { get; set; }
     }
 
+    /// <summary>
+    /// A scanning server (a row of tsysASServers).
+    /// </summary>
     public class ScanServer
     {
         public string ServerName { get; set; }
+
+        /// <summary>
+        /// The server its updates are fetched through; empty for none.
+        /// </summary>
+        public string Fetcher { get; set; }
+
+        /// <summary>
+        /// The server updates itself (AutoUpdateType other than 0).
+        /// </summary>
+        public bool InstallCriticalUpdates { get; set; }
+
+        /// <summary>
+        /// The one server that recognises devices without credentials, and the one that tracks warranties.
+        /// </summary>
+        public bool? EnableAssetRecognition { get; set; }
+
+        public bool EnableWarrantyScanning { get; set; }
     }
 
     /// <summary>
