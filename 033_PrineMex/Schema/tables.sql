@@ -1895,4 +1895,26 @@ CREATE TABLE tsysRemoteConfiguration (
 )
 GO
 
+-- Mail alerts: the e-mail actions (an alert's link runs the action its argument HTTPArg names, with a
+-- script of tsysEmailTabs' 'Email Actions'; SNMP for the actions of SNMP alerts), and the reports mailed
+CREATE TABLE tsysEmailActions (
+    guid nvarchar(100) NOT NULL PRIMARY KEY,
+    Description nvarchar(250) NOT NULL,
+    HTTPArg nvarchar(250) NOT NULL,
+    Filename nvarchar(250) NULL,
+    SNMP bit NOT NULL DEFAULT 0
+)
+GO
+CREATE TABLE tsysEmailTabs (
+    tabname nvarchar(100) NOT NULL,
+    Filename nvarchar(250) NOT NULL
+)
+GO
+CREATE TABLE tsysreports (
+    ReportQuery nvarchar(250) NOT NULL PRIMARY KEY,
+    Reporttitle nvarchar(250) NOT NULL,
+    Sendmail bit NULL
+)
+GO
+
 -- ==== end of the web console's configuration tables ====

@@ -19,6 +19,10 @@ public partial class Configuration_Emailalerts_Emailactions : LS.NoViewStatePage
     public DataTable eActions { get; private set; }
     public DataTable Scripts { get; private set; }
 
+    // The page's list of actions, and the guid of the action its delete button removes.
+    protected Repeater Grid;
+    protected HtmlInputHidden DeleteET;
+
     #endregion Variables...
 
 

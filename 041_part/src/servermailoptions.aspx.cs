@@ -12,6 +12,8 @@ using CF = LS.CF;
 
 public partial class Configuration_Emailalerts_Servermailoptions : LS.NoViewStatePage
 {
+    protected TextBox SQLmailserverTXT;
+
     protected void Page_Load(object sender, System.EventArgs e)
     {
         //Security...
@@ -20,7 +22,7 @@ public partial class Configuration_Emailalerts_Servermailoptions : LS.NoViewStat
         if (!IsPostBack)
         {
             // Shows the stored value only on first load, so a postback keeps what the admin typed.
-            SQLmailserverTXT.Text = ConfigurationManager.AppSettings["SQLmailserver"];
+            SQLmailserverTXT.Text = ConfigManager.Setting("SQLmailserver").Value;
         }
     }
 

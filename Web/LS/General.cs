@@ -79,6 +79,29 @@ namespace LS
         }
 
         /// <summary>
+        /// Answers an action as the console's actions do, as JSON: Error, and Emsg, why the action was
+        /// refused (empty when it was done); then ends the request.
+        /// </summary>
+        public static void Answer(string refused)
+        {
+            var response = HttpContext.Current.Response;
+            response.ContentType = "application/json";
+            response.Write(new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(new { Error = refused != null, Emsg = refused ?? string.Empty }));
+            response.End();
+        }
+
+        /// <summary>
+        /// Refuses a form's value: 400, with the page's message; then ends the request.
+        /// </summary>
+        public static void Refuse(string message)
+        {
+            var response = HttpContext.Current.Response;
+            response.StatusCode = 400;
+            response.Write(HttpUtility.HtmlEncode(message));
+            response.End();
+        }
+
+        /// <summary>
         /// Sends a user without website access to the login page.
         /// </summary>
         public static void CheckWebsiteAccess()
