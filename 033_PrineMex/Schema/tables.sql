@@ -1917,4 +1917,18 @@ CREATE TABLE tsysreports (
 )
 GO
 
+-- Deployment: the packages, and the shares they are copied from (the default one, and an IP location's own)
+CREATE TABLE tsysPackages (
+    PackageID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    PackageName nvarchar(250) NOT NULL,
+    Enabled bit NOT NULL DEFAULT 1
+)
+GO
+ALTER TABLE tsysConfig ADD DefaultShareUsername nvarchar(250) NULL
+GO
+ALTER TABLE tsysIPLocations ADD PackageShare nvarchar(500) NULL
+GO
+ALTER TABLE tsysIPLocations ADD ShareUsername nvarchar(250) NULL
+GO
+
 -- ==== end of the web console's configuration tables ====
