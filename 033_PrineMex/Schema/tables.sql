@@ -1931,4 +1931,21 @@ GO
 ALTER TABLE tsysIPLocations ADD ShareUsername nvarchar(250) NULL
 GO
 
+-- Asset groups: their names
+ALTER TABLE tblAssetGroups ADD AssetGroup nvarchar(250) NULL
+GO
+
+-- Custom OID scanning: the OID read on SNMP assets of the type, manufacturer and model given (any, when
+-- NULL), and the custom field (1 to 20) that receives its value
+CREATE TABLE tsysCustomOidScanning (
+    Id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name nvarchar(250) NOT NULL,
+    Oid nvarchar(250) NOT NULL,
+    AssetType int NULL,
+    Manufacturer nvarchar(250) NULL,
+    Model nvarchar(250) NULL,
+    CustomField int NOT NULL
+)
+GO
+
 -- ==== end of the web console's configuration tables ====

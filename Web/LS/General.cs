@@ -84,9 +84,17 @@ namespace LS
         /// </summary>
         public static void Answer(string refused)
         {
+            WriteJson(new { Error = refused != null, Emsg = refused ?? string.Empty });
+        }
+
+        /// <summary>
+        /// Answers with the value as JSON and ends the request.
+        /// </summary>
+        public static void WriteJson(object value)
+        {
             var response = HttpContext.Current.Response;
             response.ContentType = "application/json";
-            response.Write(new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(new { Error = refused != null, Emsg = refused ?? string.Empty }));
+            response.Write(new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(value));
             response.End();
         }
 

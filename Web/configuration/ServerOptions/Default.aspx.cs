@@ -10,7 +10,7 @@ using LS.Managers;
 /// the server's tsysASServers row shows that column, and the service options show the server's
 /// settings as the page's post stores them.
 /// </summary>
-public partial class Configuration_Serveroptions_Default
+public partial class Configuration_Serveroptions_Default : System.Web.SessionState.IRequiresSessionState
 {
     protected override void OnLoadComplete(EventArgs e)
     {

@@ -101,4 +101,36 @@ namespace LS.Models.ViewModels
         /// </summary>
         public bool IsAutoUpdateEnabled { get; set; }
     }
+
+    /// <summary>
+    /// The custom OIDs that SNMP scans read (configuration/CustomOidScanning/CustomOidScanningActions.aspx),
+    /// and the one the edit dialog shows (a new one without an id).
+    /// </summary>
+    public class CustomOidScanningActionsViewModel
+    {
+        public List<CustomOid> CustomOids { get; set; }
+
+        public CustomOid Current { get; set; }
+    }
+
+    /// <summary>
+    /// A row of tsysCustomOidScanning: the OID read on SNMP assets of the type, manufacturer and model
+    /// given (any, when empty), and the custom field (1 to 20) that receives its value.
+    /// </summary>
+    public class CustomOid
+    {
+        public int Id { get; set; }
+
+        public string Name { get; set; }
+
+        public string Oid { get; set; }
+
+        public int? AssetType { get; set; }
+
+        public string Manufacturer { get; set; }
+
+        public string Model { get; set; }
+
+        public int CustomField { get; set; }
+    }
 }

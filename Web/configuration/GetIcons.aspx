@@ -1,0 +1,2 @@
+<%@ Page Language="C#" Inherits="Configuration_GetIcons" %>
+<%-- The asset types' icons, as JSON (LS.CF.GetIcons). --%>
