@@ -2,7 +2,6 @@ using ASP;
 using LS;
 using LS.Enums;
 using LS.Models.Helpdesk;
-using LS.UI;
 using LS.WS;
 using System;
 using System.Data;
@@ -39,7 +38,7 @@ public partial class configuration_HelpdeskEmail_Default : NoViewStatePage
     {
         // Runs before any data is loaded, so users without configuration write permission are
         // redirected without the mail settings being read.
-        User.Current().CheckRoleRedirect(Permission.ConfigurationWrite);
+        LS.User.Current().CheckRoleRedirect(Permission.ConfigurationWrite);
 
         // Get data from database and store this in fields for use in this file.
 

@@ -52,3 +52,9 @@ INSERT INTO tsysWaitTime (ID, Name, WaitDays, Mode) VALUES
 (69, N'warranty', 0, 0), (70, N'warrantyretry', 0, 0), (85, N'hyperv', 0, 8), (86, N'windowsclusterlog', 0, 8)
 GO
 -- ===== End of the scanning service's rows =====
+
+-- ==== Web console: configuration pages ====
+-- The helpdesk's setup row
+INSERT INTO htblHelpdeskSetup (ID, AcceptMailFromUnknownUsers) VALUES (1, 0)
+GO
+-- ==== end of the web console's configuration rows ====

@@ -1948,4 +1948,29 @@ CREATE TABLE tsysCustomOidScanning (
 )
 GO
 
+-- The helpdesk's mail: its setup, the senders whose mail is filtered out, the templates' names and subjects,
+-- the mail rules and the rules that close tickets left in a state for some days
+CREATE TABLE htblHelpdeskSetup (
+    ID int NOT NULL PRIMARY KEY,
+    AcceptMailFromUnknownUsers bit NOT NULL DEFAULT 0
+)
+GO
+ALTER TABLE htblEmailFilters ADD Filter nvarchar(500) NULL
+GO
+ALTER TABLE htblEmailTemplates ADD Name nvarchar(250) NULL
+GO
+ALTER TABLE htblEmailTemplates ADD Subject nvarchar(500) NULL
+GO
+CREATE TABLE htblEmailRules (
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name nvarchar(250) NOT NULL
+)
+GO
+CREATE TABLE htblAutomaticClosingRules (
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    State nvarchar(100) NOT NULL,
+    Days int NOT NULL
+)
+GO
+
 -- ==== end of the web console's configuration tables ====
