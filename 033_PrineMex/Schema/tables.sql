@@ -1973,4 +1973,31 @@ CREATE TABLE htblAutomaticClosingRules (
 )
 GO
 
+-- Users, helpdesk agents and teams: an e-mail address a user asked for and that awaits approval; the
+-- agents (active or not) and their teams; the roles of the old role settings (AuthMembers, a comma list)
+ALTER TABLE htblusers ADD requestedemail nvarchar(300) NULL
+GO
+CREATE TABLE htblagents (
+    agentid int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    userid int NOT NULL,
+    active bit NOT NULL DEFAULT 1
+)
+GO
+CREATE TABLE htblteams (
+    teamid int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    teamname nvarchar(250) NOT NULL
+)
+GO
+CREATE TABLE htblagentteams (
+    agentid int NOT NULL,
+    teamid int NOT NULL
+)
+GO
+CREATE TABLE tsysWebRoles (
+    AuthID int NOT NULL PRIMARY KEY,
+    AuthMembers nvarchar(max) NULL,
+    AuthDescription nvarchar(250) NULL
+)
+GO
+
 -- ==== end of the web console's configuration tables ====

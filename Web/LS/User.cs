@@ -113,6 +113,24 @@ namespace LS
         }
 
         /// <summary>
+        /// The session's key of the configuration tables' script (their saved layouts), made when first
+        /// asked for.
+        /// </summary>
+        public string ConfigTableSecret
+        {
+            get
+            {
+                var session = HttpContext.Current.Session;
+                if (!(session["ConfigTableSecret"] is string secret))
+                {
+                    session["ConfigTableSecret"] = secret = Guid.NewGuid().ToString("N");
+                }
+
+                return secret;
+            }
+        }
+
+        /// <summary>
         /// True for a browser that the site no longer supports (Internet Explorer).
         /// </summary>
         public bool IsBrowserDeprecated => Regex.IsMatch(HttpContext.Current.Request.UserAgent ?? string.Empty, @"MSIE |Trident/");

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using LS.Enums.Notification;
 
 namespace LS.Models
@@ -144,5 +145,18 @@ namespace LS.Models
         /// HTML; empty when the check passed.
         /// </summary>
         public string ErrorMessage { get; set; }
+    }
+
+    /// <summary>
+    /// A role of the website's users (tsysRoles), with its members (tsysRoleMembers: user or group
+    /// names that override the role of a user's row).
+    /// </summary>
+    public class WebRole
+    {
+        public int RoleID { get; set; }
+
+        public string Name { get; set; }
+
+        public List<string> Members { get; set; }
     }
 }
