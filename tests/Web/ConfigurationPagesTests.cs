@@ -193,7 +193,8 @@ namespace Tests.Web
             const string actions = "configuration/HelpdeskUsers/HelpdeskUsersActions.aspx?action=";
             Assert.Equal("{\"Error\":false,\"Emsg\":\"\"}", this.Send(actions + "promote", new NameValueCollection { { "id", john }, { "agent", "0" } }).Body);
             this.site.Sql.Execute("ralvorix", "INSERT INTO htblagentteams (agentid, teamid) SELECT agentid, 1 FROM htblagents");
-            var page = this.Send("configuration/HelpdeskUsers/Default.aspx").Body;
+            // The configuration menu links the folder, whose Default.aspx answers.
+            var page = this.Send("configuration/HelpdeskUsers/").Body;
             Assert.Contains("<li data-id=\"1\">Support</li>", page);
             Assert.Contains("<a href=\"#\" class=\"changeteams\">Support</a>", page);
             Assert.Contains("<p style=\"display: none;\" id=\"activeagents\">1</p>", page);
