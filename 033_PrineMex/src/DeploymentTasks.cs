@@ -22,6 +22,7 @@ using System.Security.Principal;
 using System.Text;
 using System.Threading;
 using Task = System.Threading.Tasks.Task;
+using ITaskHandler = PrineMex.Deployment.ITaskHandler;
 
 internal static class DeploymentTasks
 {        

@@ -217,4 +217,35 @@ internal static class MacAddressHelper
             Logger.DBG(ex, "NetServerGetInfo of " + asset.IpAddress);
         }
     }
+
+    /// <summary>
+    /// The vendor of a MAC address's OUI (its first three bytes, in any notation) from the vendor
+    /// list, as the configuration's manufacturer translations name it; empty when none is known.
+    /// </summary>
+    public static string GetManufacturerFromMac(string mac, PrineMex.BL.IScanConfig scanConfig)
+    {
+        var hex = new string((mac ?? "").Where(Uri.IsHexDigit).ToArray()).ToUpperInvariant();
+        return hex.Length >= 6 && PrineMex.Helper.MacVendors.TryGetValue(hex.Substring(0, 6), out var vendor)
+            ? scanConfig.TranslateManufacturer(vendor)
+            : string.Empty;
+    }
+
+    public static string GetVendor(string mac, PrineMex.BL.IScanConfig scanConfig) => GetManufacturerFromMac(mac, scanConfig);
+
+    public static string GetManufacturerByMac(string mac, PrineMex.BL.IScanConfig scanConfig) => GetManufacturerFromMac(mac, scanConfig);
+
+    public static string GetManufacturerFromMacAddress(string mac, PrineMex.BL.IScanConfig scanConfig) => GetManufacturerFromMac(mac, scanConfig);
+
+    /// <summary>
+    /// A Windows host's version ("6", "1") from its server service (NetServerGetInfo, level 101);
+    /// throws where the call cannot be made or fails.
+    /// </summary>
+    public static void ReadWindowsVersion(string host, out string versionMajor, out string versionMinor)
+    {
+        var info = Winapi.NetServerGetInfo<Winapi.SERVER_INFO_101>(host);
+        versionMajor = (info.Version_Major & 0x0F).ToString();
+        versionMinor = info.Version_Minor.ToString();
+    }
+
+    public static void DecodeAssetIpAddress(string host, out string versionMajor, out string versionMinor) => ReadWindowsVersion(host, out versionMajor, out versionMinor);
 }

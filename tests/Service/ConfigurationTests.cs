@@ -144,7 +144,7 @@ namespace Tests.Service
         /// <summary>
         /// An object of the interface whose named members give the values given; the others their default.
         /// </summary>
-        private static T Fake<T>(params (string Member, object Value)[] values) =>
+        internal static T Fake<T>(params (string Member, object Value)[] values) =>
             (T)new FakeProxy(typeof(T), values.ToDictionary(v => v.Member, v => v.Value)).GetTransparentProxy();
 
         private sealed class FakeProxy : RealProxy
