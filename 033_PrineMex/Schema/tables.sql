@@ -1879,3 +1879,14 @@ CREATE TABLE tsysInitialNetworkInterfaces (
 GO
 
 -- ==== end of the web console's top bar, menus, first run, cloud link and licence tables ====
+
+-- ==== S1, issue 15: deployment packages and their step conditions (the product's own have negative ids) ====
+CREATE TABLE tsysPackages (
+    PackageID int NOT NULL PRIMARY KEY, Name nvarchar(250), Changedby nvarchar(250)
+)
+GO
+CREATE TABLE tsysPackageStepConditions (
+    ConditionID int NOT NULL PRIMARY KEY, Value nvarchar(250)
+)
+GO
+-- ==== end of S1's block ====

@@ -611,7 +611,7 @@ internal sealed class DeploymentProcessor
                 {
                     // The last argument selects the older Task Scheduler 1.0 interface for
                     // computers before Vista.
-                    using (TaskService ts = new TaskService(pkg.ThisScanningAsset.ScanDestination, null, null, null, !pkg.ThisScanningAsset.IsVistaOrLater))
+                    using (TaskService ts = new TaskService(pkg.ThisScanningAsset.ScanDestination, null, null, (string)null, !pkg.ThisScanningAsset.IsVistaOrLater))
                     {
                         if ((ts.RootFolder.Tasks.Exists(pkg.Guid)))
                         {
@@ -653,7 +653,7 @@ internal sealed class DeploymentProcessor
                 {
                     try
                     {
-                        using (TaskService ts = new TaskService(pkg.ThisScanningAsset.ScanDestination, null, null, null, !pkg.ThisScanningAsset.IsVistaOrLater))
+                        using (TaskService ts = new TaskService(pkg.ThisScanningAsset.ScanDestination, null, null, (string)null, !pkg.ThisScanningAsset.IsVistaOrLater))
                         {
                             Logger.LogSection(LogSection.Deployment, LogLevel.Error,
                                            pkg.ThisScanningAsset, "Accessing taskservice successful.");

@@ -621,7 +621,7 @@ internal static class DeploymentTasks
                 {
                     // The last argument asks for the old (version 1) task API on assets older than
                     // Vista.
-                    using (TaskService pTaskService = new TaskService(pak.ThisScanningAsset.ScanDestination, null, null, null, !pak.ThisScanningAsset.IsVistaOrLater))
+                    using (TaskService pTaskService = new TaskService(pak.ThisScanningAsset.ScanDestination, null, null, (string)null, !pak.ThisScanningAsset.IsVistaOrLater))
                     {
                         if (pTaskService.RootFolder.Tasks.Exists(pak.Guid))
                         {
@@ -665,7 +665,7 @@ internal static class DeploymentTasks
                 {
                     try
                     {
-                        using (TaskService taskService = new TaskService(pak.ThisScanningAsset.ScanDestination, null, null, null, !pak.ThisScanningAsset.IsVistaOrLater))
+                        using (TaskService taskService = new TaskService(pak.ThisScanningAsset.ScanDestination, null, null, (string)null, !pak.ThisScanningAsset.IsVistaOrLater))
                         {
                             Logger.LogSection(LogSection.DeployDashboard, LogLevel.Debug, pak.ThisScanningAsset, "Accessing task service successful.");
 

@@ -8,7 +8,8 @@ namespace PrineMex.IDL.Repositories;
 public interface ISystemPackageScheduleRepository
 {
     /// <summary>
-    /// The schedules of the server, one row a schedule with the columns of tsysPackageSchedule.
+    /// The schedules the server queues (its assets are sorted out later), one row a schedule with
+    /// the columns of tsysPackageSchedule.
     /// </summary>
     DataTable GetDeploymentSchedules(string serverName);
 }
