@@ -91,6 +91,44 @@ namespace Tests.Service
             Assert.Equal(AssetTypes.Unknown, Web("Welcome").AssetType);
         }
 
+        [Fact]
+        public void UpnpScanReadsTheDescriptionThatTheDeviceNames()
+        {
+            var description = "<?xml version=\"1.0\"?><root xmlns=\"urn:schemas-upnp-org:device-1-0\"><device><deviceType>urn:schemas-upnp-org:device:MediaRenderer:1</deviceType>" +
+                "<friendlyName>Living room</friendlyName><manufacturer>Acme Audio</manufacturer><modelName>Speaker One</modelName><serialNumber>SN-42</serialNumber>" +
+                "<serviceList><service><serviceType>urn:schemas-upnp-org:service:RenderingControl:1</serviceType></service></serviceList></device></root>";
+            var web = Serve("200 OK", "Server: upnp", description);
+            using (var device = new UdpClient(new IPEndPoint(IPAddress.Loopback, 1900)))
+            {
+                device.BeginReceive(r =>
+                {
+                    IPEndPoint from = null;
+                    var search = Encoding.ASCII.GetString(device.EndReceive(r, ref from));
+                    var answer = Encoding.ASCII.GetBytes($"HTTP/1.1 200 OK\r\nST: upnp:rootdevice\r\nLOCATION: http://127.0.0.1:{((IPEndPoint)web.LocalEndpoint).Port}/desc.xml\r\n\r\n");
+                    if (search.StartsWith("M-SEARCH") && search.Contains("ssdp:all")) device.Send(answer, answer.Length, from);
+                }, null);
+
+                var asset = new ScanningAsset { IpAddress = "127.0.0.1", Manufacturer = "", Model = "Known" };
+                var found = false;
+                UpnpScanner.ScanUpnp(asset, Config, null, ref found);
+                Assert.True(found);
+                Assert.Equal(("Living room", "Speaker One", "SN-42"), (asset.UpnpInfo.FriendlyName, asset.UpnpInfo.ModelName, asset.SerialNumber));
+                Assert.Equal(("Acme Audio", "Known"), (asset.Manufacturer, asset.Model));
+                Assert.Equal(new[] { "urn:schemas-upnp-org:service:RenderingControl:1" }, asset.UpnpInfo.ServiceTypeList);
+                Assert.Contains("LOCATION: http://127.0.0.1", asset.DebugInfo.CustUPNPOutput);
+                Assert.Contains("<friendlyName>Living room</friendlyName>", asset.DebugInfo.CustUPNPXml);
+            }
+
+            web.Stop();
+
+            // No answer and no location from the network search: nothing is set.
+            var silent = new ScanningAsset { IpAddress = "127.0.0.1" };
+            var none = false;
+            UpnpScanner.ScanUpnp(silent, Config, null, ref none);
+            Assert.False(none);
+            Assert.Null(silent.UpnpInfo);
+        }
+
         private static ScanningAsset Web(string title, string realm = null)
         {
             var asset = new ScanningAsset { Manufacturer = "" };
@@ -105,9 +143,29 @@ namespace Tests.Service
         }
 
         /// <summary>
-        /// The probe of a web server on 127.0.0.1 that gives every request the same answer.
+        /// The web probe of a server that gives the answer.
         /// </summary>
         private static ScanningAsset Probe(string status, string header, string body, out bool looksLikeWindows, int ttl = 0, bool snmp = false)
+        {
+            var server = Serve(status, header, body);
+            try
+            {
+                var asset = new ScanningAsset { IpAddress = "127.0.0.1", PingTTL = ttl, SNMP = snmp, Manufacturer = "" };
+                asset.PortScanner = new PortScanner(asset.IpAddress, 2);
+                looksLikeWindows = false;
+                HttpAssetDetector.ScanHttp(((IPEndPoint)server.LocalEndpoint).Port, HTTPProtocol.Http, asset, Config, ref looksLikeWindows);
+                return asset;
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
+
+        /// <summary>
+        /// A web server on 127.0.0.1 that gives every request the same answer.
+        /// </summary>
+        private static TcpListener Serve(string status, string header, string body)
         {
             var server = new TcpListener(IPAddress.Loopback, 0);
             server.Start();
@@ -135,18 +193,7 @@ namespace Tests.Service
                 {
                 }
             }) { IsBackground = true }.Start();
-            try
-            {
-                var asset = new ScanningAsset { IpAddress = "127.0.0.1", PingTTL = ttl, SNMP = snmp, Manufacturer = "" };
-                asset.PortScanner = new PortScanner(asset.IpAddress, 2);
-                looksLikeWindows = false;
-                HttpAssetDetector.ScanHttp(((IPEndPoint)server.LocalEndpoint).Port, HTTPProtocol.Http, asset, Config, ref looksLikeWindows);
-                return asset;
-            }
-            finally
-            {
-                server.Stop();
-            }
+            return server;
         }
     }
 }

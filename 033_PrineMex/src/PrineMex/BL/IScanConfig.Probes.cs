@@ -9,3 +9,11 @@ public partial interface IScanConfig
     /// </summary>
     string TranslateManufacturer(string manufacturer);
 }
+
+// The devices that the SSDP search found, by address, under their lock.
+public partial interface IScanConfig
+{
+    System.Collections.Generic.Dictionary<string, PrineMex.Domain.Scanning.SsdpDevice> SsdpDevices { get; }
+
+    object LockSsdpDevices { get; }
+}
