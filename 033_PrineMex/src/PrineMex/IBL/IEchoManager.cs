@@ -1,0 +1,31 @@
+using System;
+using System.IO;
+using PrineMex.BL.Echo;
+using PrineMex.Domain;
+using PrineMex.Domain.Echo;
+using PrineMex.Domain.Enums;
+using Ralvorix.EF.Toolkit;
+
+namespace PrineMex.IBL;
+
+/// <summary>
+/// The agents' requests and scans (EchoManager), as the listener, the push scanner and the
+/// agents' job call them. Out of the build until OperatingSystemFamily and LsAgentConfig (issue 16)
+/// are in it.
+/// </summary>
+public interface IEchoManager
+{
+    RequestVariable FillVariables(Stream inputStream, string userHostAddress);
+
+    byte[] GetInstallerFile(OperatingSystemFamily operatingSystem);
+
+    LsAgentConfig GetEchoConfig(Guid assetKey, OperatingSystemFamily operatingSystem);
+
+    EchoAssetStatus GetEchoAssetStatus(Guid echoAssetId, IDbContext dbContext);
+
+    LsScanInfo SaveEchoFile(byte[] scanFile, Guid assetId, LsAgentScanSource lsAgentScanSource);
+
+    bool ProcessEchoScan(byte[] scanFile, Guid assetId, DateTime scanDate);
+
+    void UpdateLsAgentAsset(EchoAsset lsAgentAsset, IDbContext dbContext);
+}
