@@ -10,6 +10,7 @@ using PrineMex.Domain.Scanning;
 using PrineMex.Domain.Scanning.IpScanning;
 using PrineMex.Logging;
 using PrineMex.Nbtstat;
+using PrineMex.Utilities.IpAddresses;
 using PrineMex.Utilities.IpScanning;
 using PrineMex.Utilities.MacAddresses;
 using PrineMex.Win32;
@@ -248,4 +249,20 @@ internal static class MacAddressHelper
     }
 
     public static void DecodeAssetIpAddress(string host, out string versionMajor, out string versionMinor) => ReadWindowsVersion(host, out versionMajor, out versionMinor);
+
+    public static void GetNetworkStatus(string host, out string version, out string release) => ReadWindowsVersion(host, out version, out release);
+
+    public static bool bfa(string ipAddress, int timeoutSeconds, out IPStatus status) => IsAlive(ipAddress, timeoutSeconds, out status);
+
+    /// <summary>
+    /// The address of this server on the network that holds the asset's address (the narrowest
+    /// when several do); null when none does.
+    /// </summary>
+    public static PrineMex.Utilities.BaseClasses.IPv4AndMask GetClosestToAssetsNetwork(IPAddress assetAddress, PrineMex.BL.IScanConfig scanConfig)
+    {
+        lock (scanConfig.LockLocalIpAddresses)
+            return scanConfig.LocalIpAddresses
+                .Where(l => l.IPv4Address.GetNetworkAddress(l.SubnetMask).Equals(assetAddress.GetNetworkAddress(l.SubnetMask)))
+                .OrderByDescending(l => BitConverter.ToUInt32(l.SubnetMask.GetAddressBytes().Reverse().ToArray(), 0)).FirstOrDefault();
+    }
 }

@@ -17,3 +17,11 @@ public partial interface IScanConfig
 
     object LockSsdpDevices { get; }
 }
+
+// This server's IPv4 addresses with their masks, under their lock.
+public partial interface IScanConfig
+{
+    System.Collections.Generic.List<PrineMex.Utilities.BaseClasses.IPv4AndMask> LocalIpAddresses { get; }
+
+    object LockLocalIpAddresses { get; }
+}
