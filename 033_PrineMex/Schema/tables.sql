@@ -2139,7 +2139,8 @@ GO
 CREATE TABLE tsysPackages (
     PackageID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     PackageName nvarchar(250) NOT NULL,
-    Enabled bit NOT NULL DEFAULT 1
+    Enabled bit NOT NULL DEFAULT 1,
+    Changedby nvarchar(250) NULL
 )
 GO
 ALTER TABLE tsysConfig ADD DefaultShareUsername nvarchar(250) NULL
@@ -2216,3 +2217,10 @@ CREATE TABLE tsysWebRoles (
 GO
 
 -- ==== end of the web console's configuration tables ====
+
+-- ==== S1, issue 15: the deployment packages' step conditions (tsysPackages is above) ====
+CREATE TABLE tsysPackageStepConditions (
+    ConditionID int NOT NULL PRIMARY KEY, Value nvarchar(250)
+)
+GO
+-- ==== end of S1's block ====
