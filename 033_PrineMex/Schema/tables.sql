@@ -1994,11 +1994,8 @@ ALTER TABLE tblLsAgentAsset ADD Created datetime NULL
 GO
 ALTER TABLE tblLsAgentAsset ADD LastChanged datetime NULL
 GO
--- Settings and keys the cloud site set, and the data files that replace built-in ones (Type a ResourceType)
-CREATE TABLE tsysRemoteConfiguration (
-    Setting nvarchar(250) NOT NULL PRIMARY KEY, Value nvarchar(max)
-)
-GO
+-- Keys the cloud site set, and the data files that replace built-in ones (Type a ResourceType); its settings
+-- are in tsysRemoteConfiguration below
 CREATE TABLE tsysCloudEncryption (
     KeyHash nvarchar(100) NOT NULL PRIMARY KEY, EncryptionKey nvarchar(max)
 )
@@ -2100,3 +2097,130 @@ GO
 ALTER TABLE tblWindowsClusterLog ADD ScanDate datetime NULL
 GO
 -- ==== end of the managers and repositories, part B ====
+
+-- ==== Web console: configuration pages ====
+
+-- Scanning servers: the server their updates are fetched through
+ALTER TABLE tsysASServers ADD Fetcher nvarchar(150) NULL
+GO
+
+-- The scanning service's own settings per server (Listenport, Servicemaxthreads, Servicemaxipthreads,
+-- MaxDeploymentThreads), set on the server options page
+CREATE TABLE tsysRemoteConfiguration (
+    Servername nvarchar(150) NOT NULL,
+    Setting nvarchar(100) NOT NULL,
+    Value nvarchar(250) NULL
+)
+GO
+
+-- Mail alerts: the e-mail actions (an alert's link runs the action its argument HTTPArg names, with a
+-- script of tsysEmailTabs' 'Email Actions'; SNMP for the actions of SNMP alerts), and the reports mailed
+CREATE TABLE tsysEmailActions (
+    guid nvarchar(100) NOT NULL PRIMARY KEY,
+    Description nvarchar(250) NOT NULL,
+    HTTPArg nvarchar(250) NOT NULL,
+    Filename nvarchar(250) NULL,
+    SNMP bit NOT NULL DEFAULT 0
+)
+GO
+CREATE TABLE tsysEmailTabs (
+    tabname nvarchar(100) NOT NULL,
+    Filename nvarchar(250) NOT NULL
+)
+GO
+CREATE TABLE tsysreports (
+    ReportQuery nvarchar(250) NOT NULL PRIMARY KEY,
+    Reporttitle nvarchar(250) NOT NULL,
+    Sendmail bit NULL
+)
+GO
+
+-- Deployment: the packages, and the shares they are copied from (the default one, and an IP location's own)
+CREATE TABLE tsysPackages (
+    PackageID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    PackageName nvarchar(250) NOT NULL,
+    Enabled bit NOT NULL DEFAULT 1,
+    Changedby nvarchar(250) NULL
+)
+GO
+ALTER TABLE tsysConfig ADD DefaultShareUsername nvarchar(250) NULL
+GO
+ALTER TABLE tsysIPLocations ADD PackageShare nvarchar(500) NULL
+GO
+ALTER TABLE tsysIPLocations ADD ShareUsername nvarchar(250) NULL
+GO
+
+
+-- Custom OID scanning: the OID read on SNMP assets of the type, manufacturer and model given (any, when
+-- NULL), and the custom field (1 to 20) that receives its value
+CREATE TABLE tsysCustomOidScanning (
+    Id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name nvarchar(250) NOT NULL,
+    Oid nvarchar(250) NOT NULL,
+    AssetType int NULL,
+    Manufacturer nvarchar(250) NULL,
+    Model nvarchar(250) NULL,
+    CustomField int NOT NULL
+)
+GO
+
+-- The helpdesk's mail: its setup, the senders whose mail is filtered out, the templates' names and subjects,
+-- the mail rules and the rules that close tickets left in a state for some days
+CREATE TABLE htblHelpdeskSetup (
+    ID int NOT NULL PRIMARY KEY,
+    AcceptMailFromUnknownUsers bit NOT NULL DEFAULT 0
+)
+GO
+ALTER TABLE htblEmailFilters ADD Filter nvarchar(500) NULL
+GO
+ALTER TABLE htblEmailTemplates ADD Name nvarchar(250) NULL
+GO
+ALTER TABLE htblEmailTemplates ADD Subject nvarchar(500) NULL
+GO
+CREATE TABLE htblEmailRules (
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name nvarchar(250) NOT NULL
+)
+GO
+CREATE TABLE htblAutomaticClosingRules (
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    State nvarchar(100) NOT NULL,
+    Days int NOT NULL
+)
+GO
+
+-- Users, helpdesk agents and teams: an e-mail address a user asked for and that awaits approval; the
+-- agents (active or not) and their teams; the roles of the old role settings (AuthMembers, a comma list)
+ALTER TABLE htblusers ADD requestedemail nvarchar(300) NULL
+GO
+CREATE TABLE htblagents (
+    agentid int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    userid int NOT NULL,
+    active bit NOT NULL DEFAULT 1
+)
+GO
+CREATE TABLE htblteams (
+    teamid int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    teamname nvarchar(250) NOT NULL
+)
+GO
+CREATE TABLE htblagentteams (
+    agentid int NOT NULL,
+    teamid int NOT NULL
+)
+GO
+CREATE TABLE tsysWebRoles (
+    AuthID int NOT NULL PRIMARY KEY,
+    AuthMembers nvarchar(max) NULL,
+    AuthDescription nvarchar(250) NULL
+)
+GO
+
+-- ==== end of the web console's configuration tables ====
+
+-- ==== S1, issue 15: the deployment packages' step conditions (tsysPackages is above) ====
+CREATE TABLE tsysPackageStepConditions (
+    ConditionID int NOT NULL PRIMARY KEY, Value nvarchar(250)
+)
+GO
+-- ==== end of S1's block ====
