@@ -141,9 +141,23 @@ namespace PrineMex.Utilities.HttpClient
     public interface IHttpClientFactory { }
     public interface IClientProxySettingsProvider { }
     public interface IInternetAccessHelper { }
-    public interface IUrlChecker { }
     public class ProxySupportedHttpClientFactory : IHttpClientFactory { }
     public class ClientProxySettingsProvider : IClientProxySettingsProvider { }
     public class InternetAccessHelper : IInternetAccessHelper { }
+}
+
+namespace PrineMex.BL.HTTP
+{
+    public interface IUrlChecker { }
     public class UrlChecker : IUrlChecker { }
+}
+
+namespace PrineMex.BL.Echo.Comm
+{
+    // ListenerService imports it and uses none of its types.
+}
+
+namespace PrineMex.BL.Echo.Exceptions
+{
+    // ListenerService imports it and uses none of its types.
 }

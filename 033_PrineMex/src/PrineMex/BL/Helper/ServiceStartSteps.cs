@@ -1,6 +1,6 @@
 using System.Data;
 using PrineMex.Config;
-using PrineMex.Domain;
+using PrineMex.Domain.Enums;
 using PrineMex.Utilities.License;
 
 namespace PrineMex.BL.Helper;
