@@ -2224,3 +2224,35 @@ CREATE TABLE tsysPackageStepConditions (
 )
 GO
 -- ==== end of S1's block ====
+-- ==== S4, issue 17: the upgrade's new features and web tab controls; the custom fields that custom OIDs fill ====
+CREATE TABLE tsysNewFeatures (
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Name nvarchar(250), Description nvarchar(max), Icon nvarchar(250),
+    Link nvarchar(500), MenuLink nvarchar(250), Version nvarchar(50), IsGated bit, PermissionId int
+)
+GO
+CREATE TABLE tsysWebTabControls (
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, TabID int, ControlID int, RowID int, ColumnID int, State nvarchar(max)
+)
+GO
+ALTER TABLE tblAssetCustom ADD Custom1 nvarchar(500);
+ALTER TABLE tblAssetCustom ADD Custom2 nvarchar(500);
+ALTER TABLE tblAssetCustom ADD Custom3 nvarchar(500);
+ALTER TABLE tblAssetCustom ADD Custom4 nvarchar(500);
+ALTER TABLE tblAssetCustom ADD Custom5 nvarchar(500);
+ALTER TABLE tblAssetCustom ADD Custom6 nvarchar(500);
+ALTER TABLE tblAssetCustom ADD Custom7 nvarchar(500);
+ALTER TABLE tblAssetCustom ADD Custom8 nvarchar(500);
+ALTER TABLE tblAssetCustom ADD Custom9 nvarchar(500);
+ALTER TABLE tblAssetCustom ADD Custom10 nvarchar(500);
+ALTER TABLE tblAssetCustom ADD Custom11 nvarchar(500);
+ALTER TABLE tblAssetCustom ADD Custom12 nvarchar(500);
+ALTER TABLE tblAssetCustom ADD Custom13 nvarchar(500);
+ALTER TABLE tblAssetCustom ADD Custom14 nvarchar(500);
+ALTER TABLE tblAssetCustom ADD Custom15 nvarchar(500);
+ALTER TABLE tblAssetCustom ADD Custom16 nvarchar(500);
+ALTER TABLE tblAssetCustom ADD Custom17 nvarchar(500);
+ALTER TABLE tblAssetCustom ADD Custom18 nvarchar(500);
+ALTER TABLE tblAssetCustom ADD Custom19 nvarchar(500);
+ALTER TABLE tblAssetCustom ADD Custom20 nvarchar(500)
+GO
+-- ==== end of S4's block ====
