@@ -109,6 +109,48 @@ namespace PrineMex.BL
     }
 }
 
+namespace PrineMex.BL
+{
+    /// <summary>
+    /// At the start, what a service that did not stop cleanly left behind: this server's scans in progress
+    /// (tsysCurrentScans), which the stop removes.
+    /// </summary>
+    public class DatabaseCleaner : IDatabaseCleanup
+    {
+        private readonly IScanConfig scanConfig;
+
+        public DatabaseCleaner(IScanConfig scanConfig)
+        {
+            this.scanConfig = scanConfig ?? throw new ArgumentNullException(nameof(scanConfig));
+        }
+
+        public void CleanupDatabase(IDbConnection connection) =>
+            DL.Infrastructure.DB.Instance.ExecuteNonQuery(connection, "DELETE FROM tsysCurrentScans WHERE scanserver = @s",
+                DL.Infrastructure.DB.Instance.NewDBParameter("@s", scanConfig.ThisServer));
+    }
+
+    /// <summary>
+    /// The performance counters of the Windows computers in the performance scanning targets. Reading them is
+    /// not in the first commit (and would read other Windows machines over WMI): a scan logs that it reads none.
+    /// </summary>
+    public class PerformanceCounterScanning : IPerformanceCounterScanning
+    {
+        private bool interrupt;
+
+        public void Interrupt() => interrupt = true;
+
+        public void Continue() => interrupt = false;
+
+        public void Scan(IDbConnection dbConnection)
+        {
+            if (!interrupt)
+            {
+                Logger.LogSection(LogSection.PerformanceCounters, LogLevel.Debug, "Reading the performance counters of other Windows computers is not available here.");
+            }
+        }
+    }
+}
+
 namespace PrineMex.BL.Helper
 {
     /// <summary>
@@ -129,6 +171,69 @@ namespace PrineMex.BL.Helper
             while (scanConfig.TsysConfig?.Config?.FirstRun != false)
             {
                 await Task.Delay(TimeSpan.FromSeconds(10)).ConfigureAwait(false);
+            }
+        }
+    }
+}
+
+namespace PrineMex.WarrantyScanning
+{
+    using Ralvorix.WarrantyScanning;
+
+    /// <summary>
+    /// The warranty lookup of a manufacturer: the first of the container's warranty scanners that is its.
+    /// </summary>
+    public class WarrantyScannerFactory : IWarrantyScannerFactory
+    {
+        private readonly IEnumerable<IWarrantyScanner> scanners;
+
+        public WarrantyScannerFactory(IEnumerable<IWarrantyScanner> scanners)
+        {
+            this.scanners = scanners ?? throw new ArgumentNullException(nameof(scanners));
+        }
+
+        public IWarrantyScanner GetWarrantyScanner(WarrantyManufacturer manufacturer) => scanners.FirstOrDefault(s => s.Manufacturer == manufacturer);
+    }
+}
+
+namespace PrineMex.Utilities.Data
+{
+    /// <summary>
+    /// The IP master: the queue of IP addresses it pings to find those in use, cleared and resumed with the scan
+    /// queue. Filling that queue is in no file of the first commit, so a run finds it empty.
+    /// </summary>
+    public static class IpMasterScanner
+    {
+        private static bool cleared;
+
+        public static void PingQueuedIpAddresses(BL.IScanConfig scanConfig, IDB db, IDateTimeService dateTimeService, Ralvorix.Scanning.IAssetFactory assetFactory, IFirstRunHelper firstRunHelper)
+        {
+            if (!cleared)
+            {
+                Logger.LogSection(LogSection.Scanning, LogLevel.Trace, "No IP addresses queued for the IP master");
+            }
+        }
+
+        public static void ClearQueue(BL.IScanConfig scanConfig, IDB db) => cleared = true;
+
+        public static void Continue() => cleared = false;
+    }
+}
+
+namespace PrineMex.Utilities
+{
+    public static class WindowsService
+    {
+        /// <summary>
+        /// Stops the service of the name (waiting a minute at most) and starts it again.
+        /// </summary>
+        public static void RestartService(string serviceName)
+        {
+            using (var service = new System.ServiceProcess.ServiceController(serviceName))
+            {
+                service.Stop();
+                service.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Stopped, TimeSpan.FromMinutes(1));
+                service.Start();
             }
         }
     }
