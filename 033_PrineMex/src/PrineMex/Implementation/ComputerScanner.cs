@@ -315,7 +315,7 @@ using PrineMex.VproAmt;
 
                 if (!assetToScan.StopScanning)
                 {
-                    softwareScanning.LSSoftware(assetToScan, "SOFTWARE", conn);
+                    softwareScanning.RefreshScanningAsset(assetToScan, "SOFTWARE", conn);
                 }
 
                 if (!assetToScan.StopScanning)
@@ -393,6 +393,11 @@ using PrineMex.VproAmt;
                           @"SOFTWARE\Microsoft\Windows\CurrentVersion",
                           @"ProgramFilesDir (x86)");
                     }
+                }
+
+                if (!assetToScan.StopScanning)
+                {
+                    fileScanning.WriteRecord(assetToScan, "FILES", conn);
                 }
 
                 if (!assetToScan.StopScanning)
