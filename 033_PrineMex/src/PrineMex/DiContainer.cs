@@ -701,7 +701,7 @@ namespace PrineMex
                 // The collection is built from the types found in the assembly that holds
                 // SoftwareManager, rather than from an explicit list.
                 Container.Collection.Register<IUniCleanupManager>(typeof(SoftwareManager).Assembly.GetTypes()
-                                                                                          .Where(e => !e.IsAbstract && e.IsAssignableFrom(typeof(IUniCleanupManager))));
+                                                                                          .Where(e => !e.IsAbstract && typeof(IUniCleanupManager).IsAssignableFrom(e)));
                 //Using assemblies hosted in PrineMex.DL
                 var repositories = Container.GetTypesToRegister(typeof(RepositoryBase<>), new[] { typeof(AssetRepository).Assembly }, new TypesToRegisterOptions
                 {
