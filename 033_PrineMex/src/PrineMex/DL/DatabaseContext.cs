@@ -25,6 +25,14 @@ public class DatabaseContext : IDbContext
     {
     }
 
+    /// <summary>
+    /// On a connection of its own, opened for the caller named (its line and member, as DB.NewDbConnection logs them).
+    /// </summary>
+    public DatabaseContext(int line, string member)
+        : this(DB.Instance.NewDbConnection(line, member), true)
+    {
+    }
+
     internal DatabaseContext(IDbConnection connection, bool ownsConnection)
     {
         Connection = connection;

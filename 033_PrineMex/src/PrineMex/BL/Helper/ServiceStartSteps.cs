@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Data;
 using PrineMex.Config;
 using PrineMex.Domain.Enums;
@@ -36,7 +37,7 @@ public static class DiRegistration
 /// </summary>
 public static class PasswordChanger
 {
-    public static void ChangeDefaultPassword(ref IDbConnection connection, ref string connectionString, ILicenseCache licenseCache, InstallStatus installStatus, string[] knownHashes)
+    public static void ChangeDefaultPassword(ref IDbConnection connection, ref string connectionString, ILicenseCache licenseCache, InstallStatus installStatus, IReadOnlyCollection<string> knownHashes)
     {
     }
 
