@@ -168,6 +168,7 @@ using PrineMex.Utilities.Encryption;
 using PrineMex.Utilities.EventAggregator;
 using PrineMex.Utilities.HttpClient;
 using PrineMex.Utilities.Jobs;
+using PrineMex.Utilities.License;
 using PrineMex.Utilities.License.LicenseFactories;
 using Ralvorix.WarrantyScanning;
 using PrineMex.BaseClasses;

@@ -96,7 +96,7 @@ internal class EntitySet<T> : IEntitySet<T>
 
     public void AddRange(IEnumerable<T> entities)
     {
-        var repository = PrineMex.DL.Repositories.RepositoryBuilder.Of<T>();
+        var repository = RepositoryBuilder.Of<T>();
         foreach (var entity in entities)
         {
             repository.AddTo(context, entity);

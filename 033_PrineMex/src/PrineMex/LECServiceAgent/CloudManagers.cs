@@ -84,17 +84,6 @@ namespace PrineMex.Syncer.Resync
         public string DateTimeInfo { get; set; }
     }
 
-    public interface ISyncConfigurationFactory
-    {
-        SyncConfiguration GetSyncConfiguration(CloudConfiguration cloudConfiguration, string connectionString);
-    }
-
-    public class SyncConfigurationFactory : ISyncConfigurationFactory
-    {
-        public SyncConfiguration GetSyncConfiguration(CloudConfiguration cloudConfiguration, string connectionString) =>
-            new SyncConfiguration { ConnectionString = connectionString, DateTimeInfo = System.TimeZoneInfo.Local.Id };
-    }
-
     public interface IResyncService
     {
         Task ResyncAll(string connectionString, string dateTimeInfo);
@@ -110,6 +99,27 @@ namespace PrineMex.Syncer.Resync
     }
 }
 
+namespace PrineMex.LECServiceAgent.Interfaces.IBL
+{
+    using PrineMex.Syncer.Resync;
+
+    public interface ISyncConfigurationFactory
+    {
+        SyncConfiguration GetSyncConfiguration(CloudConfiguration cloudConfiguration, string connectionString);
+    }
+}
+
+namespace PrineMex.LECServiceAgent.BL.Factories
+{
+    using PrineMex.Syncer.Resync;
+
+    public class SyncConfigurationFactory : ISyncConfigurationFactory
+    {
+        public SyncConfiguration GetSyncConfiguration(CloudConfiguration cloudConfiguration, string connectionString) =>
+            new SyncConfiguration { ConnectionString = connectionString, DateTimeInfo = System.TimeZoneInfo.Local.Id };
+    }
+}
+
 namespace PrineMex.Syncer.Extensions
 {
     public static class SyncerRegistration
@@ -119,7 +129,6 @@ namespace PrineMex.Syncer.Extensions
         /// </summary>
         public static void RegisterSyncer(this SimpleInjector.Container container)
         {
-            container.Register<ISyncConfigurationFactory, SyncConfigurationFactory>();
             container.Register<IResyncService, ResyncService>();
         }
     }

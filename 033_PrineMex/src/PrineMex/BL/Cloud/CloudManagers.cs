@@ -54,7 +54,7 @@ namespace Ralvorix.Scanning
     public interface ISccmScanningManager { void RescanAsset(int assetId); }
 }
 
-namespace PrineMex.BL.Cloud
+namespace PrineMex.BL
 {
     /// <summary>
     /// A cloud service that cannot be reached from here.

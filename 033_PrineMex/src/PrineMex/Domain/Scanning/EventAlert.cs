@@ -1,6 +1,6 @@
 using System;
 
-namespace PrineMex.Domain.Scanning;
+namespace PrineMex.Domain;
 
 /// <summary>
 /// An event log entry that matched an alert, queued to be mailed to the alert's recipients.
