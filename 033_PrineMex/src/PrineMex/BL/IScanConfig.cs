@@ -30,14 +30,14 @@ public partial interface IScanConfig : IDataTranslator
     string CurrentUser { get; set; }
     string CurrentDomain { get; set; }
     string CurrentDnsDomain { get; set; }
-    int ListenPort { get; }
+    int ListenPort { get; set; }
     bool WWWHeaders { get; }
     bool NoGCCollect { get; }
     bool ShowQueueStatus { get; }
     bool DisableScanQueue { get; }
-    int ComputerThreads { get; }
-    int IpScanThreads { get; }
-    int MaxDeploymentThreads { get; }
+    int ComputerThreads { get; set; }
+    int IpScanThreads { get; set; }
+    int MaxDeploymentThreads { get; set; }
     int DeploymentThreads { get; set; }
     long TotalProcessed { get; }
 

@@ -638,7 +638,7 @@ namespace PrineMex.Config
                 dbContextFactory, DiContainer.GetInstance<IAirWatchScanningTargetRepository>(), this);
             initialNetworkInterfacesCache = new InitialNetworkInterfacesCache(
                 dbContextFactory, DiContainer.GetInstance<ISystemInitialNetworkInterfaceRepository>(), this);
-            remoteConfigurationCache = new RemoteConfigurationCache();
+            remoteConfigurationCache = new RemoteConfigurationCache(this);
             CloudConfigurationCache = new CloudConfigurationCache();
             ldapConfigurationCache = new LdapConfigurationCache(
                 dbContextFactory, DiContainer.GetInstance<ILdapConfigurationRepository>(), this);

@@ -17,9 +17,23 @@ namespace PrineMex.BL.DatabaseCache;
 /// <summary>
 /// The settings that the installation's cloud site set for it (tsysRemoteConfiguration).
 /// </summary>
+/// <summary>
+/// This server's settings that the web console's server options page keeps (tsysRemoteConfiguration): each load
+/// sets the listen port and the numbers of computer, IP and deployment threads, with the page's defaults where a
+/// setting is unset.
+/// </summary>
 public class RemoteConfigurationCache : TableCache<RemoteConfigurationCachedRow>
 {
-    public RemoteConfigurationCache() : base("SELECT Setting, Value FROM tsysRemoteConfiguration") { }
+    public RemoteConfigurationCache(IScanConfig config) : base("SELECT Setting, Value FROM tsysRemoteConfiguration WHERE Servername = @ThisServer", config) { }
+
+    protected override void Loaded(List<RemoteConfigurationCachedRow> read)
+    {
+        int Setting(string name, int unset) => int.TryParse(read.FirstOrDefault(r => r.Setting == name)?.Value, out var value) ? value : unset;
+        Config.ListenPort = Setting("Listenport", 9524);
+        Config.ComputerThreads = Setting("Servicemaxthreads", 20);
+        Config.IpScanThreads = Setting("Servicemaxipthreads", 20);
+        Config.MaxDeploymentThreads = Setting("MaxDeploymentThreads", 20);
+    }
 }
 
 public class RemoteConfigurationCachedRow
