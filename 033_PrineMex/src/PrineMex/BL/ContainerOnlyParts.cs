@@ -151,13 +151,3 @@ namespace PrineMex.BL.HTTP
     public interface IUrlChecker { }
     public class UrlChecker : IUrlChecker { }
 }
-
-namespace PrineMex.BL.Echo.Comm
-{
-    // ListenerService imports it and uses none of its types.
-}
-
-namespace PrineMex.BL.Echo.Exceptions
-{
-    // ListenerService imports it and uses none of its types.
-}

@@ -31,6 +31,7 @@ public partial interface IScanConfig : IDataTranslator
     string CurrentDomain { get; set; }
     string CurrentDnsDomain { get; set; }
     int ListenPort { get; set; }
+    bool EnableServicePortOnHttp { get; }
     bool WWWHeaders { get; }
     bool NoGCCollect { get; }
     bool ShowQueueStatus { get; }

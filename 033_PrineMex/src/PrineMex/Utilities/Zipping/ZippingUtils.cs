@@ -21,4 +21,29 @@ public static class ZippingUtils
         output.Position = 0;
         return output;
     }
+
+    /// <summary>
+    /// The bytes gzipped, as the agents' files travel.
+    /// </summary>
+    public static byte[] Compress(this byte[] data)
+    {
+        if (data == null) return null;
+        var output = new MemoryStream();
+        using (var gzip = new GZipStream(output, CompressionMode.Compress, true))
+        {
+            gzip.Write(data, 0, data.Length);
+        }
+
+        return output.ToArray();
+    }
+
+    public static byte[] Decompress(this byte[] data)
+    {
+        using (var gzip = new GZipStream(new MemoryStream(data), CompressionMode.Decompress))
+        using (var output = new MemoryStream())
+        {
+            gzip.CopyTo(output);
+            return output.ToArray();
+        }
+    }
 }
