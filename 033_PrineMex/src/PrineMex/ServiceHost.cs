@@ -16,7 +16,7 @@ public class ServiceHost : ServiceBase
 
     public ServiceHost()
     {
-        ServiceName = "PrineMex";
+        ServiceName = Domain.Constants.ServiceName;
     }
 
     protected override void OnStart(string[] args) => StartService();

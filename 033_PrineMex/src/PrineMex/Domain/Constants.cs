@@ -15,6 +15,11 @@ public static class Constants
     public const string LsAgentUser = "LsAgent";
     public const string LsPushUser = "LsPush";
     public const string CloudAbbreviation = "LEC";
+
+    /// <summary>
+    /// The Windows service's name (ServiceHost registers it so).
+    /// </summary>
+    public const string ServiceName = "PrineMex";
     public const string SnmpErrorMessage = "No SNMP answer with the SNMP credentials tried";
     public const string SnmpCiscoErrorMessage = "Cisco device found, but no SNMP object ID could be read";
 }
