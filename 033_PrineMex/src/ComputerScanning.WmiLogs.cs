@@ -212,7 +212,7 @@ internal sealed partial class ComputerScanner : IComputerScanning
         if (!e.StopScanning) wmiScanning.LSTapeDrive(e, "TAPE", i);
         if (!e.StopScanning) wmiScanning.LSUSBController(e, "USBCONTROLLER", i);
         if (!e.StopScanning) wmiScanning.LSVideoController(e, "VIDEOCONTROLLER", i);
-        if (!e.StopScanning) fileScanning.LSFiles(e, "FILES", i);
+        if (!e.StopScanning) fileScanning.WriteRecord(e, "FILES", i);
         if (!e.StopScanning) wmiScanning.LSAutorun(e, "AUTORUN", i);
         if (!e.StopScanning) wmiScanning.LSProxy(e, "PROXY", i);
         if (!e.StopScanning) wmiScanning.LSCodec(e, "CODEC", i);

@@ -397,11 +397,6 @@ using PrineMex.VproAmt;
 
                 if (!assetToScan.StopScanning)
                 {
-                    fileScanning.WriteRecord(assetToScan, "FILES", conn);
-                }
-
-                if (!assetToScan.StopScanning)
-                {
                     monitorScanning.SaveAsset(assetToScan, "MONITOR", conn);
                 }
 
