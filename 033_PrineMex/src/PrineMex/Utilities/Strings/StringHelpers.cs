@@ -18,6 +18,11 @@ public static class StringHelpers
     public static bool CaseInsensitiveContains(this IEnumerable<string> items, string value) => items?.Any(i => i.CaseInsensitiveEquals(value)) == true;
 
     /// <summary>
+    /// Whether one of the items holds the value, whatever its case.
+    /// </summary>
+    public static bool ContainsSubstring(this IEnumerable<string> items, string value) => items?.Any(i => i.CaseInsensitiveContains(value)) == true;
+
+    /// <summary>
     /// Decodes the entities of XML text (&amp;lt; &amp;amp; &amp;#13; ...).
     /// </summary>
     public static string XMLDecode(this string text) => WebUtility.HtmlDecode(text);
