@@ -2100,3 +2100,132 @@ GO
 ALTER TABLE tblWindowsClusterLog ADD ScanDate datetime NULL
 GO
 -- ==== end of the managers and repositories, part B ====
+
+-- ==== the scanning service's managers and repositories, part B continued (issue 16, S3b): VMware hosts and ====
+-- ==== vCenters, XenServer pools, Mac applications, Chrome OS devices, Windows versions, certificates,      ====
+-- ==== drivers, performance counters, the scanning targets and the directory servers                        ====
+ALTER TABLE tblVmwareInfo ADD Hostname nvarchar(250) NULL
+GO
+ALTER TABLE tblVmwareInfo ADD Model nvarchar(250) NULL
+GO
+ALTER TABLE tblVmwareInfo ADD Manufacturer nvarchar(250) NULL
+GO
+ALTER TABLE tblVmwareInfo ADD Serialnumber nvarchar(250) NULL
+GO
+ALTER TABLE tblVmwareInfo ADD Uptime bigint NULL
+GO
+ALTER TABLE tblVmwareProductInfo ADD Vendor nvarchar(250) NULL
+GO
+ALTER TABLE tblVmwareProductInfo ADD FullName nvarchar(250) NULL
+GO
+CREATE TABLE tblCitrixPool (
+    PoolID int IDENTITY(1,1) NOT NULL PRIMARY KEY, MasterIp nvarchar(50), Lastchanged datetime, Lasttried datetime, Error nvarchar(max)
+)
+GO
+CREATE TABLE tblCitrixHost (
+    HostID int IDENTITY(1,1) NOT NULL PRIMARY KEY, PoolID int NOT NULL, IPAddress nvarchar(50), Mac nvarchar(50), IsMaster bit NOT NULL DEFAULT 0
+)
+GO
+ALTER TABLE tblMacApplications ADD SoftID int NULL
+GO
+ALTER TABLE tblMacApplications ADD Version nvarchar(250) NULL
+GO
+ALTER TABLE tblMacApplications ADD Description nvarchar(max) NULL
+GO
+ALTER TABLE tblMacApplications ADD Path nvarchar(max) NULL
+GO
+ALTER TABLE tblMacApplications ADD RuntimeEnvironment nvarchar(250) NULL
+GO
+ALTER TABLE tblMacApplications ADD InstallDate datetime NULL
+GO
+ALTER TABLE tblMacApplications ADD CatalogSoftwareId bigint NULL
+GO
+ALTER TABLE tblMacApplications ADD Has64BitIntelCode bit NULL
+GO
+ALTER TABLE tblChromeOs ADD DeviceId nvarchar(250) NULL
+GO
+ALTER TABLE tblChromeOs ADD SerialNumber nvarchar(250) NULL
+GO
+ALTER TABLE tblChromeOs ADD Model nvarchar(250) NULL
+GO
+ALTER TABLE tblChromeOs ADD OsVersion nvarchar(250) NULL
+GO
+ALTER TABLE tblChromeOs ADD Status nvarchar(100) NULL
+GO
+ALTER TABLE tblChromeOs ADD LastChanged datetime NULL
+GO
+ALTER TABLE tsysOS ADD OsCodeNumeric bigint NULL
+GO
+ALTER TABLE tsysOS ADD OsName nvarchar(250) NULL
+GO
+ALTER TABLE tsysOS ADD Image nvarchar(250) NULL
+GO
+ALTER TABLE tsysOS ADD SortOrder int NULL
+GO
+CREATE TABLE tblCertificate (
+    CertificateID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Thumbprint nvarchar(100) NOT NULL, Serial nvarchar(250), SubjectName nvarchar(max),
+    IssuerName nvarchar(max)
+)
+GO
+CREATE TABLE tblCertificateLocation (
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, AssetID int NOT NULL, CertificateID int NOT NULL, Folder nvarchar(250), LastChanged datetime
+)
+GO
+CREATE TABLE tblWindowsDrivers (
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, AssetID int NOT NULL, Section nvarchar(100), Name nvarchar(500), Version nvarchar(100),
+    Provider nvarchar(250), DriverDate datetime, LastChanged datetime
+)
+GO
+CREATE TABLE tblPerformanceCounters (
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, ScanID int NOT NULL, Name nvarchar(50), Value float
+)
+GO
+CREATE TABLE tsysAzureScanningTargets (
+    ScanningTargetID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Name nvarchar(250), Servername nvarchar(150), Enabled bit NOT NULL DEFAULT 1
+)
+GO
+CREATE TABLE tsysAzureAdScanningTargets (
+    ScanningTargetID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Name nvarchar(250), Servername nvarchar(150), Enabled bit NOT NULL DEFAULT 1
+)
+GO
+CREATE TABLE tsysIntuneScanningTargets (
+    ScanningTargetID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Name nvarchar(250), Servername nvarchar(150), Enabled bit NOT NULL DEFAULT 1
+)
+GO
+CREATE TABLE tsysIntuneV2ScanningTargets (
+    ScanningTargetID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Name nvarchar(250), Servername nvarchar(150), Enabled bit NOT NULL DEFAULT 1
+)
+GO
+CREATE TABLE tsysChromeOsScanningTargets (
+    ScanningTargetID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Name nvarchar(250), Servername nvarchar(150), Enabled bit NOT NULL DEFAULT 1
+)
+GO
+CREATE TABLE tsysSccmScanningTargets (
+    ScanningTargetID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Name nvarchar(250), Servername nvarchar(150), Enabled bit NOT NULL DEFAULT 1
+)
+GO
+CREATE TABLE tsysO365ScanningTargets (
+    ScanningTargetID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Name nvarchar(250), Servername nvarchar(150), Enabled bit NOT NULL DEFAULT 1
+)
+GO
+CREATE TABLE tsysO365V2ScanningTargets (
+    ScanningTargetID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Name nvarchar(250), Servername nvarchar(150), Enabled bit NOT NULL DEFAULT 1
+)
+GO
+CREATE TABLE tsysAirWatchScanningTargets (
+    ScanningTargetID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Name nvarchar(250), Servername nvarchar(150), Enabled bit NOT NULL DEFAULT 1
+)
+GO
+CREATE TABLE tsysAwsScanningRegions (
+    ScanningRegionID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Region nvarchar(100), Servername nvarchar(150), Enabled bit NOT NULL DEFAULT 1
+)
+GO
+CREATE TABLE tsysPerformanceCounterTargets (
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, AssetID int NOT NULL, PerformanceMetrics int NOT NULL DEFAULT 0
+)
+GO
+CREATE TABLE tsysLdapConfiguration (
+    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Domain nvarchar(250), Server nvarchar(250), Port int NOT NULL DEFAULT 389, UseSsl bit NOT NULL DEFAULT 0
+)
+GO
+-- ==== end of the managers and repositories, part B continued ====

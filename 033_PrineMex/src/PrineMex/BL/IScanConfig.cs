@@ -132,6 +132,10 @@ public partial interface IScanConfig : IDataTranslator
     Hashtable NTLogMessageTable { get; }
     Hashtable NTLogSourceTable { get; }
     Hashtable NTLogUserTable { get; }
+    object LockNTLogFileTable { get; }
+    object LockNTLogMessageTable { get; }
+    object LockNTLogSourceTable { get; }
+    object LockNTLogUserTable { get; }
     Hashtable QFEinstalledByTable { get; }
     Hashtable QFEtable { get; }
     Hashtable FeatureUniTable { get; }

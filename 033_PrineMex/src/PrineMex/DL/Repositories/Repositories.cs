@@ -45,6 +45,12 @@ public class AssetRepository : RepositoryBase<Asset>, IAssetRepository
                 new AssetCustomRepository().AddAndSave(custom, context);
             }
 
+            foreach (var mac in asset.AssetMacAddresses)
+            {
+                mac.AssetID = asset.Id;
+                new AssetMacAddressRepository().AddAndSave(mac, context);
+            }
+
             return asset;
         }
 

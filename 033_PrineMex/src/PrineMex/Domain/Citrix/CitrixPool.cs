@@ -23,9 +23,9 @@ public class CitrixPhysicalInterface
 }
 
 /// <summary>
-/// How logging on to a XenServer went.
+/// How logging on to a XenServer went (NotReachable: no answer from its API).
 /// </summary>
 public enum CitrixConnectionResult
 {
-    Success, WrongUserPass, HostIsSlave, NoPolicies
+    Success, WrongUserPass, HostIsSlave, NoPolicies, NotReachable
 }

@@ -64,6 +64,7 @@ public class MacOsInfo
 /// </summary>
 public class MacApplication
 {
+    public int Id { get; set; }
     public int AssetId { get; set; }
     public int SoftwareUniId { get; set; }
     public SoftwareUni SoftwareUni { get; set; }

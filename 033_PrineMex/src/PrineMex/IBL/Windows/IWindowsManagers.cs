@@ -197,8 +197,7 @@ namespace PrineMex.IBL.PerformanceCounters
 
 namespace PrineMex.IDL
 {
-    public interface IWindowsOsRepository
+    public interface IWindowsOsRepository : Base.IRepository<WindowsOs>
     {
-        void AddAndSave(WindowsOs windowsOs, IDbContext context);
     }
 }
