@@ -16,20 +16,14 @@ using PrineMex.Utilities;
 using PrineMex.Utilities.BaseClasses;
 using PrineMex.Utilities.Caching;
 using PrineMex.Utilities.Credentials;
-using PrineMex.Utilities.Debugging;
-using PrineMex.Utilities.Helpers;
 using PrineMex.Utilities.IpAddresses;
 using PrineMex.Utilities.Network;
-using PrineMex.Utilities.Registry;
 using PrineMex.Utilities.Threading;
 using PrineMex.Utilities.Wmi;
-using Ralvorix.PassiveScanning.Domain;
 using Newtonsoft.Json;
 using System.Management;
-using PrineMex.DL.Models.Audit;
 using PrineMex.Interfaces;
 using System.Data.Common;
-using PrineMex.Utilities.Services;
 using PrineMex.Interfaces;
 
 /// <summary>

@@ -11,7 +11,6 @@ using PrineMex.IBL;
 using PrineMex.Logging;
 using PrineMex.Utilities;
 using PrineMex.Utilities.Credentials;
-using PrineMex.Utilities.Logging;
 using PrineMex.Utilities.Strings;
 using PrineMex.BaseClasses;
 using PrineMex.Helper;

@@ -132,13 +132,23 @@ public partial interface IScanConfig : IDataTranslator
     Hashtable NTLogMessageTable { get; }
     Hashtable NTLogSourceTable { get; }
     Hashtable NTLogUserTable { get; }
+    Hashtable QFEinstalledByTable { get; }
+    Hashtable QFEtable { get; }
+    Hashtable FeatureUniTable { get; }
+    object LockSoftwareUniTable { get; }
+    object LockShareUniTable { get; }
+    object LockGroupUniTable { get; }
+    object LockBootConfigurationUniTable { get; }
+    object LockAutorunUniTable { get; }
+    object LockAutorunLocTable { get; }
+    object LockServiceUniTable { get; }
     object LockNTLogFileTable { get; }
     object LockNTLogMessageTable { get; }
     object LockNTLogSourceTable { get; }
     object LockNTLogUserTable { get; }
-    Hashtable QFEinstalledByTable { get; }
-    Hashtable QFEtable { get; }
-    Hashtable FeatureUniTable { get; }
+    object LockQFEinstalledByTable { get; }
+    object LockQFEtable { get; }
+    object LockFeatureUniTable { get; }
 
     void SetLastScannedEvent(int assetId, DateTime lastEvent);
 

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using PrineMex.Scanning.CreationStructures;
 using PrineMex.BL;
 using PrineMex.Domain.HyperV;
 using PrineMex.Domain.Scanning;

@@ -71,6 +71,34 @@ public class ScannedAssetRecognitionManager : IScannedAssetRecognitionManager
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 	private readonly AssetChangeSource[] AssetChangeSources;
 
+	// Windows assets are scanned with credentials; recognition may retype only the types that an unauthenticated
+	// scan guesses, and never gives a type that a credentialed or cloud scan sets.
+	public ScannedAssetRecognitionManager(IRecognitionManager recognitionManager, IDateTimeService dateTimeService, IDbContextFactory dbContextFactory,
+		IAssetRepository assetRepository, IAssetCustomRepository assetCustomRepository, ILinuxSystemRepository linuxSystemRepository,
+		IMacOsInfoRepository macOsInfoRepository, IChromeOsRepository chromeOsRepository, IAssetChangeTracker assetChangeTracker, ICatalogOsRepository catalogOsRepository)
+	{
+		_recognitionManager = recognitionManager;
+		_dateTimeService = dateTimeService;
+		_dbContextFactory = dbContextFactory;
+		_assetRepository = assetRepository;
+		_assetCustomRepository = assetCustomRepository;
+		_linuxSystemRepository = linuxSystemRepository;
+		_macOsInfoRepository = macOsInfoRepository;
+		_chromeOsRepository = chromeOsRepository;
+		_assetChangeTracker = assetChangeTracker;
+		_catalogOsRepository = catalogOsRepository;
+		_windowsAssetTypes = new HashSet<AssetTypes> { AssetTypes.Windows };
+		_assetTypesThatCanBeSwitched = new HashSet<AssetTypes> { AssetTypes.Unknown, AssetTypes.Device, AssetTypes.NetworkDevice, AssetTypes.NonregisteredDevice,
+			AssetTypes.UnclassifiedNonWindows, AssetTypes.WebServer, AssetTypes.MailServer, AssetTypes.FtpServer };
+		_assetTypesThatCanNotBeSwitched = new HashSet<AssetTypes> { AssetTypes.Windows, AssetTypes.Linux, AssetTypes.Mac, AssetTypes.XenServer, AssetTypes.CitrixPool,
+			AssetTypes.VmwareGuest, AssetTypes.vCenter, AssetTypes.VMware, AssetTypes.ComputerAws, AssetTypes.Datacenter, AssetTypes.HyperVGuestComputer, AssetTypes.ChromeOS, AssetTypes.Monitor };
+		_operatingSystemMapping = new Dictionary<string, OsType>(StringComparer.OrdinalIgnoreCase)
+		{
+			{ "Windows", OsType.Windows }, { "Linux", OsType.Linux }, { "macOS", OsType.Mac }, { "Mac OS X", OsType.Mac }, { "Chrome OS", OsType.ChromeOS }
+		};
+		AssetChangeSources = new[] { AssetChangeSource.Uploaded };
+	}
+
 	public void SendToRecognition(IScanningAsset myDevice)
 	{
 		// myDevice is null-checked only for this log line; the next call dereferences it.

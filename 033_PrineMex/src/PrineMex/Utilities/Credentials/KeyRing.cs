@@ -30,6 +30,8 @@ public class KeyRing : IEnumerable<ICredential>
 
     public void Add(ICredential credential) => credentials.Add(credential);
 
+    public void Add(IEnumerable<ICredential> items) => AddAll(items);
+
     public void AddAll(IEnumerable<ICredential> items)
     {
         foreach (var item in items ?? Enumerable.Empty<ICredential>()) Add(item);

@@ -70,4 +70,11 @@ public static class StringHelpers
     /// "dc=corp,dc=local" from "corp.local"; blank gives "".
     /// </summary>
     public static string ConvertDnsToAdsi(this string dnsName) => string.IsNullOrWhiteSpace(dnsName) ? string.Empty : "dc=" + dnsName.Replace(".", ",dc=");
+
+    /// <summary>
+    /// Whether the text matches an SQL LIKE pattern (% any text, _ one character), whatever the case.
+    /// </summary>
+    public static bool Like(this string text, string pattern) =>
+        text != null && System.Text.RegularExpressions.Regex.IsMatch(text, "^" + System.Text.RegularExpressions.Regex.Escape(pattern).Replace("%", ".*").Replace("_", ".") + "$",
+            System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline);
 }
