@@ -9,10 +9,12 @@ using PrineMex.BL.HyperV;
 using PrineMex.BL.WindowsCluster;
 using PrineMex.BL;
 using PrineMex.DL;
+using PrineMex.DL.Repositories;
 using PrineMex.DL.Infrastructure;
 using PrineMex.Domain.HyperV;
 using PrineMex.Domain.Scanning;
 using PrineMex.Domain.WindowsCluster;
+using PrineMex.Utilities;
 using PrineMex.Utilities.BaseClasses;
 using Ralvorix.Scanning.Extensions;
 using Tests.SqlServer;
@@ -153,5 +155,25 @@ namespace Tests.Service
             asset.UpdateLastScan("LOGON", DateTime.Now, conn, db);
             Assert.Equal(new[] { "3 9" }, Strings("SELECT AssetID, CFGcode FROM TsysLastscan"));
         }
-    }
+    
+        [Fact]
+        public void ARecognizedLinuxDeviceFillsItsStoredLinuxRowOnceAndAMismatchedSystemNone()
+        {
+            db.ExecuteNonQuery("INSERT INTO tblAssets (AssetUnique, AssetName, Assettype) VALUES ('00:11:22:33:44:55', 'nas', 11), ('00:11:22:33:44:66', 'pc', -1)");
+            db.ExecuteNonQuery("INSERT INTO tblDeviceRecognition (MacAddress, Type, OsName, OsVersion) VALUES ('00:11:22:33:44:55', 11, 'Linux', '12'), ('00:11:22:33:44:66', 11, 'Linux', '12')");
+            var recognition = new PrineMex.Recognition.ScannedAssetRecognitionManager(new PrineMex.BL.Recognition.RecognitionManager(new DateTimeService()), new DateTimeService(),
+                new PrineMex.DL.Toolkit.DbContextFactory(), new AssetRepository(), new AssetCustomRepository(), new LinuxSystemRepository(), new MacOsInfoRepository(),
+                new ChromeOsRepository(), new PrineMex.BL.AssetChangeLog.AssetChangeTracker(new DateTimeService()), new CatalogOsRepository());
+            ScanningAsset Scanned(string id, string mac, AssetTypes type) => new ScanningAsset { AssetID = id, AssetUnique = mac, Mac = mac, AssetType = type };
+
+            recognition.ReplaceFieldsFromRecognition(Scanned("1", "00:11:22:33:44:55", AssetTypes.Linux));
+            Assert.Equal(new[] { "1 Linux 12" }, Strings("SELECT AssetID, OSRelease FROM tblLinuxSystem"));
+
+            // A stored release is kept; a Windows asset that recognition calls Linux gets no Linux row
+            db.ExecuteNonQuery("UPDATE tblDeviceRecognition SET OsVersion = '13'");
+            recognition.ReplaceFieldsFromRecognition(Scanned("1", "00:11:22:33:44:55", AssetTypes.Linux));
+            recognition.ReplaceFieldsFromRecognition(Scanned("2", "00:11:22:33:44:66", AssetTypes.Windows));
+            Assert.Equal(new[] { "1 Linux 12" }, Strings("SELECT AssetID, OSRelease FROM tblLinuxSystem"));
+        }
+}
 }
