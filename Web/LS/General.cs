@@ -71,6 +71,45 @@ namespace LS
         }
 
         /// <summary>
+        /// The request's query value of that name, or the default when it has none.
+        /// </summary>
+        public static string GetQueryValueWithDefault(string name, string defaultValue)
+        {
+            return HttpContext.Current.Request.QueryString[name] ?? defaultValue;
+        }
+
+        /// <summary>
+        /// Answers an action as the console's actions do, as JSON: Error, and Emsg, why the action was
+        /// refused (empty when it was done); then ends the request.
+        /// </summary>
+        public static void Answer(string refused)
+        {
+            WriteJson(new { Error = refused != null, Emsg = refused ?? string.Empty });
+        }
+
+        /// <summary>
+        /// Answers with the value as JSON and ends the request.
+        /// </summary>
+        public static void WriteJson(object value)
+        {
+            var response = HttpContext.Current.Response;
+            response.ContentType = "application/json";
+            response.Write(new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(value));
+            response.End();
+        }
+
+        /// <summary>
+        /// Refuses a form's value: 400, with the page's message; then ends the request.
+        /// </summary>
+        public static void Refuse(string message)
+        {
+            var response = HttpContext.Current.Response;
+            response.StatusCode = 400;
+            response.Write(HttpUtility.HtmlEncode(message));
+            response.End();
+        }
+
+        /// <summary>
         /// Sends a user without website access to the login page.
         /// </summary>
         public static void CheckWebsiteAccess()

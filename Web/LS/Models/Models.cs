@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using LS.Enums.Notification;
 
 namespace LS.Models
@@ -106,9 +107,29 @@ namespace LS.Models
         public int ItemNumber { get; set; }
     }
 
+    /// <summary>
+    /// A scanning server (a row of tsysASServers).
+    /// </summary>
     public class ScanServer
     {
         public string ServerName { get; set; }
+
+        /// <summary>
+        /// The server its updates are fetched through; empty for none.
+        /// </summary>
+        public string Fetcher { get; set; }
+
+        /// <summary>
+        /// The server updates itself (AutoUpdateType other than 0).
+        /// </summary>
+        public bool InstallCriticalUpdates { get; set; }
+
+        /// <summary>
+        /// The one server that recognises devices without credentials, and the one that tracks warranties.
+        /// </summary>
+        public bool? EnableAssetRecognition { get; set; }
+
+        public bool EnableWarrantyScanning { get; set; }
     }
 
     /// <summary>
@@ -124,5 +145,18 @@ namespace LS.Models
         /// HTML; empty when the check passed.
         /// </summary>
         public string ErrorMessage { get; set; }
+    }
+
+    /// <summary>
+    /// A role of the website's users (tsysRoles), with its members (tsysRoleMembers: user or group
+    /// names that override the role of a user's row).
+    /// </summary>
+    public class WebRole
+    {
+        public int RoleID { get; set; }
+
+        public string Name { get; set; }
+
+        public List<string> Members { get; set; }
     }
 }
