@@ -21,7 +21,7 @@ namespace PrineMex
     /// Finds the master host of a virtualization pool by trying stored credentials against each
     /// host and records the outcome.
     /// </summary>
-    public sealed class CitrixScanning : ICitrixScanning
+    public sealed partial class CitrixScanning : ICitrixScanning
     {
         private readonly IScanConfig _scanConfig;
         private readonly ICitrixManager _citrixManager;

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using PrineMex.BL.Echo;
 using PrineMex.Domain;
+using PrineMex.BL.Echo.Enums;
 using PrineMex.Domain.Echo;
 using PrineMex.Domain.Enums;
 using Ralvorix.EF.Toolkit;
