@@ -26,6 +26,7 @@ using System.Runtime.InteropServices;
 using System.Security;
 using System.Security.Principal;
 using System.Threading;
+using Monitor = System.Threading.Monitor;
 
 internal sealed partial class ComputerScanner : IComputerScanning
 {

@@ -1,6 +1,6 @@
 using System;
 
-namespace PrineMex.Domain.Scanning;
+namespace PrineMex.Utilities.BaseClasses;
 
 /// <summary>
 /// A monitor read from a computer's EDID: maker, product code, model, serial and week of manufacture.
@@ -24,14 +24,4 @@ public class DesktopMonitor
     public string Model { get; set; }
     public string MonitorManufacturer { get; set; }
     public string PNPDEviceID { get; set; }
-}
-
-/// <summary>
-/// How many rows a section's new scan added, changed and removed.
-/// </summary>
-public class CompareDatasetsResult
-{
-    public int Added { get; set; }
-    public int Updated { get; set; }
-    public int Deleted { get; set; }
 }
