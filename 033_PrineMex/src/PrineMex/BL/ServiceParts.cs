@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Microsoft.VisualBasic.Devices;
 using PrineMex.Domain;
 using PrineMex.Domain.Echo;
+using PrineMex.Domain.Scanning;
 using PrineMex.IBL;
 using PrineMex.IBL.Helper;
 using PrineMex.Interfaces;
@@ -87,10 +88,13 @@ namespace PrineMex.BL
     }
 
     /// <summary>
-    /// The scan history of the assets: the scanners are handed it and call nothing on it.
+    /// The history of the scans (tblScanHistory): the time of each save of a scanned asset, which the cleanup keeps
+    /// for the server's ScanHistoryDays.
     /// </summary>
     public class ScanHistory : IScanHistory
     {
+        public void LogScan(IScanningAsset asset, IDbConnection connection) =>
+            DL.Infrastructure.DB.Instance.ExecuteNonQuery(connection, "INSERT INTO tblScanHistory (ScanTime) VALUES (GETDATE())");
     }
 
     /// <summary>
@@ -248,5 +252,6 @@ namespace PrineMex.IBL
 
     public interface IScanHistory
     {
+        void LogScan(Domain.Scanning.IScanningAsset asset, IDbConnection connection);
     }
 }

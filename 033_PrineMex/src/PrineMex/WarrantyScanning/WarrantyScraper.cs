@@ -82,5 +82,10 @@ public class WarrantyScraper : IWarrantyScraper
             : base(message) => Incomplete = incomplete;
 
         public bool Incomplete { get; }
+
+        /// <summary>
+        /// Whether the failure goes to the log beside the asset's warranty error.
+        /// </summary>
+        public bool LogException { get; set; } = true;
     }
 }

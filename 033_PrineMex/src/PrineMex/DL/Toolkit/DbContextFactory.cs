@@ -13,6 +13,6 @@ public class DbContextFactory : IDbContextFactory
     public IDbContext Create([CallerLineNumber] int line = 0, [CallerMemberName] string member = "", [CallerFilePath] string file = "") =>
         new DatabaseContext(DB.Instance.NewDbConnection(line, member, file), true);
 
-    public IDbContext Create(IDbConnection connection, [CallerLineNumber] int line = 0, [CallerMemberName] string member = "", [CallerFilePath] string file = "") =>
-        new DatabaseContext(connection);
+    public IDbContext Create(IDbConnection context, [CallerLineNumber] int line = 0, [CallerMemberName] string member = "", [CallerFilePath] string file = "") =>
+        new DatabaseContext(context);
 }

@@ -80,4 +80,20 @@ public static partial class SqlUtils
         };
         return release == null ? "SQL Server " + productVersion : "SQL Server " + release;
     }
+
+    /// <summary>
+    /// Whether SQL Server's datetime holds the date (1 January 1753 to 31 December 9999).
+    /// </summary>
+    public static bool IsValidSqlDate(System.DateTime date) => date >= new System.DateTime(1753, 1, 1) && date <= System.DateTime.MaxValue;
+
+    /// <summary>
+    /// The service pack of SQL Server 2016 (13.x) by its build ("13.0.5026.0" is SP2): "0" for the release, none
+    /// ("") for other versions, which name their updates otherwise.
+    /// </summary>
+    public static string GenerateSpLevelForSqlServer2016(string version)
+    {
+        var parts = (version ?? string.Empty).Split('.');
+        if (parts.Length < 3 || parts[0] != "13" || !int.TryParse(parts[2], out var build)) return string.Empty;
+        return build >= 6300 ? "3" : build >= 5026 ? "2" : build >= 4001 ? "1" : "0";
+    }
 }

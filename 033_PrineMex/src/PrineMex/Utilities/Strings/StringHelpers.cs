@@ -82,4 +82,27 @@ public static class StringHelpers
     public static bool Like(this string text, string pattern) =>
         text != null && System.Text.RegularExpressions.Regex.IsMatch(text, "^" + System.Text.RegularExpressions.Regex.Escape(pattern).Replace("%", ".*").Replace("_", ".") + "$",
             System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline);
+
+    /// <summary>
+    /// A software title without the version it ends with ("7-Zip 19.00" of version 19.00 is "7-Zip"), so that each
+    /// version of the same software has one title; what was cut is written to the log given.
+    /// </summary>
+    public static string CleanSoftwareName(this string name, string version, Action<string> log)
+    {
+        var trimmed = name?.Trim();
+        if (string.IsNullOrEmpty(trimmed) || string.IsNullOrWhiteSpace(version) || trimmed.Length <= version.Length
+            || !trimmed.EndsWith(version.Trim(), StringComparison.OrdinalIgnoreCase))
+        {
+            return trimmed;
+        }
+
+        var cleaned = trimmed.Substring(0, trimmed.Length - version.Trim().Length).TrimEnd(' ', '-', '(', 'v', 'V').Trim();
+        if (cleaned.Length == 0)
+        {
+            return trimmed;
+        }
+
+        log($"Software name '{trimmed}' without its version: '{cleaned}'");
+        return cleaned;
+    }
 }

@@ -11,5 +11,5 @@ public interface IDbContextFactory
 {
     IDbContext Create([CallerLineNumber] int line = 0, [CallerMemberName] string member = "", [CallerFilePath] string file = "");
 
-    IDbContext Create(IDbConnection connection, [CallerLineNumber] int line = 0, [CallerMemberName] string member = "", [CallerFilePath] string file = "");
+    IDbContext Create(IDbConnection context, [CallerLineNumber] int line = 0, [CallerMemberName] string member = "", [CallerFilePath] string file = "");
 }
