@@ -29,6 +29,7 @@ using PrineMex.IBL.WindowsCluster;
 using PrineMex.IDL.Echo;
 using PrineMex.Logging;
 using PrineMex.Utilities;
+using EvAlert = PrineMex.EventLogScanning.EvAlert;
 using PrineMex.Utilities.Data;
 using PrineMex.Utilities.Hashing;
 using PrineMex.Utilities.SerialNumbers;

@@ -431,7 +431,7 @@ using PrineMex.VproAmt;
 
                 if (!assetToScan.StopScanning)
                 {
-                    VproAmt.VproAmt.GetVproAMT(assetToScan, conn);
+                    PrineMex.VproAmt.VproAmt.GetVproAMT(assetToScan, conn);
                 }
 
                 // Deployment queueing and reboot share one try, so a failure in the WMI reboot

@@ -56,6 +56,14 @@ public enum LsAgentScanSource
     Database, Service, Relay, Update
 }
 
+public static class LsAgentScanSourceMethods
+{
+    /// <summary>
+    /// Where an agent's scan came from, as the log names it (its Description, else its name).
+    /// </summary>
+    public static string GetDescription(LsAgentScanSource source) => PrineMex.Utilities.EnumHelper.GetDescription(source);
+}
+
 /// <summary>
 /// The state of a scanned asset's row (tblAssetCustom.State); a new asset starts New.
 /// </summary>
