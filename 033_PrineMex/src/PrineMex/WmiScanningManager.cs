@@ -717,7 +717,7 @@ namespace PrineMex
 
             // The network config scan runs after the adapter rows are saved. It can use the MAC
             // addresses that GetWMI added to the asset.
-            IpScanner.ScanNetworkConfig(myScanningAsset, sqlConnection, scanConfig);
+            IpScanner.SaveMacData(myScanningAsset, sqlConnection, scanConfig);
         }
 
         public void LSNetworkAdapter(ScanningAsset myScanningAsset, string section, IDbConnection sqlConnection)
@@ -1341,7 +1341,7 @@ namespace PrineMex
 
                 // The sync fills usersgroup with the differences against the freshly scanned rows,
                 // and only that table is saved.
-                DataSetSync.SyncTableWithKeys(section, usersgroup, usersgroups, "tblUsersInGroup", myScanningAsset, sqlConnection, new[] { "AssetID", "Groupname", "Domainname", "Username" }, null, null);
+                DataSetSync.CompareDatasets(section, usersgroup, usersgroups, "tblUsersInGroup", myScanningAsset, sqlConnection, new[] { "AssetID", "Groupname", "Domainname", "Username" }, null, null);
                 DataTableSaver.UpdateTable(da, section, usersgroup, sqlConnection, false);
                 AssetExtensions.UpdateLastScan(myScanningAsset, section, dbDateTime, sqlConnection, db);
             }
@@ -1670,11 +1670,11 @@ namespace PrineMex
                         // SyncTable compares whole rows.
                         if (!keyColumns.IsNullOrEmpty())
                         {
-                            DataSetSync.SyncTableWithKeys(section, dbTable, scannedTable, table, myScanningAsset, sqlConnection, keyColumns, null, null);
+                            DataSetSync.CompareDatasets(section, dbTable, scannedTable, table, myScanningAsset, sqlConnection, keyColumns, null, null);
                         }
                         else
                         {
-                            DataSetSync.SyncTable(section, dbTable, scannedTable, table, myScanningAsset, sqlConnection);
+                            DataSetSync.MergeRows(section, dbTable, scannedTable, table, myScanningAsset, sqlConnection);
                         }
                     }
 
@@ -1846,7 +1846,7 @@ namespace PrineMex
                     nrprocessors++;
                 }
 
-                DataSetSync.SyncTableWithKeys(section, processor, sqlprocessor, "tblProcessor", myScanningAsset, sqlConnection, new[] { "AssetID", "DeviceID" }, null, null);
+                DataSetSync.CompareDatasets(section, processor, sqlprocessor, "tblProcessor", myScanningAsset, sqlConnection, new[] { "AssetID", "DeviceID" }, null, null);
                 DataTableSaver.UpdateTable(da, "WMI" + section, processor, sqlConnection, false);
 
                 this.db.ExecuteNonQuery(sqlConnection, "update tblassets set NrProcessors=@NrProcessors, Processor=@Processor where assetid=@assetid",
@@ -2048,7 +2048,7 @@ namespace PrineMex
                 }
 
                 // Memory rows have no key columns, so they are matched by full-row comparison.
-                DataSetSync.SyncTable(section, memo, sqlmemo, "tblPhysicalMemory", myScanningAsset, sqlConnection);
+                DataSetSync.MergeRows(section, memo, sqlmemo, "tblPhysicalMemory", myScanningAsset, sqlConnection);
                 DataTableSaver.UpdateTable(da, "WMI" + section, memo, sqlConnection, false);
 
                 this.db.ExecuteNonQuery(sqlConnection, "update tblassets set memory=@memory where assetid=@assetid",
@@ -2242,7 +2242,7 @@ namespace PrineMex
                     }
                 }
 
-                DataSetSync.SyncTableWithKeys(section, compsystem, sqlcompsystem, "tblComputersystem", myScanningAsset, sqlConnection, new[] { "AssetID" }, null, null);
+                DataSetSync.CompareDatasets(section, compsystem, sqlcompsystem, "tblComputersystem", myScanningAsset, sqlConnection, new[] { "AssetID" }, null, null);
                 DataTableSaver.UpdateTable(da, "WMI" + section, compsystem, sqlConnection, false);
             }
             catch (Exception ex)
@@ -2414,7 +2414,7 @@ namespace PrineMex
                     }
                 }
 
-                DataSetSync.SyncTableWithKeys(section, compsystemProduct, sqlcompsystemProduct, "tblComputerSystemProduct", myScanningAsset, sqlConnection, new[] { "AssetID", "UUID" }, null, null);
+                DataSetSync.CompareDatasets(section, compsystemProduct, sqlcompsystemProduct, "tblComputerSystemProduct", myScanningAsset, sqlConnection, new[] { "AssetID", "UUID" }, null, null);
                 DataTableSaver.UpdateTable(da, "WMI" + section, compsystemProduct, sqlConnection, false);
             }
             catch (Exception ex)
@@ -2649,7 +2649,7 @@ namespace PrineMex
                     }
                 }
 
-                DataSetSync.SyncTable(section, groups, gelezenOp, "tblGroups", myScanningAsset, sqlConnection);
+                DataSetSync.MergeRows(section, groups, gelezenOp, "tblGroups", myScanningAsset, sqlConnection);
                 DataTableSaver.UpdateTable(da, "WMI" + section, groups, sqlConnection, false);
             }
             catch (Exception ex)
@@ -2872,7 +2872,7 @@ namespace PrineMex
                     }
                 }
 
-                DataSetSync.SyncTable(section, autorun, sqlautorun, "tblAutorun", myScanningAsset, sqlConnection);
+                DataSetSync.MergeRows(section, autorun, sqlautorun, "tblAutorun", myScanningAsset, sqlConnection);
                 DataTableSaver.UpdateTable(da, "WMI" + section, autorun, sqlConnection, false);
             }
             catch (Exception ex)
@@ -3157,7 +3157,7 @@ namespace PrineMex
                     }
                 }
 
-                DataSetSync.SyncTable(section, bootconfig, sqlbootconfig, "tblbootconfiguration", myScanningAsset, sqlConnection);
+                DataSetSync.MergeRows(section, bootconfig, sqlbootconfig, "tblbootconfiguration", myScanningAsset, sqlConnection);
                 DataTableSaver.UpdateTable(da, "WMI" + section, bootconfig, sqlConnection, false);
             }
             catch (Exception ex)
@@ -3551,7 +3551,7 @@ namespace PrineMex
                     }
                 }
 
-                DataSetSync.SyncTableWithKeys(section, services, sqlservices, "tblServices", myScanningAsset, sqlConnection, new[] { "AssetID", "ServiceuniqueID" }, null, null);
+                DataSetSync.CompareDatasets(section, services, sqlservices, "tblServices", myScanningAsset, sqlConnection, new[] { "AssetID", "ServiceuniqueID" }, null, null);
                 DataTableSaver.UpdateTable(da, "WMI" + section, services, sqlConnection, false);
             }
             catch (Exception ex)
@@ -3812,7 +3812,7 @@ namespace PrineMex
                     }
                 }
 
-                DataSetSync.SyncTableWithKeys(section, quickfix, sqlqfe, "tblQuickFixEngineering", myScanningAsset, sqlConnection, new[] { "AssetID", "QFEID" }, null, null);
+                DataSetSync.CompareDatasets(section, quickfix, sqlqfe, "tblQuickFixEngineering", myScanningAsset, sqlConnection, new[] { "AssetID", "QFEID" }, null, null);
                 DataTableSaver.UpdateTable(da, "WMI" + section, quickfix, sqlConnection, false);
             }
             catch (Exception ex)
@@ -4196,7 +4196,7 @@ namespace PrineMex
                 dbShares = resultTables[0];
                 dbSharesLastChanged = resultTables[1];
 
-                DataSetSync.SyncTable(section, dbShares, dbSharesLastChanged, "tblShares", myScanningAsset, sqlConnection);
+                DataSetSync.MergeRows(section, dbShares, dbSharesLastChanged, "tblShares", myScanningAsset, sqlConnection);
                 DataTableSaver.UpdateTable(da, "WMI" + section, dbShares, sqlConnection, false);
 
                 dbShares.Dispose();
@@ -4236,7 +4236,7 @@ namespace PrineMex
                 dbShares = resultTables[0];
                 dbSharesLastChanged = resultTables[1];
 
-                DataSetSync.SyncTableWithKeys("SHAREPERMISSIONS", dbShares, dbSharesLastChanged, "tblSharePermissions", myScanningAsset, sqlConnection, new[] { "ShareID", "trustee" }, null, null);
+                DataSetSync.CompareDatasets("SHAREPERMISSIONS", dbShares, dbSharesLastChanged, "tblSharePermissions", myScanningAsset, sqlConnection, new[] { "ShareID", "trustee" }, null, null);
                 DataTableSaver.UpdateTable(da, "SHAREPERMISSIONS", dbShares, sqlConnection, false);
 
 
@@ -4514,7 +4514,7 @@ namespace PrineMex
                     }
                 }
 
-                DataSetSync.SyncTable(section, featuresLastChanged, features, "tblfeature", myScanningAsset, sqlConnection);
+                DataSetSync.MergeRows(section, featuresLastChanged, features, "tblfeature", myScanningAsset, sqlConnection);
                 DataTableSaver.UpdateTable(da, section, featuresLastChanged, sqlConnection, false);
             }
             catch (Exception ex)
@@ -4598,7 +4598,7 @@ namespace PrineMex
                     }
                 }
 
-                DataSetSync.SyncTableWithKeys(section, sqlUsbDevices, usbDevices, "tblUSBDevices", myScanningAsset, sqlConnection, new List<string>() { "AssetID", "DeviceID" }, null, null);
+                DataSetSync.CompareDatasets(section, sqlUsbDevices, usbDevices, "tblUSBDevices", myScanningAsset, sqlConnection, new List<string>() { "AssetID", "DeviceID" }, null, null);
                 DataTableSaver.UpdateTable(da, section, sqlUsbDevices, sqlConnection, false);
             }
             catch (Exception ex)
