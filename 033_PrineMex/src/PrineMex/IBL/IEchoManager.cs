@@ -29,4 +29,6 @@ public interface IEchoManager
     bool ProcessEchoScan(byte[] scanFile, Guid assetId, DateTime scanDate);
 
     void UpdateLsAgentAsset(EchoAsset lsAgentAsset, IDbContext dbContext);
+
+    EchoAsset LinkLsAgentAsset(LsScanInfo lsScanInfo, int assetId, IDbContext dbContext);
 }

@@ -173,6 +173,8 @@ namespace PrineMex.IDL.Echo
     public interface IEchoAssetRepository : IRepository<EchoAsset>
     {
         EchoAsset FindByAssetId(int assetId, IDbContext context);
+
+        void UpdateAssetId(EchoAsset echoAsset, int assetId, IDbContext context);
     }
 
     public interface IEchoGroupRepository : IRepository<EchoGroup>

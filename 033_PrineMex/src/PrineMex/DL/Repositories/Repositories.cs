@@ -272,6 +272,12 @@ public class EchoAssetRepository : RepositoryBase<EchoAsset>, IEchoAssetReposito
 
     public EchoAsset FindByAssetId(int assetId, IDbContext context) =>
         Query(context, "SELECT * FROM tblLsAgentAsset WHERE AssetID = @a", P("@a", assetId)).FirstOrDefault();
+
+    public void UpdateAssetId(EchoAsset echoAsset, int assetId, IDbContext context)
+    {
+        echoAsset.AssetID = assetId;
+        Execute(context, "UPDATE tblLsAgentAsset SET AssetID = @a WHERE LsAgentAssetID = @i", P("@a", assetId), P("@i", echoAsset.Id));
+    }
 }
 
 public class EchoGroupRepository : RepositoryBase<EchoGroup>, IEchoGroupRepository
