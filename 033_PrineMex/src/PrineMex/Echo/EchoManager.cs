@@ -39,7 +39,7 @@ using Newtonsoft.Json;
 
 namespace PrineMex.Echo
 {
-	public partial class EchoManager : IEchoManager
+	public class EchoManager : IEchoManager
 	{
 		/// <summary>
 		/// Type names in the JSON are never honoured, so each payload deserializes only into the
