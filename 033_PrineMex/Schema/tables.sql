@@ -2384,4 +2384,8 @@ ALTER TABLE tblAssetCustom ADD Custom18 nvarchar(500);
 ALTER TABLE tblAssetCustom ADD Custom19 nvarchar(500);
 ALTER TABLE tblAssetCustom ADD Custom20 nvarchar(500)
 GO
+CREATE TABLE tblAzureNetworkInterface (
+    Id int IDENTITY(1,1) NOT NULL PRIMARY KEY, AzureVirtualMachineId int, AzureResourceGroupId int
+)
+GO
 -- ==== end of S4's block ====
