@@ -7,20 +7,6 @@ using PrineMex.Utilities.BaseClasses;
 namespace Ralvorix.Scanning.Linux
 {
     /// <summary>
-    /// Which Linux result an asset's scan is read as. The sections of the current agents' format are in no file of
-    /// the first commit, so every Linux scan is read in the older format, which LinuxScanningRepository saves.
-    /// </summary>
-    public static class LinuxDetector
-    {
-        public static bool IsCurrentScanFormat(IScanningAsset asset) => false;
-
-        /// <summary>
-        /// Whether the asset's Linux data is saved as the current format's (LinuxScanningManager).
-        /// </summary>
-        public static bool IsLinux(IScanningAsset asset) => asset.AssetType == AssetTypes.Linux && IsCurrentScanFormat(asset);
-    }
-
-    /// <summary>
     /// A Linux scan's result onto the asset: kept whole for the save, and its name, maker, serial, system, addresses.
     /// </summary>
     public class LinuxScanMapper
@@ -41,6 +27,23 @@ namespace Ralvorix.Scanning.Linux
 
             return asset;
         }
+    }
+}
+
+namespace PrineMex.BL
+{
+    /// <summary>
+    /// Which Linux result an asset's scan is read as. The sections of the current agents' format are in no file of
+    /// the first commit, so every Linux scan is read in the older format, which LinuxScanningRepository saves.
+    /// </summary>
+    public static class LinuxDetector
+    {
+        public static bool IsCurrentScanFormat(IScanningAsset asset) => false;
+
+        /// <summary>
+        /// Whether the asset's Linux data is saved as the current format's (LinuxScanningManager).
+        /// </summary>
+        public static bool IsLinux(IScanningAsset asset) => asset.AssetType == AssetTypes.Linux && IsCurrentScanFormat(asset);
     }
 }
 
