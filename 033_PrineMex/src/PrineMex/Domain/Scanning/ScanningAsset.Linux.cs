@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using PrineMex.Domain.Linux;
 
 namespace PrineMex.Domain.Scanning;
@@ -8,4 +9,9 @@ public partial class ScanningAsset
     /// What a Linux scan in the older format found, saved by LinuxScanningRepository.
     /// </summary>
     public DeprecatedLinuxScanResult DeprecatedLinuxScanResult { get; set; }
+
+    /// <summary>
+    /// The disks a Linux scan listed, let go once the asset is saved.
+    /// </summary>
+    public List<LinuxHardDisk> HardDisks { get; set; }
 }
