@@ -14,4 +14,9 @@ public partial class ScanningAsset
     /// The disks a Linux scan listed, let go once the asset is saved.
     /// </summary>
     public List<LinuxHardDisk> HardDisks { get; set; }
+
+    /// <summary>
+    /// How sudo is used on the Linux host of the SSH login.
+    /// </summary>
+    public Utilities.Credentials.Sudo Sudo { get; set; }
 }
