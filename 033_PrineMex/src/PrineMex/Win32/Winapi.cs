@@ -259,7 +259,9 @@ public static bool IsInDomain()
 {
 NetJoinStatus status = NetJoinStatus.NetSetupUnknownStatus;
 IntPtr domain = IntPtr.Zero;
-int num = NetGetJoinInformation(null, out domain, out status);
+int num;
+// Without Windows' network API (Netapi32, as under Mono on Linux) the machine is joined to no domain.
+try { num = NetGetJoinInformation(null, out domain, out status); } catch (DllNotFoundException) { return false; }
 if (domain != IntPtr.Zero)
 {
 NetApiBufferFree(domain);

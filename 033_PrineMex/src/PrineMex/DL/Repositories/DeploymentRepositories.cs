@@ -9,8 +9,12 @@ namespace PrineMex.DL.Repositories;
 /// <summary>
 /// tsysPackageSchedule: the schedules, except the run-now ones that already ran (they have a LastRun).
 /// </summary>
-public class SystemPackageScheduleRepository : ISystemPackageScheduleRepository
+public class SystemPackageScheduleRepository : Base.RepositoryBase<Domain.Deployment.SystemPackageSchedule>, ISystemPackageScheduleRepository
 {
+    protected override string Table => "tsysPackageSchedule";
+
+    protected override string Key => "PackageScheduleID";
+
     private readonly IDbContextFactory contextFactory;
 
     public SystemPackageScheduleRepository(IDbContextFactory contextFactory) => this.contextFactory = contextFactory;

@@ -19,3 +19,11 @@ public class PackageStepCondition
     public int ConditionID { get; set; }
     public string Value { get; set; }
 }
+
+/// <summary>
+/// A deployment schedule (tsysPackageSchedule), by its id.
+/// </summary>
+public class SystemPackageSchedule
+{
+    public int PackageScheduleID { get; set; }
+}

@@ -59,8 +59,12 @@ public class BitLockerRecoveryKeyRepository
 /// <summary>
 /// The directory groups whose members may use the website (tblWebsiteAdGroups), by group name.
 /// </summary>
-public class WebsiteAdGroupRepository : IWebsiteAdGroupRepository
+public class WebsiteAdGroupRepository : Base.RepositoryBase<WebsiteAdGroup>, IWebsiteAdGroupRepository
 {
+    protected override string Table => "tblWebsiteAdGroups";
+
+    protected override string Key => "GroupName";
+
     public void AddOrUpdateAndSave(List<WebsiteAdGroup> groups, IDbContext context) => groups.ForEach(g =>
     {
         object[] values = { "@n", g.GroupName, "@u", g.UacIssues, "@w", g.WebsiteAccess, "@f", g.FoundDuringLastScan, "@c", g.LastChanged };
