@@ -324,7 +324,10 @@ public class TsysUniqueIPCredentialsCache : CaseInsensitiveRelationsCache<int>
 
 public class ScanningTargetCredentialCache : RelationsCache<int, int>
 {
-    protected ScanningTargetCredentialCache(string table) : base($"SELECT ScanningTargetID AS [Key], CredID AS Value FROM {table} ORDER BY Priority") { }
+    /// <summary>
+    /// A target's credentials in the order they were given (the tables hold no priority).
+    /// </summary>
+    protected ScanningTargetCredentialCache(string table, string key = "ScanningTargetID") : base($"SELECT {key} AS [Key], CredID AS Value FROM {table} ORDER BY ID") { }
 }
 
 public class TsysO365ScanningTargetCredentialCache : ScanningTargetCredentialCache
@@ -339,7 +342,7 @@ public class TsysO365V2ScanningTargetCredentialCache : ScanningTargetCredentialC
 
 public class TsysAwsScanningRegionCredentialCache : ScanningTargetCredentialCache
 {
-    public TsysAwsScanningRegionCredentialCache() : base("tsysAwsScanningRegionCredentials") { }
+    public TsysAwsScanningRegionCredentialCache() : base("tsysAwsScanningRegionCredentials", "ScanningRegionID") { }
 }
 
 public class TsysAzureScanningTargetCredentialCache : ScanningTargetCredentialCache
