@@ -63,5 +63,6 @@ public class ServiceHost : ServiceBase
         Console.WriteLine("PrineMex is running; Ctrl+C stops it.");
         stop.WaitOne();
         host.StopService();
+        Console.WriteLine("PrineMex stopped.");
     }
 }
