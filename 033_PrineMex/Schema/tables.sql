@@ -2224,3 +2224,50 @@ CREATE TABLE tsysPackageStepConditions (
 )
 GO
 -- ==== end of S1's block ====
+
+-- ==== S1b, issue 15: the custom fields that custom OIDs fill, and the scan history's asset and server ====
+ALTER TABLE tblAssetCustom ADD Custom1 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom2 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom3 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom4 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom5 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom6 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom7 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom8 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom9 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom10 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom11 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom12 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom13 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom14 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom15 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom16 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom17 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom18 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom19 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom20 nvarchar(max) NULL
+GO
+ALTER TABLE tblScanHistory ADD AssetID int NULL
+GO
+ALTER TABLE tblScanHistory ADD Servername nvarchar(150) NULL
+GO
+-- ==== end of S1b's block ====

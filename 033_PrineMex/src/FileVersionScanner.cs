@@ -36,7 +36,7 @@ internal sealed class FileVersionScanner : IAssetRecordWriter
         _dateTimeService = dateTimeService ?? throw new ArgumentNullException(nameof(dateTimeService));
     }
 
-    public void ScanAssetLegally(ScanningAsset scanningAsset, string ralvorixCompanyToken,
+    public void LSFiles(ScanningAsset scanningAsset, string ralvorixCompanyToken,
         IDbConnection con)
     {
         ManagementObject fileObject = null;

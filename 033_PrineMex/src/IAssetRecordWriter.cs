@@ -6,5 +6,5 @@ using PrineMex.Domain.Scanning;
 /// </summary>
 internal interface IAssetRecordWriter
 {
-	void WriteRecord(ScanningAsset asset, string section, IDbConnection connection);
+	void LSFiles(ScanningAsset asset, string section, IDbConnection connection);
 }

@@ -8,5 +8,5 @@ internal interface IScanningAssetUpdater
 {
 	void UpdateScanningAsset(IScanningAsset asset, string section, IDbConnection connection);
 
-	void RefreshScanningAsset(IScanningAsset asset, string section, IDbConnection connection);
+	void LSSoftware(IScanningAsset asset, string section, IDbConnection connection);
 }

@@ -204,7 +204,7 @@ internal sealed class SoftwareScanner : IScanningAssetUpdater
         }
     }
 
-    public void GetSoftwareKey(IScanningAsset asset, string strKeyToScan, IDbConnection dbConnection)
+    public void LSSoftware(IScanningAsset asset, string strKeyToScan, IDbConnection dbConnection)
     {
         if (!asset.OkToScan(strKeyToScan))
         {

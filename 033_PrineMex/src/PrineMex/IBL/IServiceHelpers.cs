@@ -35,3 +35,20 @@ public interface IOidManager
     bool Process(int assetId, AssetTypes assetType, string manufacturer, string model, int snmpVersion, SnmpProvider snmp,
         string ipAddress, bool isSqlServer, string serverName, IDbContext dbContext);
 }
+
+/// <summary>
+/// The record of the scans saved (ScanHistory).
+/// </summary>
+public interface IScanHistory
+{
+    void LogScan(PrineMex.Domain.Scanning.IScanningAsset asset, System.Data.IDbConnection connection);
+}
+
+/// <summary>
+/// The agents' scan files that the relay keeps for this installation (ScanFileManager): each is
+/// handed to processScan (file, agent key, scan date), which tells whether it was saved.
+/// </summary>
+public interface IScanFileManager
+{
+    void ProcessScans(Guid relayKey, bool isOverAssetLimit, Func<byte[], Guid, DateTime, bool> processScan);
+}
