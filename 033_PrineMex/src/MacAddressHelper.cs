@@ -19,7 +19,7 @@ using PrineMex.Win32;
 /// The network probes of an address that the scanners share: ping, MAC address (ARP, NetBIOS),
 /// host name, RPC, SSH and NetBIOS server information.
 /// </summary>
-internal static class MacAddressHelper
+internal static partial class MacAddressHelper
 {
     /// <summary>
     /// A MAC address as the six upper-case hex pairs separated by spaces that SNMP devices show
