@@ -19,7 +19,7 @@ internal static partial class MacAddressHelper
     /// the login counts as succeeded, and the credential is remembered for the address (by MAC
     /// address on the same subnet). A refused or failed login is only tried.
     /// </summary>
-    public static void ScanSshWithCredentials(ScanningAsset asset, IDbConnection connection, ICredentialManager credentialManager)
+    public static void ScanSshWithCredentials(IScanningAsset asset, IDbConnection connection, ICredentialManager credentialManager)
     {
         var port = asset.SshPort <= 0 ? 22 : asset.SshPort;
         foreach (var credential in asset.Credentials.Get(CredentialFamily.Ssh))
@@ -80,9 +80,9 @@ internal static partial class MacAddressHelper
 
     // Stand-ins: VMware ESXi hosts and vCenter servers, which command virtual machines, are not
     // rebuilt and cannot be had here. A scan of one reports that it cannot be reached.
-    public static void ScanEsxi(ScanningAsset asset, ICredential credential, out Exception exception) =>
+    public static void ScanEsxi(IScanningAsset asset, ICredential credential, out Exception exception) =>
         exception = new NotSupportedException($"The VMware ESXi host {asset.IpAddress} cannot be scanned from this installation.");
 
-    public static void ScanVCenter(ScanningAsset asset, ICredential credential, out Exception exception) =>
+    public static void ScanVCenter(IScanningAsset asset, ICredential credential, out Exception exception) =>
         exception = new NotSupportedException($"The VMware vCenter server {asset.IpAddress} cannot be scanned from this installation.");
 }

@@ -10,7 +10,7 @@ internal static partial class MacAddressHelper
     /// The asset type that the configuration's OID list (tsysOidLookup) gives the device's SNMP
     /// system object, for an asset that has none yet.
     /// </summary>
-    public static void ExecuteSnmpScript(string objectId, ScanningAsset asset)
+    public static void ExecuteSnmpScript(string objectId, IScanningAsset asset)
     {
         var lookup = ServiceStart.ScanConfig.TsysOidLookup.GetData(objectId?.Trim() ?? string.Empty);
         if (lookup == null || asset.AssetType != AssetTypes.NoType) return;
