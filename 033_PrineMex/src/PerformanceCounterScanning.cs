@@ -3,18 +3,19 @@ using System.Data;
 using System.Linq;
 using PrineMex.BL;
 using PrineMex.Domain.PerformanceCounters;
+using PrineMex.Queue;
 using PrineMex.Interfaces;
 using PrineMex.Logging;
-using PrineMex.Queue;
 using PrineMex.Utilities;
 using PrineMex.Utilities.BaseClasses;
 using PrineMex.Utilities.Data;
+using Ralvorix.Scanning;
 
 /// <summary>
-/// The performance scan's schedule: each performance counter target of the configuration whose
-/// Windows asset was last performance-scanned longer ago than the target's interval (minutes), or
-/// never, is queued for a performance counter scan, once. Out of the build until the configuration's
-/// performance counter targets (PerformanceCounterTarget: AssetId, Interval) and RescanQueue are in it.
+/// The performance scan's round: the Windows asset of each performance counter target of the
+/// configuration (tsysPerformanceCounterTargets) is queued for a performance counter scan of the
+/// target's metrics, once: not while a performance scan of it waits in the computer queue (other scans
+/// of the asset do not count). Held while the scan queue is cleared.
 /// </summary>
 internal sealed class PerformanceCounterScanning : IPerformanceCounterScanning
 {
@@ -22,15 +23,17 @@ internal sealed class PerformanceCounterScanning : IPerformanceCounterScanning
 
 	private readonly IScanConfig _scanConfig;
 	private readonly IDB _db;
+	private readonly IAssetFactory _assetFactory;
 	private readonly IComputerWaitQueue _computerWaitQueue;
 	private readonly IDateTimeService _dateTimeService;
 
-	public PerformanceCounterScanning(IScanConfig scanConfig, IDB db, IComputerWaitQueue computerWaitQueue, IDateTimeService dateTimeService)
+	public PerformanceCounterScanning(IScanConfig scanConfig, IDB db, IAssetFactory assetFactory, IComputerWaitQueue computerWaitQueue, IDateTimeService dateTimeService)
 	{
-		_dateTimeService = dateTimeService ?? throw new ArgumentNullException(nameof(dateTimeService));
 		_scanConfig = scanConfig ?? throw new ArgumentNullException(nameof(scanConfig));
 		_db = db ?? throw new ArgumentNullException(nameof(db));
+		_assetFactory = assetFactory ?? throw new ArgumentNullException(nameof(assetFactory));
 		_computerWaitQueue = computerWaitQueue ?? throw new ArgumentNullException(nameof(computerWaitQueue));
+		_dateTimeService = dateTimeService ?? throw new ArgumentNullException(nameof(dateTimeService));
 	}
 
 	public void Interrupt() => _interrupt = true;
@@ -42,15 +45,25 @@ internal sealed class PerformanceCounterScanning : IPerformanceCounterScanning
 		foreach (var target in _scanConfig.PerformanceCounterTargetsCache.CachedItems.ToList())
 		{
 			if (_interrupt) return;
-			var rows = _db.ExecuteDataset(dbConnection, "SELECT AssetUnique, LastPerformanceScan FROM tblAssets WHERE AssetID = @a AND Assettype = @windows",
-				_db.NewDBParameter("@a", target.AssetId), _db.NewDBParameter("@windows", (int)AssetTypes.Windows)).Rows;
+			var rows = _db.ExecuteDataset(dbConnection, "SELECT AssetUnique, AssetName, Domain, IPAddress FROM tblAssets WHERE AssetID = @a AND Assettype = @windows",
+				_db.NewDBParameter("@a", target.AssetID), _db.NewDBParameter("@windows", (int)AssetTypes.Windows)).Rows;
 			if (rows.Count == 0) continue;
-			var last = rows[0]["LastPerformanceScan"] as DateTime?;
-			var unique = rows[0]["AssetUnique"].ToString();
-			if (last.HasValue && last.Value.AddMinutes(target.Interval) > _dateTimeService.GetDatabaseDateTime() ||
-			    _computerWaitQueue.AlreadyInQueue(ScanMethod.PerformanceCounters, unique)) continue;
-			Logger.LogSection(LogSection.PerformanceCounters, LogLevel.Detail, $"Queueing the performance scan of {unique}");
-			RescanQueue.ScanAssetById(target.AssetId, ScanMethod.PerformanceCounters, false, dbConnection, 0, 15, PerformanceMetrics.All);
+			var asset = _assetFactory.Create();
+			asset.AssetID = target.AssetID.ToString();
+			asset.AssetUnique = rows[0]["AssetUnique"].ToString();
+			asset.AssetName = rows[0]["AssetName"].ToString();
+			asset.Domain = rows[0]["Domain"].ToString();
+			asset.IpAddress = rows[0]["IPAddress"].ToString();
+			asset.ScanMethod = ScanMethod.PerformanceCounters;
+			asset.ScanMethodDescription = "AssetId: " + target.AssetID;
+			asset.PerformanceMetrics = (PerformanceMetrics)target.PerformanceMetrics;
+			asset.LoggedOn = _dateTimeService.GetDatabaseDateTime();
+			lock (_computerWaitQueue.LockObject)
+			{
+				if (_computerWaitQueue.AlreadyInQueue(ScanMethod.PerformanceCounters, asset.AssetUnique)) continue;
+				Logger.LogSection(LogSection.PerformanceCounters, LogLevel.Detail, asset, "Queueing the performance counter scan");
+				_computerWaitQueue.Enqueue(asset, 1);
+			}
 		}
 	}
 }

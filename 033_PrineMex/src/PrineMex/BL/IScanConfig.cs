@@ -135,6 +135,20 @@ public partial interface IScanConfig : IDataTranslator
     Hashtable QFEinstalledByTable { get; }
     Hashtable QFEtable { get; }
     Hashtable FeatureUniTable { get; }
+    object LockSoftwareUniTable { get; }
+    object LockShareUniTable { get; }
+    object LockGroupUniTable { get; }
+    object LockBootConfigurationUniTable { get; }
+    object LockAutorunUniTable { get; }
+    object LockAutorunLocTable { get; }
+    object LockServiceUniTable { get; }
+    object LockNTLogFileTable { get; }
+    object LockNTLogMessageTable { get; }
+    object LockNTLogSourceTable { get; }
+    object LockNTLogUserTable { get; }
+    object LockQFEinstalledByTable { get; }
+    object LockQFEtable { get; }
+    object LockFeatureUniTable { get; }
 
     void SetLastScannedEvent(int assetId, DateTime lastEvent);
 

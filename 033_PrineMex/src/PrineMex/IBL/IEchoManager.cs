@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using PrineMex.BL.Echo;
+using PrineMex.BL.Echo.Enums;
 using PrineMex.Domain;
 using PrineMex.Domain.Echo;
 using PrineMex.Domain.Enums;
@@ -10,8 +11,7 @@ namespace PrineMex.IBL;
 
 /// <summary>
 /// The agents' requests and scans (EchoManager), as the listener, the push scanner and the
-/// agents' job call them. Out of the build until OperatingSystemFamily and LsAgentConfig (issue 16)
-/// are in it.
+/// agents' job call them.
 /// </summary>
 public interface IEchoManager
 {

@@ -5,8 +5,7 @@ using PrineMex.BL.Echo.Enums;
 namespace PrineMex.BL.Echo;
 
 /// <summary>
-/// An agent's request to the listener as EchoManager.FillVariables reads it. Out of the build until
-/// OperatingSystemFamily (issue 16) is in it.
+/// An agent's request to the listener as EchoManager.FillVariables reads it.
 /// </summary>
 public class RequestVariable
 {

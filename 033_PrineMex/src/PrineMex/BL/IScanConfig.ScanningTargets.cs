@@ -1,10 +1,8 @@
-using PrineMex.Domain.Scanning;
 using PrineMex.Domain.ScanningTargets;
 
 namespace PrineMex.BL;
 
-// The members whose types come with the cloud scanning targets (issue 16): out of the build until
-// those are in it.
+// The cloud scanning targets' and performance scan targets' caches (issue 16, part B).
 public partial interface IScanConfig
 {
     Office365ScanningTargetCache Office365ScanningTargetCache { get; }
