@@ -5,8 +5,6 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using LS.Models.ViewModels;
-using LS.Models.Constants;
-using LS.Models.Entities.Static;
 
 public partial class ReportInsert : LS.NoViewStatePage
 {

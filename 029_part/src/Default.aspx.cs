@@ -4,7 +4,6 @@ using System.Web.UI.WebControls;
 using System.Web;
 using System.Security.Cryptography;
 using System.Data.Odbc;
-using LS.Validators;
 using LS;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;

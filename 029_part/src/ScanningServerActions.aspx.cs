@@ -11,16 +11,6 @@ using System.Web.Script.Serialization;
 using System.Net.NetworkInformation;
 using System.Xml.Serialization;
 using System.Diagnostics.Eventing.Reader;
-using Amazon.IdentityManagement.Model;
-using Amazon.CloudFormation.Model;
-using Amazon.Runtime;
-using Amazon;
-using Amazon.CloudFormation;
-using Amazon.IdentityManagement;
-using Amazon.SecurityToken.Model;
-using Amazon.SecurityToken;
-using Amazon.SimpleNotificationService.Model;
-using Amazon.SimpleNotificationService;
 
 public partial class Scanning_ScanningMethods_ScanningServerActions : LsPage
 {

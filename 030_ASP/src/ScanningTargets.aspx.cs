@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Web.UI;
 using LS.Controllers;
-using LS.Classes;
 using LS.Enums;
 
 public class Scanning_ScanningMethods_ScanningTargets : Page, System.Web.SessionState.IReadOnlySessionState, System.Web.SessionState.IRequiresSessionState

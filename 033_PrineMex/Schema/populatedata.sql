@@ -58,3 +58,11 @@ GO
 INSERT INTO htblHelpdeskSetup (ID, AcceptMailFromUnknownUsers) VALUES (1, 0)
 GO
 -- ==== end of the web console's configuration rows ====
+
+-- ==== Web console: scanning, helpdesk, asset and report pages ====
+-- The assets' states and the kinds of SQL Server licence
+INSERT INTO tblState (State, Statename) VALUES (1, N'Active'), (2, N'Non-active')
+GO
+INSERT INTO tsysSqlLicenseTypes (LicenseType, LicenseTypeName) VALUES (1, N'Per core'), (2, N'Server + CAL')
+GO
+-- ==== end of the web console's scanning, helpdesk, asset and report rows ====

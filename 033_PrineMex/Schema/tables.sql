@@ -2224,3 +2224,235 @@ CREATE TABLE tsysPackageStepConditions (
 )
 GO
 -- ==== end of S1's block ====
+
+-- ==== Web console: scanning, helpdesk, asset and report pages ====
+
+-- Scanning servers: the Active Directory domain scanning options (seconds)
+ALTER TABLE tsysASServers ADD ActiveScanningMinRescanTime int NULL
+GO
+ALTER TABLE tsysASServers ADD ActiveScanningMaxRescanTime int NULL
+GO
+ALTER TABLE tsysASServers ADD ActiveScanningInterval int NULL
+GO
+
+-- Scanning targets: each kind's table (the ranges' StartIP and EndIP, numbers, are above; the service reads the weekly
+-- schedules DayN and DayNtime, 1 Monday to 7 Sunday, the event log schedules EveryX, M minutes or H hours,
+-- and EveryXvalue), with the target's description and whether it is enabled; an IP range's ping time-out,
+-- and its recurrence every Waittime minutes (Minutes) or hours
+ALTER TABLE tsysIPScanRanges ADD Timeout int NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Recurring bit NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Waittime int NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Minutes bit NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Description nvarchar(1000) NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Enabled bit NOT NULL DEFAULT 1
+GO
+ALTER TABLE tsysIPScanRanges ADD Day1 bit NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Day2 bit NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Day3 bit NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Day4 bit NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Day5 bit NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Day6 bit NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Day7 bit NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Day1time datetime NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Day2time datetime NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Day3time datetime NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Day4time datetime NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Day5time datetime NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Day6time datetime NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Day7time datetime NULL
+GO
+ALTER TABLE tsysAdsiSchedule ADD Description nvarchar(1000) NULL
+GO
+ALTER TABLE tsysAdsiSchedule ADD Enabled bit NOT NULL DEFAULT 1
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day1 bit NULL
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day2 bit NULL
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day3 bit NULL
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day4 bit NULL
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day5 bit NULL
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day6 bit NULL
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day7 bit NULL
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day1time datetime NULL
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day2time datetime NULL
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day3time datetime NULL
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day4time datetime NULL
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day5time datetime NULL
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day6time datetime NULL
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day7time datetime NULL
+GO
+ALTER TABLE tsysUserSchedule ADD Description nvarchar(1000) NULL
+GO
+ALTER TABLE tsysUserSchedule ADD Enabled bit NOT NULL DEFAULT 1
+GO
+ALTER TABLE tsysUserSchedule ADD Day1 bit NULL
+GO
+ALTER TABLE tsysUserSchedule ADD Day2 bit NULL
+GO
+ALTER TABLE tsysUserSchedule ADD Day3 bit NULL
+GO
+ALTER TABLE tsysUserSchedule ADD Day4 bit NULL
+GO
+ALTER TABLE tsysUserSchedule ADD Day5 bit NULL
+GO
+ALTER TABLE tsysUserSchedule ADD Day6 bit NULL
+GO
+ALTER TABLE tsysUserSchedule ADD Day7 bit NULL
+GO
+ALTER TABLE tsysUserSchedule ADD Day1time datetime NULL
+GO
+ALTER TABLE tsysUserSchedule ADD Day2time datetime NULL
+GO
+ALTER TABLE tsysUserSchedule ADD Day3time datetime NULL
+GO
+ALTER TABLE tsysUserSchedule ADD Day4time datetime NULL
+GO
+ALTER TABLE tsysUserSchedule ADD Day5time datetime NULL
+GO
+ALTER TABLE tsysUserSchedule ADD Day6time datetime NULL
+GO
+ALTER TABLE tsysUserSchedule ADD Day7time datetime NULL
+GO
+ALTER TABLE tsysLogSchedule ADD Description nvarchar(1000) NULL
+GO
+ALTER TABLE tsysLogSchedule ADD Enabled bit NOT NULL DEFAULT 1
+GO
+ALTER TABLE tsysLogSchedule ADD EveryX nvarchar(1) NULL
+GO
+ALTER TABLE tsysLogSchedule ADD EveryXvalue int NULL
+GO
+ALTER TABLE tsysAsDomains ADD Description nvarchar(1000) NULL
+GO
+ALTER TABLE tsysAsDomains ADD Enabled bit NOT NULL DEFAULT 1
+GO
+ALTER TABLE tsysASWorkgroups ADD Description nvarchar(1000) NULL
+GO
+ALTER TABLE tsysASWorkgroups ADD Enabled bit NOT NULL DEFAULT 1
+GO
+
+-- How a scanning server reaches a domain's directory over LDAP(S), and the AWS regions that can be scanned
+CREATE TABLE tsysLdapConfiguration (
+    Id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Servername nvarchar(150) NOT NULL,
+    Domain nvarchar(150) NOT NULL,
+    DomainController nvarchar(250) NOT NULL,
+    Port int NOT NULL,
+    UseLdaps bit NOT NULL DEFAULT 0
+)
+GO
+CREATE TABLE tsysAwsRegions (
+    RegionId nvarchar(50) NOT NULL PRIMARY KEY,
+    Name nvarchar(150) NOT NULL,
+    Icon nvarchar(150) NULL
+)
+GO
+-- The AWS scan's containers: their kind, region and the container they are in
+ALTER TABLE tblAWSContainer ADD ParentId int NULL
+GO
+ALTER TABLE tblAWSContainer ADD RegionId nvarchar(50) NULL
+GO
+ALTER TABLE tblAWSContainer ADD ContainerType nvarchar(100) NULL
+GO
+
+-- The assets' states by name
+ALTER TABLE tblState ADD Statename nvarchar(100) NULL
+GO
+
+-- Helpdesk: the tickets (userid the client, agentid the agent), their notes (notetype 1 internal, 0 public), the
+-- ticket templates, and each ticket's history, whose changes notify its agent until checked (by userid)
+CREATE TABLE htbltickets (
+    ticketid int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    subject nvarchar(500) NOT NULL,
+    description nvarchar(max) NULL,
+    userid int NOT NULL,
+    agentid int NULL,
+    state nvarchar(100) NOT NULL DEFAULT N'Open',
+    priority int NOT NULL DEFAULT 2,
+    date datetime NULL
+)
+GO
+CREATE TABLE htblnotes (
+    noteid int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    ticketid int NOT NULL,
+    userid int NULL,
+    note nvarchar(max) NOT NULL,
+    notetype int NOT NULL DEFAULT 0,
+    date datetime NULL
+)
+GO
+CREATE TABLE htblTicketTemplates (
+    templateid int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    name nvarchar(250) NOT NULL,
+    subject nvarchar(500) NOT NULL,
+    description nvarchar(max) NULL
+)
+GO
+ALTER TABLE htblHistory ADD ticketid int NULL
+GO
+ALTER TABLE htblHistory ADD userid int NULL
+GO
+ALTER TABLE htblHistory ADD date datetime NULL
+GO
+ALTER TABLE htblHistory ADD description nvarchar(500) NULL
+GO
+ALTER TABLE htblNotificationsChecked ADD userid int NULL
+GO
+
+-- Dashboard tabs (a user's, or global) and the widget pages each shows, in order
+CREATE TABLE tsysDashboardTabs (
+    TabID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    TabName nvarchar(250) NOT NULL,
+    TemplateID int NULL,
+    IsGlobal bit NOT NULL DEFAULT 0,
+    UserID int NULL
+)
+GO
+CREATE TABLE tsysDashboardWidgets (
+    WidgetID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    TabID int NOT NULL,
+    Widget nvarchar(250) NOT NULL,
+    Position int NOT NULL DEFAULT 0
+)
+GO
+
+-- SQL Server licences: the kinds of licence, and the one an instance is covered by (views.sql lists them)
+CREATE TABLE tsysSqlLicenseTypes (
+    LicenseType int NOT NULL PRIMARY KEY,
+    LicenseTypeName nvarchar(150) NOT NULL
+)
+GO
+ALTER TABLE tblSqlServers ADD Edition nvarchar(150) NULL
+GO
+ALTER TABLE tblSqlServers ADD LicenseType int NULL
+GO
+-- ==== end of the web console's scanning, helpdesk, asset and report tables ====

@@ -5,10 +5,6 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using LS.Helpers;
-using LS.Models.Account;
-using LS.Models.Assets;
-using LS.Models.Common;
 using LS.Models.ViewModels;
 using LS.WS;
 

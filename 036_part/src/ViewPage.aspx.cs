@@ -5,7 +5,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 
-using LS.Helpers;
 
 public partial class ViewPage : LS.NoViewStatePage
 {

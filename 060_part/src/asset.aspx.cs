@@ -6,7 +6,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.Profile;
-using RalvorixToggle;
 using System.Data.SqlClient;
 using System.Globalization;
 

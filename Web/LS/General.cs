@@ -110,6 +110,24 @@ namespace LS
         }
 
         /// <summary>
+        /// Answers that what the request names is not there: 404, with the page's message; then ends the request.
+        /// </summary>
+        public static void NotFound(string message)
+        {
+            HttpContext.Current.Response.StatusCode = 404;
+            HttpContext.Current.Response.Write(HttpUtility.HtmlEncode(message));
+            HttpContext.Current.Response.End();
+        }
+
+        /// <summary>
+        /// True for a report of an asset group's assets, whose name starts with "group".
+        /// </summary>
+        public static bool IsGroup(string report)
+        {
+            return report != null && report.StartsWith("group", System.StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
         /// Sends a user without website access to the login page.
         /// </summary>
         public static void CheckWebsiteAccess()

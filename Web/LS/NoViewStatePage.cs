@@ -9,6 +9,11 @@ namespace LS
     /// </summary>
     public class NoViewStatePage : Page
     {
+        /// <summary>
+        /// The pages name the signed-in user's LS.User as User (User.Current()), which Page's own User hid.
+        /// </summary>
+        public new User User => User.Current();
+
         protected override void OnInit(EventArgs e)
         {
             this.EnableViewState = false;

@@ -131,6 +131,11 @@ namespace LS
         }
 
         /// <summary>
+        /// The report designers that the session keeps alive.
+        /// </summary>
+        public AqbIdStore AqbIdStore => AqbIdStore.OfSession();
+
+        /// <summary>
         /// True for a browser that the site no longer supports (Internet Explorer).
         /// </summary>
         public bool IsBrowserDeprecated => Regex.IsMatch(HttpContext.Current.Request.UserAgent ?? string.Empty, @"MSIE |Trident/");

@@ -133,4 +133,54 @@ namespace LS.Models.ViewModels
 
         public int CustomField { get; set; }
     }
+
+    /// <summary>
+    /// A scanning server's LDAP(S) configurations.
+    /// </summary>
+    public class LdapConfigurationsViewModel
+    {
+        public string Servername { get; set; }
+
+        public List<LdapConfiguration> Configurations { get; set; }
+    }
+
+    /// <summary>
+    /// A user's page (user.aspx): the user's row (htblusers; null for an unknown user) and the assets
+    /// the user was last seen on.
+    /// </summary>
+    public class UserViewModel
+    {
+        public System.Data.DataRow User { get; set; }
+
+        public System.Data.DataTable Assets { get; set; }
+    }
+
+    /// <summary>
+    /// The assets list: a page of assets (100 a page) and how many the filter leaves.
+    /// </summary>
+    public class AssetsViewModel
+    {
+        public System.Data.DataTable Assets { get; set; } = new System.Data.DataTable();
+
+        public int Total { get; set; }
+
+        public int Page { get; set; }
+    }
+
+    /// <summary>
+    /// A report (ReportInsert.aspx?det=NAME): its view, title, the query the report's rows are asked
+    /// for with (Url) and the parameters passed on (DbParams, each "&amp;name=value").
+    /// </summary>
+    public class ReportLoadViewModel
+    {
+        public string ReportName { get; set; }
+
+        public string Title { get; set; }
+
+        public string DbParams { get; set; }
+
+        public string Url { get; set; }
+
+        public bool ShowExport { get; set; }
+    }
 }
