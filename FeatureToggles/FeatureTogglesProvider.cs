@@ -16,6 +16,10 @@ namespace Ralvorix.FeatureToggles
 
         public static bool IsViewLapsEnabled => IsEnabled("ViewLaps");
 
+        public static bool IsAdDomainScanningOptionsEnabled => IsEnabled("AdDomainScanningOptions");
+
+        public static bool IsLdapsEnabled => IsEnabled("Ldaps");
+
         internal static bool IsEnabled(string name)
         {
             return bool.TryParse(ConfigurationManager.AppSettings["FeatureToggle." + name], out var on) && on;

@@ -2241,29 +2241,29 @@ GO
 -- and its recurrence every Waittime minutes (Minutes) or hours
 ALTER TABLE tsysIPScanRanges ADD Timeout int NULL
 GO
-ALTER TABLE tsysIPScanRanges ADD Recurring bit NULL
+ALTER TABLE tsysIPScanRanges ADD Recurring bit NOT NULL DEFAULT 0
 GO
 ALTER TABLE tsysIPScanRanges ADD Waittime int NULL
 GO
-ALTER TABLE tsysIPScanRanges ADD Minutes bit NULL
+ALTER TABLE tsysIPScanRanges ADD Minutes bit NOT NULL DEFAULT 0
 GO
 ALTER TABLE tsysIPScanRanges ADD Description nvarchar(1000) NULL
 GO
 ALTER TABLE tsysIPScanRanges ADD Enabled bit NOT NULL DEFAULT 1
 GO
-ALTER TABLE tsysIPScanRanges ADD Day1 bit NULL
+ALTER TABLE tsysIPScanRanges ADD Day1 bit NOT NULL DEFAULT 0
 GO
-ALTER TABLE tsysIPScanRanges ADD Day2 bit NULL
+ALTER TABLE tsysIPScanRanges ADD Day2 bit NOT NULL DEFAULT 0
 GO
-ALTER TABLE tsysIPScanRanges ADD Day3 bit NULL
+ALTER TABLE tsysIPScanRanges ADD Day3 bit NOT NULL DEFAULT 0
 GO
-ALTER TABLE tsysIPScanRanges ADD Day4 bit NULL
+ALTER TABLE tsysIPScanRanges ADD Day4 bit NOT NULL DEFAULT 0
 GO
-ALTER TABLE tsysIPScanRanges ADD Day5 bit NULL
+ALTER TABLE tsysIPScanRanges ADD Day5 bit NOT NULL DEFAULT 0
 GO
-ALTER TABLE tsysIPScanRanges ADD Day6 bit NULL
+ALTER TABLE tsysIPScanRanges ADD Day6 bit NOT NULL DEFAULT 0
 GO
-ALTER TABLE tsysIPScanRanges ADD Day7 bit NULL
+ALTER TABLE tsysIPScanRanges ADD Day7 bit NOT NULL DEFAULT 0
 GO
 ALTER TABLE tsysIPScanRanges ADD Day1time datetime NULL
 GO
@@ -2283,19 +2283,19 @@ ALTER TABLE tsysAdsiSchedule ADD Description nvarchar(1000) NULL
 GO
 ALTER TABLE tsysAdsiSchedule ADD Enabled bit NOT NULL DEFAULT 1
 GO
-ALTER TABLE tsysAdsiSchedule ADD Day1 bit NULL
+ALTER TABLE tsysAdsiSchedule ADD Day1 bit NOT NULL DEFAULT 0
 GO
-ALTER TABLE tsysAdsiSchedule ADD Day2 bit NULL
+ALTER TABLE tsysAdsiSchedule ADD Day2 bit NOT NULL DEFAULT 0
 GO
-ALTER TABLE tsysAdsiSchedule ADD Day3 bit NULL
+ALTER TABLE tsysAdsiSchedule ADD Day3 bit NOT NULL DEFAULT 0
 GO
-ALTER TABLE tsysAdsiSchedule ADD Day4 bit NULL
+ALTER TABLE tsysAdsiSchedule ADD Day4 bit NOT NULL DEFAULT 0
 GO
-ALTER TABLE tsysAdsiSchedule ADD Day5 bit NULL
+ALTER TABLE tsysAdsiSchedule ADD Day5 bit NOT NULL DEFAULT 0
 GO
-ALTER TABLE tsysAdsiSchedule ADD Day6 bit NULL
+ALTER TABLE tsysAdsiSchedule ADD Day6 bit NOT NULL DEFAULT 0
 GO
-ALTER TABLE tsysAdsiSchedule ADD Day7 bit NULL
+ALTER TABLE tsysAdsiSchedule ADD Day7 bit NOT NULL DEFAULT 0
 GO
 ALTER TABLE tsysAdsiSchedule ADD Day1time datetime NULL
 GO
@@ -2315,19 +2315,19 @@ ALTER TABLE tsysUserSchedule ADD Description nvarchar(1000) NULL
 GO
 ALTER TABLE tsysUserSchedule ADD Enabled bit NOT NULL DEFAULT 1
 GO
-ALTER TABLE tsysUserSchedule ADD Day1 bit NULL
+ALTER TABLE tsysUserSchedule ADD Day1 bit NOT NULL DEFAULT 0
 GO
-ALTER TABLE tsysUserSchedule ADD Day2 bit NULL
+ALTER TABLE tsysUserSchedule ADD Day2 bit NOT NULL DEFAULT 0
 GO
-ALTER TABLE tsysUserSchedule ADD Day3 bit NULL
+ALTER TABLE tsysUserSchedule ADD Day3 bit NOT NULL DEFAULT 0
 GO
-ALTER TABLE tsysUserSchedule ADD Day4 bit NULL
+ALTER TABLE tsysUserSchedule ADD Day4 bit NOT NULL DEFAULT 0
 GO
-ALTER TABLE tsysUserSchedule ADD Day5 bit NULL
+ALTER TABLE tsysUserSchedule ADD Day5 bit NOT NULL DEFAULT 0
 GO
-ALTER TABLE tsysUserSchedule ADD Day6 bit NULL
+ALTER TABLE tsysUserSchedule ADD Day6 bit NOT NULL DEFAULT 0
 GO
-ALTER TABLE tsysUserSchedule ADD Day7 bit NULL
+ALTER TABLE tsysUserSchedule ADD Day7 bit NOT NULL DEFAULT 0
 GO
 ALTER TABLE tsysUserSchedule ADD Day1time datetime NULL
 GO

@@ -83,7 +83,7 @@ namespace LS.CF
         /// The actions of ScanningServerActions.aspx that change a server's targets, answered as JSON:
         /// actaddscanningtarget posted (the add form: a new target of the type ScanningTarget names),
         /// CHKactaddscanningtarget (Type, UniqueInfo, Enabled 1 or 0) and actDelScanTarget
-        /// (Type, UniqueInfo). A target kind that a licence must open is refused without one.
+        /// (Type, UniqueInfo), and delExclude posted (type ip, asset or domain; target). A target kind that a licence must open is refused without one.
         /// </summary>
         public static void Act(string action)
         {
@@ -92,6 +92,13 @@ namespace LS.CF
             if (action == "actaddscanningtarget" && request.HttpMethod == "POST")
             {
                 General.Answer(Add(server, request.Form));
+            }
+
+            var exclusion = new[] { "ip:tsysIPExclude:Ipaddress", "asset:tsysDoNotScan:Assetname", "domain:tsysDomainExclude:Domain" }.Select(x => x.Split(':')).FirstOrDefault(x => x[0] == request["type"]);
+            if (action == "delExclude" && exclusion != null && request.HttpMethod == "POST")
+            {
+                var removed = DB.Execute($"DELETE FROM {exclusion[1]} WHERE Servername = @server AND {exclusion[2]} = @target", DB.NewDBParameter("@server", server), DB.NewDBParameter("@target", request["target"]));
+                General.Answer(removed > 0 ? null : "The exclusion was not found.");
             }
 
             if (action == "CHKactaddscanningtarget" || action == "actDelScanTarget")

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" Inherits="ReportInsert" CodeFile="ReportInsert.aspx.cs" %>
+<%@ Page Language="C#" Inherits="ReportInsert" %>
 <%@ Import Namespace="LS" %>
 
 <!DOCTYPE html PUBLIC "-//W3C//DTD XHTML 1.0 Transitional//EN" "http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd">
@@ -12,7 +12,7 @@
     <script src="<%=General.PathPrefix()%>js/jquery-1.9.1.min.js?<%=Server.HtmlEncode(General.GetWebversion(false)) %>" type="text/javascript" language="javascript"></script>
     <script src="<%=General.PathPrefix()%>js/jquery-ui-1.10.1.custom.min.js?<%=Server.HtmlEncode(General.GetWebversion(false)) %>" type="text/javascript" language="javascript"></script>
     <script src="<%=General.PathPrefix()%>js/jquery.browser.min.js?<%=Server.HtmlEncode(General.GetWebversion(false)) %>" type="text/javascript"></script>
-    <script src="<%=General.PathPrefix()%>js/ralvorix.js.aspx?<%=Server.HtmlEncode(General.GetWebversion(false)) %><%:Utility.ApplicationProperties.IsUiModernizationEnabled() %>&lang=<%:(int)User.Current().Lang%>&dateformat=<%:User.Current().DateFormat%>" type="text/javascript" language="javascript"></script>
+    <script src="<%=General.PathPrefix()%>js/ralvorix.js.aspx?<%=Server.HtmlEncode(General.GetWebversion(false)) %><%:LS.Utility.ApplicationProperties.IsUiModernizationEnabled() %>&lang=<%:(int)User.Current().Lang%>&dateformat=<%:User.Current().DateFormat%>" type="text/javascript" language="javascript"></script>
     <script src="<%=General.PathPrefix()%>js/constants.js?<%=Server.HtmlEncode(General.GetWebversion(false)) %>" type="text/javascript"></script>
     <style type="text/css">
         #reptitle 
@@ -301,7 +301,7 @@
 
                         }
 
-                        <% if (Request["det"] == "all" && User.Current().IsInRole(Enums.Permission.DeleteReport)) { %>
+                        <% if (Request["det"] == "all" && User.Current().IsInRole(LS.Enums.Permission.DeleteReport)) { %>
                         head += "<th></th><th style='width: 100%;'></th></tr><tr><th></th>";
                         <% } else { %>
                         head += "<th style='width: 100%;'></th></tr><tr><th></th>";
@@ -320,7 +320,7 @@
                             }
                         }
 
-                        <% if (Request["det"] == "all" && User.Current().IsInRole(Enums.Permission.DeleteReport)) { %>
+                        <% if (Request["det"] == "all" && User.Current().IsInRole(LS.Enums.Permission.DeleteReport)) { %>
                         head += "<th></th><th style='width: 100%;'></th></tr>";
                         <% } else { %>
                         head += "<th style='width: 100%;'></th></tr>";
@@ -339,7 +339,7 @@
                             $("tr#rescanrow").show();
                             $("tr#wolrow").show();
 
-                            if ('<%=(Request["det"] != "web50deploymentLogs" || General.IsGroup(Request["det"])) && User.Current().IsInRole(Enums.Permission.DeviceDataDeployment) %>' == "True") {
+                            if ('<%=(Request["det"] != "web50deploymentLogs" || General.IsGroup(Request["det"])) && User.Current().IsInRole(LS.Enums.Permission.DeviceDataDeployment) %>' == "True") {
                                 $("tr.deploymentMenu").show();
                             }
                         }
@@ -415,7 +415,7 @@
                             }
                         }
 
-                        <% if (Request["det"] == "all" && User.Current().IsInRole(Enums.Permission.DeleteReport)) { %>
+                        <% if (Request["det"] == "all" && User.Current().IsInRole(LS.Enums.Permission.DeleteReport)) { %>
                         body += "<td><a href='#' title='delete report' class='delreport' id='" + data.AddedRows[j][1] +"'><img src='<%=General.PathPrefix()%>images/delete.png'/></a></td>";
                         <% } %>
                         body += "<td></td></tr>";

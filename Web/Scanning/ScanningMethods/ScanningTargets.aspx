@@ -1,0 +1,17 @@
+<%@ Page Language="C#" Inherits="Scanning_ScanningMethods_ScanningTargets" EnableViewState="false" %>
+<%-- A scanning server's targets (LS.CF.ScanningTargets), each with its enabled box and, for a scheduled kind, its schedule's link. --%>
+<input type="hidden" id="targetsamount" value="<%= amount %>" /><input type="hidden" id="targetspage" value="<%= page %>" />
+<table id="actaddscanningtarget" class="configtable">
+    <thead><tr><th>Type</th><th>Target</th><th>Description</th><th>Enabled</th><th></th></tr></thead>
+    <tbody>
+    <% foreach (System.Data.DataRow row in Targets.Rows) { %>
+        <tr rel="<%= row["Type"] %>">
+            <td axis="Type"><%= row["Type"] %></td><td axis="TargetName"><%: row["TargetName"] %></td><td class="dummy uniInfo" axis="UniqueInfo"><%: row["UniqueInfo"] %></td>
+            <td><%: row["Description"] %></td>
+            <td><input type="checkbox" name="chkEnabled" class="checkenabled" title="Enabled" <%= ConvertChecked(row["Enabled"].ToString()) %> /></td>
+            <td><% if (row["Schedule"] is string schedule) { %><a class="ShowSchedule" href="ShowSchedule.aspx?type=<%= schedule %>&amp;id=<%: row["Id"] %>">Show schedule</a><% } %>
+                <a href="#" class="actDelScanTarget">Delete</a></td>
+        </tr>
+    <% } %>
+    </tbody>
+</table>
