@@ -158,6 +158,8 @@ namespace Tests.Web
             Assert.Contains("<td>PC02</td><td>15.0</td><td>Standard</td></tr>", this.Send("licensecalsSQL.aspx").Body);
             Assert.Contains("SQL Server licenses</span>", this.Send("ReportInsert.aspx?det=web50SQLlicenses&group=1").Body);
             Assert.Equal((404, "The report was not found."), this.Send("ReportInsert.aspx?det=nothing"));
+            Assert.Equal("{\"Error\":false,\"Emsg\":\"1\",\"Columns\":[\"AssetID\",\"AssetName\",\"version\",\"spLevel\",\"Edition\",\"LicenseTypeName\"],\"AddedRows\":[[\"" + asset + "\",\"PC02\",\"15.0\",null,\"Standard\",null]]}",
+                this.Send("ReportJson.aspx?det=web50SQLlicenses&top=100&page=1").Body);
 
             this.site.Sql.Execute("ralvorix", "INSERT INTO tsysDashboardTabs (TabName, IsGlobal) VALUES (N'Overview', 1); INSERT INTO tsysDashboardWidgets (TabID, Widget) SELECT TabID, N'Widgets/AwsOverview.aspx' FROM tsysDashboardTabs; INSERT INTO tsysAwsRegions VALUES (N'eu-west-1', N'Ireland', NULL); INSERT INTO tblAWSContainer (AssetID, RegionId, ContainerType) VALUES (@p0, N'eu-west-1', N'Instance')", int.Parse(asset));
             Assert.Contains("data-src=\"/Widgets/AwsOverview.aspx\"", this.Send("ViewPage.aspx").Body);

@@ -146,5 +146,30 @@ namespace LS.WS
             var parameters = string.Concat(request.QueryString.AllKeys.Where(k => k != null && k != "det").Select(k => "&" + HttpUtility.UrlEncode(k) + "=" + HttpUtility.UrlEncode(request.QueryString[k])));
             return new ReportLoadViewModel { ReportName = request["det"], Title = title, DbParams = parameters, Url = "det=" + HttpUtility.UrlEncode(request["det"]) + parameters, ShowExport = true };
         }
+
+        /// <summary>
+        /// The report's rows as the report page's script asks for them (ReportJson.aspx?det=NAME&amp;top=N&amp;page=P,
+        /// from 1, ordered by orderby, a column, and order): JSON with Emsg the number of rows, Columns and
+        /// AddedRows; Error with the message for an unknown report.
+        /// </summary>
+        public static void ReportJson()
+        {
+            var request = HttpContext.Current.Request;
+            if (DB.ExecuteScalar("SELECT Reporttitle FROM tsysreports WHERE ReportQuery = @det", DB.NewDBParameter("@det", request["det"] ?? string.Empty)) == null)
+            {
+                General.WriteJson(new { Error = true, Emsg = "The report was not found.", Columns = new string[0] });
+            }
+
+            var rows = DB.ExecuteObject(request["det"], true);
+            var columns = rows.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToArray();
+            var ordered = columns.Contains(request["orderby"]) ? rows.AsEnumerable().OrderBy(r => r[request["orderby"]] as IComparable) : rows.AsEnumerable().OrderBy(r => 0);
+            var top = int.TryParse(request["top"], out var n) && n > 0 ? n : 100;
+            var page = int.TryParse(request["page"], out n) && n > 1 ? n : 1;
+            General.WriteJson(new
+            {
+                Error = false, Emsg = rows.Rows.Count.ToString(), Columns = columns,
+                AddedRows = (request["order"] == "desc" ? ordered.Reverse() : ordered).Skip((page - 1) * top).Take(top).Select(r => r.ItemArray.Select(v => v is DBNull ? null : v.ToString())),
+            });
+        }
     }
 }
