@@ -29,4 +29,4 @@ public class Office365V2ScanningTargetRepository() : ScanningTargetRepository<Of
 public class AirWatchScanningTargetRepository() : ScanningTargetRepository<AirWatchScanningTarget>("tsysAirWatchScanningTargets"), IAirWatchScanningTargetRepository;
 public class AwsScanningRegionRepository() : ScanningTargetRepository<AwsScanningRegion>("tsysAwsScanningRegions", "ScanningRegionID"), IAwsScanningRegionRepository;
 public class PerformanceCounterTargetRepository() : ScanningTargetRepository<PerformanceCounterTarget>("tsysPerformanceCounterTargets", "ID"), IPerformanceCounterTargetRepository;
-public class LdapConfigurationRepository() : ScanningTargetRepository<LdapConfiguration>("tsysLdapConfiguration", "ID"), ILdapConfigurationRepository;
+public class LdapConfigurationRepository() : ScanningTargetRepository<LdapConfiguration>("tsysLdapConfiguration", "Id"), ILdapConfigurationRepository;
