@@ -2221,10 +2221,6 @@ CREATE TABLE tsysPerformanceCounterTargets (
     ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, AssetID int NOT NULL, PerformanceMetrics int NOT NULL DEFAULT 0
 )
 GO
-CREATE TABLE tsysLdapConfiguration (
-    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Domain nvarchar(250), Server nvarchar(250), Port int NOT NULL DEFAULT 389, UseSsl bit NOT NULL DEFAULT 0
-)
-GO
 -- ==== end of the managers and repositories, part B continued ====
 
 -- ==== Web console: configuration pages ====
@@ -2353,7 +2349,286 @@ CREATE TABLE tsysPackageStepConditions (
 )
 GO
 -- ==== end of S1's block ====
--- ==== S4, issue 17: the upgrade's new features and web tab controls; the custom fields that custom OIDs fill ====
+
+-- ==== S1b, issue 15: the custom fields that custom OIDs fill, and the scan history's asset and server ====
+ALTER TABLE tblAssetCustom ADD Custom1 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom2 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom3 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom4 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom5 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom6 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom7 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom8 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom9 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom10 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom11 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom12 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom13 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom14 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom15 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom16 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom17 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom18 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom19 nvarchar(max) NULL
+GO
+ALTER TABLE tblAssetCustom ADD Custom20 nvarchar(max) NULL
+GO
+ALTER TABLE tblScanHistory ADD AssetID int NULL
+GO
+ALTER TABLE tblScanHistory ADD Servername nvarchar(150) NULL
+GO
+-- ==== end of S1b's block ====
+
+-- ==== Web console: scanning, helpdesk, asset and report pages ====
+
+-- Scanning servers: the Active Directory domain scanning options (seconds)
+ALTER TABLE tsysASServers ADD ActiveScanningMinRescanTime int NULL
+GO
+ALTER TABLE tsysASServers ADD ActiveScanningMaxRescanTime int NULL
+GO
+ALTER TABLE tsysASServers ADD ActiveScanningInterval int NULL
+GO
+
+-- Scanning targets: each kind's table (the ranges' StartIP and EndIP, numbers, are above; the service reads the weekly
+-- schedules DayN and DayNtime, 1 Monday to 7 Sunday, the event log schedules EveryX, M minutes or H hours,
+-- and EveryXvalue), with the target's description and whether it is enabled; an IP range's ping time-out,
+-- and its recurrence every Waittime minutes (Minutes) or hours
+ALTER TABLE tsysIPScanRanges ADD Timeout int NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Recurring bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE tsysIPScanRanges ADD Waittime int NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Minutes bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE tsysIPScanRanges ADD Description nvarchar(1000) NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Enabled bit NOT NULL DEFAULT 1
+GO
+ALTER TABLE tsysIPScanRanges ADD Day1 bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE tsysIPScanRanges ADD Day2 bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE tsysIPScanRanges ADD Day3 bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE tsysIPScanRanges ADD Day4 bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE tsysIPScanRanges ADD Day5 bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE tsysIPScanRanges ADD Day6 bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE tsysIPScanRanges ADD Day7 bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE tsysIPScanRanges ADD Day1time datetime NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Day2time datetime NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Day3time datetime NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Day4time datetime NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Day5time datetime NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Day6time datetime NULL
+GO
+ALTER TABLE tsysIPScanRanges ADD Day7time datetime NULL
+GO
+ALTER TABLE tsysAdsiSchedule ADD Description nvarchar(1000) NULL
+GO
+ALTER TABLE tsysAdsiSchedule ADD Enabled bit NOT NULL DEFAULT 1
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day1 bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day2 bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day3 bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day4 bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day5 bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day6 bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day7 bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day1time datetime NULL
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day2time datetime NULL
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day3time datetime NULL
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day4time datetime NULL
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day5time datetime NULL
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day6time datetime NULL
+GO
+ALTER TABLE tsysAdsiSchedule ADD Day7time datetime NULL
+GO
+ALTER TABLE tsysUserSchedule ADD Description nvarchar(1000) NULL
+GO
+ALTER TABLE tsysUserSchedule ADD Enabled bit NOT NULL DEFAULT 1
+GO
+ALTER TABLE tsysUserSchedule ADD Day1 bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE tsysUserSchedule ADD Day2 bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE tsysUserSchedule ADD Day3 bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE tsysUserSchedule ADD Day4 bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE tsysUserSchedule ADD Day5 bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE tsysUserSchedule ADD Day6 bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE tsysUserSchedule ADD Day7 bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE tsysUserSchedule ADD Day1time datetime NULL
+GO
+ALTER TABLE tsysUserSchedule ADD Day2time datetime NULL
+GO
+ALTER TABLE tsysUserSchedule ADD Day3time datetime NULL
+GO
+ALTER TABLE tsysUserSchedule ADD Day4time datetime NULL
+GO
+ALTER TABLE tsysUserSchedule ADD Day5time datetime NULL
+GO
+ALTER TABLE tsysUserSchedule ADD Day6time datetime NULL
+GO
+ALTER TABLE tsysUserSchedule ADD Day7time datetime NULL
+GO
+ALTER TABLE tsysLogSchedule ADD Description nvarchar(1000) NULL
+GO
+ALTER TABLE tsysLogSchedule ADD Enabled bit NOT NULL DEFAULT 1
+GO
+ALTER TABLE tsysLogSchedule ADD EveryX nvarchar(1) NULL
+GO
+ALTER TABLE tsysLogSchedule ADD EveryXvalue int NULL
+GO
+ALTER TABLE tsysAsDomains ADD Description nvarchar(1000) NULL
+GO
+ALTER TABLE tsysAsDomains ADD Enabled bit NOT NULL DEFAULT 1
+GO
+ALTER TABLE tsysASWorkgroups ADD Description nvarchar(1000) NULL
+GO
+ALTER TABLE tsysASWorkgroups ADD Enabled bit NOT NULL DEFAULT 1
+GO
+
+-- How a scanning server reaches a domain's directory over LDAP(S), and the AWS regions that can be scanned
+CREATE TABLE tsysLdapConfiguration (
+    Id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Servername nvarchar(150) NOT NULL,
+    Domain nvarchar(150) NOT NULL,
+    DomainController nvarchar(250) NOT NULL,
+    Port int NOT NULL,
+    UseLdaps bit NOT NULL DEFAULT 0
+)
+GO
+CREATE TABLE tsysAwsRegions (
+    RegionId nvarchar(50) NOT NULL PRIMARY KEY,
+    Name nvarchar(150) NOT NULL,
+    Icon nvarchar(150) NULL
+)
+GO
+-- The AWS scan's containers: their kind, region and the container they are in
+ALTER TABLE tblAWSContainer ADD ParentId int NULL
+GO
+ALTER TABLE tblAWSContainer ADD RegionId nvarchar(50) NULL
+GO
+ALTER TABLE tblAWSContainer ADD ContainerType nvarchar(100) NULL
+GO
+
+-- The assets' states by name
+ALTER TABLE tblState ADD Statename nvarchar(100) NULL
+GO
+
+-- Helpdesk: the tickets (userid the client, agentid the agent), their notes (notetype 1 internal, 0 public), the
+-- ticket templates, and each ticket's history, whose changes notify its agent until checked (by userid)
+CREATE TABLE htbltickets (
+    ticketid int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    subject nvarchar(500) NOT NULL,
+    description nvarchar(max) NULL,
+    userid int NOT NULL,
+    agentid int NULL,
+    state nvarchar(100) NOT NULL DEFAULT N'Open',
+    priority int NOT NULL DEFAULT 2,
+    date datetime NULL
+)
+GO
+CREATE TABLE htblnotes (
+    noteid int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    ticketid int NOT NULL,
+    userid int NULL,
+    note nvarchar(max) NOT NULL,
+    notetype int NOT NULL DEFAULT 0,
+    date datetime NULL
+)
+GO
+CREATE TABLE htblTicketTemplates (
+    templateid int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    name nvarchar(250) NOT NULL,
+    subject nvarchar(500) NOT NULL,
+    description nvarchar(max) NULL
+)
+GO
+ALTER TABLE htblHistory ADD ticketid int NULL
+GO
+ALTER TABLE htblHistory ADD userid int NULL
+GO
+ALTER TABLE htblHistory ADD date datetime NULL
+GO
+ALTER TABLE htblHistory ADD description nvarchar(500) NULL
+GO
+ALTER TABLE htblNotificationsChecked ADD userid int NULL
+GO
+
+-- Dashboard tabs (a user's, or global) and the widget pages each shows, in order
+CREATE TABLE tsysDashboardTabs (
+    TabID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    TabName nvarchar(250) NOT NULL,
+    TemplateID int NULL,
+    IsGlobal bit NOT NULL DEFAULT 0,
+    UserID int NULL
+)
+GO
+CREATE TABLE tsysDashboardWidgets (
+    WidgetID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    TabID int NOT NULL,
+    Widget nvarchar(250) NOT NULL,
+    Position int NOT NULL DEFAULT 0
+)
+GO
+
+-- SQL Server licences: the kinds of licence, and the one an instance is covered by (views.sql lists them)
+CREATE TABLE tsysSqlLicenseTypes (
+    LicenseType int NOT NULL PRIMARY KEY,
+    LicenseTypeName nvarchar(150) NOT NULL
+)
+GO
+ALTER TABLE tblSqlServers ADD Edition nvarchar(150) NULL
+GO
+ALTER TABLE tblSqlServers ADD LicenseType int NULL
+GO
+-- ==== end of the web console's scanning, helpdesk, asset and report tables ====
+-- ==== S4, issue 17: the upgrade's new features and web tab controls, Azure's network interfaces ====
 CREATE TABLE tsysNewFeatures (
     ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Name nvarchar(250), Description nvarchar(max), Icon nvarchar(250),
     Link nvarchar(500), MenuLink nvarchar(250), Version nvarchar(50), IsGated bit, PermissionId int
@@ -2362,27 +2637,6 @@ GO
 CREATE TABLE tsysWebTabControls (
     ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, TabID int, ControlID int, RowID int, ColumnID int, State nvarchar(max)
 )
-GO
-ALTER TABLE tblAssetCustom ADD Custom1 nvarchar(500);
-ALTER TABLE tblAssetCustom ADD Custom2 nvarchar(500);
-ALTER TABLE tblAssetCustom ADD Custom3 nvarchar(500);
-ALTER TABLE tblAssetCustom ADD Custom4 nvarchar(500);
-ALTER TABLE tblAssetCustom ADD Custom5 nvarchar(500);
-ALTER TABLE tblAssetCustom ADD Custom6 nvarchar(500);
-ALTER TABLE tblAssetCustom ADD Custom7 nvarchar(500);
-ALTER TABLE tblAssetCustom ADD Custom8 nvarchar(500);
-ALTER TABLE tblAssetCustom ADD Custom9 nvarchar(500);
-ALTER TABLE tblAssetCustom ADD Custom10 nvarchar(500);
-ALTER TABLE tblAssetCustom ADD Custom11 nvarchar(500);
-ALTER TABLE tblAssetCustom ADD Custom12 nvarchar(500);
-ALTER TABLE tblAssetCustom ADD Custom13 nvarchar(500);
-ALTER TABLE tblAssetCustom ADD Custom14 nvarchar(500);
-ALTER TABLE tblAssetCustom ADD Custom15 nvarchar(500);
-ALTER TABLE tblAssetCustom ADD Custom16 nvarchar(500);
-ALTER TABLE tblAssetCustom ADD Custom17 nvarchar(500);
-ALTER TABLE tblAssetCustom ADD Custom18 nvarchar(500);
-ALTER TABLE tblAssetCustom ADD Custom19 nvarchar(500);
-ALTER TABLE tblAssetCustom ADD Custom20 nvarchar(500)
 GO
 CREATE TABLE tblAzureNetworkInterface (
     Id int IDENTITY(1,1) NOT NULL PRIMARY KEY, AzureVirtualMachineId int, AzureResourceGroupId int

@@ -1,95 +1,88 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
-using System.Linq;
-using System.Net;
+using PrineMex.BL;
 using PrineMex.BL.Credentials;
-using PrineMex.Domain.Linux;
+using PrineMex.BL.SNMP;
+using PrineMex.Domain;
 using PrineMex.Domain.Scanning;
 using PrineMex.Logging;
 using PrineMex.Utilities.Credentials;
-using PrineMex.Utilities.Strings;
-using Renci.SshNet;
+using PrineMex.Utilities.Data;
 
-/// <summary>
-/// The probes of the IP scan that log in or ask a host further: SSH with the credentials for the address (over
-/// SSH.NET), and the ones whose peers cannot be had here.
-/// </summary>
+// The IP scanner's scans that go beyond a probe: a Unix host over SSH, a Dell remote access
+// controller over SNMP, the record of a Windows host, and VMware hosts.
 internal static partial class MacAddressHelper
 {
     /// <summary>
-    /// Logs in over SSH with the address's SSH credentials in turn; the first that logs in is recorded for the
-    /// address, and the host's uname tells its system for the Linux save.
+    /// Logs in over SSH with the asset's SSH credentials, in their order, until one is taken; with
+    /// it the host's kernel and release give the asset its type and description (UnixKernelClassifier),
+    /// the login counts as succeeded, and the credential is remembered for the address (by MAC
+    /// address on the same subnet). A refused or failed login is only tried.
     /// </summary>
     public static void ScanSshWithCredentials(IScanningAsset asset, IDbConnection connection, ICredentialManager credentialManager)
     {
-        foreach (ICredential credential in credentialManager.GetAllCredentialsForIp(asset.IpAddress, asset.Mac).Get(CredentialType.Ssh))
+        var port = asset.SshPort <= 0 ? 22 : asset.SshPort;
+        foreach (var credential in asset.Credentials.Get(CredentialFamily.Ssh))
         {
             asset.CredentialsTried.Add(credential);
-            try
+            using (var host = new SshSystemInfo(asset.IpAddress, port, credential))
             {
-                using (var ssh = new SshClient(asset.IpAddress, asset.SshPort > 0 ? asset.SshPort : 22, credential.Username, credential.Password.SecureStringToString()))
+                var error = host.checkIfValid();
+                if (error != null)
                 {
-                    ssh.ConnectionInfo.Timeout = TimeSpan.FromSeconds(10);
-                    ssh.Connect();
-                    var uname = ssh.RunCommand("uname -snrvmo").Result.Trim().Split(new[] { ' ' }, 4);
-                    asset.LoginSucceeded = true;
-                    if (asset is ScanningAsset scanned)
-                    {
-                        scanned.DeprecatedLinuxScanResult ??= new DeprecatedLinuxScanResult();
-                        var system = scanned.DeprecatedLinuxScanResult.System;
-                        system.KernelName = uname.ElementAtOrDefault(0);
-                        system.NetworkNodeHostname = uname.ElementAtOrDefault(1);
-                        system.KernelRelease = uname.ElementAtOrDefault(2);
-                        system.KernelVersion = uname.ElementAtOrDefault(3);
-                    }
-                    credentialManager.SetCorrectCredentialForIpMacAddress(asset.IpAddress, CredentialFamily.Ssh, credential.Id);
-                    Logger.LogSection(LogSection.Ssh, LogLevel.Normal, asset, "SSH login with " + credential.DisplayName);
-                    return;
+                    Logger.LogSection(LogSection.Ssh, LogLevel.Normal, asset, $"SSH login as {credential.Username} ({credential.DisplayName}) failed: {error.Message}");
+                    continue;
                 }
+
+                UnixKernelClassifier.ApplyKernelInfo(host, asset);
             }
-            catch (Exception ex)
-            {
-                Logger.LogSection(LogSection.Ssh, LogLevel.Normal, asset, $"SSH login with {credential.DisplayName} failed: {ex.Message}");
-            }
+
+            asset.LoginSucceeded = true;
+            asset.CredentialsUsed.Add(credential);
+            credentialManager.SetCorrectCredentialForIpMacAddress(asset.SameSubnet ? asset.Mac : asset.IpAddress, CredentialFamily.Ssh, credential.Id);
+            return;
         }
     }
 
     /// <summary>
-    /// The scripts that read more of a device of an SNMP object id are in no file of the first commit: none runs.
+    /// A Dell remote access controller's own values (iDRAC MIB, 1.3.6.1.4.1.674.10892.5): maker,
+    /// short name as the model, the server's service tag as serial number, and firmware; a value the
+    /// device does not give leaves the asset's as it is.
     /// </summary>
-    public static void ExecuteSnmpScript(string objectId, IScanningAsset asset)
+    public static void GetDracInfo(SnmpProvider snmp, ScanningAsset asset, IDbConnection connection)
     {
+        string Read(string oid, string old)
+        {
+            var value = snmp.Get("1.3.6.1.4.1.674.10892.5." + oid).GetSnmpString()?.Trim();
+            return string.IsNullOrEmpty(value) ? old : value;
+        }
+
+        asset.Manufacturer = Read("1.1.4.0", asset.Manufacturer);
+        asset.Model = Read("1.1.2.0", asset.Model);
+        asset.SerialNumber = Read("1.3.2.0", asset.SerialNumber);
+        asset.FirmwareVersion = Read("1.1.8.0", asset.FirmwareVersion);
     }
 
     /// <summary>
-    /// Whether the directory holds a computer record for the address. The directory (Active Directory) is not to be
-    /// had here, so none is found.
+    /// The stored record of a Windows asset at the address (tblAssets, the last seen first): when
+    /// there is one, the asset takes its name and domain, to be scanned as that Windows host.
     /// </summary>
-    public static bool ScanForHostRecord(IScanningAsset asset, IDbConnection connection, PrineMex.BL.IScanConfig scanConfig, PrineMex.Utilities.Data.IDB db) => false;
+    public static bool ScanForHostRecord(ScanningAsset asset, IDbConnection connection, IScanConfig scanConfig, IDB db)
+    {
+        var rows = db.ExecuteDataset(connection, "SELECT TOP 1 AssetName, Domain FROM tblAssets WHERE IPAddress = @ip AND Assettype = @windows AND AssetName <> '' AND Domain <> '' ORDER BY Lastseen DESC",
+            db.NewDBParameter("@ip", asset.IpAddress), db.NewDBParameter("@windows", (int)PrineMex.Utilities.BaseClasses.AssetTypes.Windows)).Rows;
+        if (rows.Count == 0) return false;
+        asset.AssetName = rows[0]["AssetName"].ToString();
+        asset.Domain = rows[0]["Domain"].ToString();
+        Logger.LogSection(LogSection.IPScan, LogLevel.Normal, asset, $"Found the Windows host {asset.Domain}\\{asset.AssetName} at {asset.IpAddress}");
+        return true;
+    }
 
-    /// <summary>
-    /// Stand-in: the API of a VMware ESXi host, outside this machine; the attempt ends in the exception given back.
-    /// </summary>
+    // Stand-ins: VMware ESXi hosts and vCenter servers, which command virtual machines, are not
+    // rebuilt and cannot be had here. A scan of one reports that it cannot be reached.
     public static void ScanEsxi(IScanningAsset asset, ICredential credential, out Exception exception) =>
-        exception = new WebException("The VMware ESXi API of " + asset.IpAddress + " cannot be reached from this installation.");
+        exception = new NotSupportedException($"The VMware ESXi host {asset.IpAddress} cannot be scanned from this installation.");
 
-    /// <summary>
-    /// Stand-in: the API of a VMware vCenter, outside this machine; the attempt ends in the exception given back.
-    /// </summary>
     public static void ScanVCenter(IScanningAsset asset, ICredential credential, out Exception exception) =>
-        exception = new WebException("The VMware vCenter API of " + asset.IpAddress + " cannot be reached from this installation.");
-
-    /// <summary>
-    /// A Dell iDRAC's system, as its SNMP agent tells it (Dell's iDRAC MIB): the service tag, the model and the
-    /// maker.
-    /// </summary>
-    public static void GetDracInfo(PrineMex.Domain.SnmpProvider snmp, IScanningAsset asset, IDbConnection connection)
-    {
-        var serviceTag = snmp.Get("1.3.6.1.4.1.674.10892.5.1.3.2.0")?.ToString();
-        var model = snmp.Get("1.3.6.1.4.1.674.10892.5.1.3.12.0")?.ToString();
-        if (!string.IsNullOrWhiteSpace(serviceTag)) asset.SerialNumber = serviceTag.Trim();
-        if (!string.IsNullOrWhiteSpace(model)) asset.Model = model.Trim();
-        asset.Manufacturer = "Dell";
-    }
+        exception = new NotSupportedException($"The VMware vCenter server {asset.IpAddress} cannot be scanned from this installation.");
 }

@@ -312,7 +312,7 @@ using PrineMex.VproAmt;
 
                 if (!assetToScan.StopScanning)
                 {
-                    softwareScanning.RefreshScanningAsset(assetToScan, "SOFTWARE", conn);
+                    softwareScanning.LSSoftware(assetToScan, "SOFTWARE", conn);
                 }
 
                 if (!assetToScan.StopScanning)

@@ -7,7 +7,6 @@
 
 namespace PrineMex.LECServiceAgent.Interfaces.IBL
 {
-    public interface IInitialPushManager { }
     public interface IRegularSyncManager { }
     public interface IAssetJournalManager { }
     public interface ICloudSiteInstallationsManager { }
@@ -29,7 +28,6 @@ namespace PrineMex.LECServiceAgent.BL
     using PrineMex.LECServiceAgent.Interfaces.IBL;
     using System.IO;
 
-    public class InitialPushManager : IInitialPushManager { }
     public class RegularSyncManager : IRegularSyncManager { }
     public class AssetJournalManager : IAssetJournalManager { }
     public class CloudSiteInstallationsManager : ICloudSiteInstallationsManager { }
@@ -160,4 +158,8 @@ namespace PrineMex.LECServiceAgent.BL.MessageHandling.AssetFieldStrategy
     using PrineMex.LECServiceAgent.Interfaces.IBL.MessageHandling;
 
     public class AssetTypeFieldStrategy : IAssetFieldStrategy { }
+}
+
+namespace PrineMex.LECServiceAgent.BL.Jobs
+{
 }

@@ -1,12 +1,11 @@
-using System.Collections.Generic;
-using System.Linq;
+using System.Collections;
 
 namespace PrineMex.Utilities;
 
 public static class CollectionChecks
 {
     /// <summary>
-    /// Whether the collection is there and holds an item.
+    /// Whether the collection is there and holds at least one item.
     /// </summary>
-    public static bool HasItems<T>(IEnumerable<T> items) => items != null && items.Any();
+    public static bool HasItems(IEnumerable collection) => collection != null && collection.GetEnumerator().MoveNext();
 }

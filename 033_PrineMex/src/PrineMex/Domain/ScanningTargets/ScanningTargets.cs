@@ -49,11 +49,12 @@ namespace PrineMex.Domain.ScanningTargets
     /// </summary>
     public class LdapConfiguration
     {
-        public int ID { get; set; }
+        public int Id { get; set; }
+        public string Servername { get; set; }
         public string Domain { get; set; }
-        public string Server { get; set; }
+        public string DomainController { get; set; }
         public int Port { get; set; }
-        public bool UseSsl { get; set; }
+        public bool UseLdaps { get; set; }
     }
 }
 

@@ -30,23 +30,6 @@ namespace Ralvorix.Scanning.Linux
     }
 }
 
-namespace PrineMex.BL
-{
-    /// <summary>
-    /// Which Linux result an asset's scan is read as. The sections of the current agents' format are in no file of
-    /// the first commit, so every Linux scan is read in the older format, which LinuxScanningRepository saves.
-    /// </summary>
-    public static class LinuxDetector
-    {
-        public static bool IsCurrentScanFormat(IScanningAsset asset) => false;
-
-        /// <summary>
-        /// Whether the asset's Linux data is saved as the current format's (LinuxScanningManager).
-        /// </summary>
-        public static bool IsLinux(IScanningAsset asset) => asset.AssetType == AssetTypes.Linux && IsCurrentScanFormat(asset);
-    }
-}
-
 namespace Ralvorix.Scanning.Linux.JSON
 {
     using System.Collections.Generic;
