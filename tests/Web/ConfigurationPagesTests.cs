@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Specialized;
-using System.Data.SqlClient;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -217,12 +213,7 @@ namespace Tests.Web
         [Fact]
         public void ItAssetDataPlatformSendsToTheCloudLinkPage()
         {
-            var request = (HttpWebRequest)WebRequest.Create($"http://127.0.0.1:{this.site.Port}/configuration/ITAssetDataPlatform/Default.aspx");
-            request.AllowAutoRedirect = false;
-            using (var response = (HttpWebResponse)request.GetResponse())
-            {
-                Assert.Equal("/configuration/LinkWithCloudSite/Default.aspx", response.Headers["Location"]);
-            }
+            Assert.Equal("/configuration/LinkWithCloudSite/Default.aspx", this.site.Request("configuration/ITAssetDataPlatform/Default.aspx").Location);
         }
 
         private static string ViewState(string page)
@@ -232,42 +223,10 @@ namespace Tests.Web
 
         private (int Status, string Body) Send(string path, NameValueCollection form = null)
         {
-            var request = (HttpWebRequest)WebRequest.Create($"http://127.0.0.1:{this.site.Port}/{path}");
-            request.AllowAutoRedirect = false;
-            if (form != null)
-            {
-                var data = Encoding.ASCII.GetBytes(string.Join("&", form.AllKeys.Select(key => key + "=" + Uri.EscapeDataString(form[key]))));
-                request.Method = "POST";
-                request.ContentType = "application/x-www-form-urlencoded";
-                using (var stream = request.GetRequestStream()) stream.Write(data, 0, data.Length);
-            }
-
-            HttpWebResponse response;
-            try
-            {
-                response = (HttpWebResponse)request.GetResponse();
-            }
-            catch (WebException e) when (e.Response != null)
-            {
-                response = (HttpWebResponse)e.Response;
-            }
-
-            using (response)
-            using (var reader = new StreamReader(response.GetResponseStream()))
-            {
-                return ((int)response.StatusCode, reader.ReadToEnd());
-            }
+            var (status, body, _) = this.site.Request(path, form);
+            return (status, body);
         }
 
-        private object Scalar(string sql)
-        {
-            using (var connection = new SqlConnection(this.site.Sql.ConnectionString("ralvorix")))
-            using (var command = new SqlCommand(sql, connection))
-            {
-                connection.Open();
-                var value = command.ExecuteScalar();
-                return value is DBNull ? null : value;
-            }
-        }
+        private object Scalar(string sql) => this.site.Scalar(sql);
     }
 }

@@ -1,9 +1,5 @@
 using System;
 using System.Collections.Specialized;
-using System.Data.SqlClient;
-using System.IO;
-using System.Net;
-using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -145,40 +141,10 @@ namespace Tests.Web
 
         private (int Status, string Body) Send(string path, NameValueCollection form = null)
         {
-            var request = (HttpWebRequest)WebRequest.Create($"http://127.0.0.1:{this.site.Port}/{path}");
-            if (form != null)
-            {
-                var data = Encoding.ASCII.GetBytes(string.Join("&", Array.ConvertAll(form.AllKeys, key => key + "=" + Uri.EscapeDataString(form[key]))));
-                request.Method = "POST";
-                request.ContentType = "application/x-www-form-urlencoded";
-                using (var stream = request.GetRequestStream()) stream.Write(data, 0, data.Length);
-            }
-
-            HttpWebResponse response;
-            try
-            {
-                response = (HttpWebResponse)request.GetResponse();
-            }
-            catch (WebException e) when (e.Response != null)
-            {
-                response = (HttpWebResponse)e.Response;
-            }
-
-            using (response)
-            using (var reader = new StreamReader(response.GetResponseStream()))
-            {
-                return ((int)response.StatusCode, reader.ReadToEnd());
-            }
+            var (status, body, _) = this.site.Request(path, form, true);
+            return (status, body);
         }
 
-        private object Scalar(string sql)
-        {
-            using (var connection = new SqlConnection(this.site.Sql.ConnectionString("ralvorix")))
-            using (var command = new SqlCommand(sql, connection))
-            {
-                connection.Open();
-                return command.ExecuteScalar();
-            }
-        }
+        private object Scalar(string sql) => this.site.Scalar(sql);
     }
 }

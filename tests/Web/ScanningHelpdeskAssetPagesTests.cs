@@ -1,10 +1,5 @@
 using System;
 using System.Collections.Specialized;
-using System.Data.SqlClient;
-using System.IO;
-using System.Linq;
-using System.Net;
-using System.Text;
 using Xunit;
 
 namespace Tests.Web
@@ -188,43 +183,8 @@ namespace Tests.Web
             return (status, body);
         }
 
-        private (int, string, string) Request(string path, NameValueCollection form)
-        {
-            var request = (HttpWebRequest)WebRequest.Create($"http://127.0.0.1:{this.site.Port}/{path}");
-            request.AllowAutoRedirect = false;
-            if (form != null)
-            {
-                var data = Encoding.ASCII.GetBytes(string.Join("&", form.AllKeys.SelectMany(key => form.GetValues(key).Select(value => key + "=" + Uri.EscapeDataString(value)))));
-                request.Method = "POST";
-                request.ContentType = "application/x-www-form-urlencoded";
-                using (var stream = request.GetRequestStream()) stream.Write(data, 0, data.Length);
-            }
+        private (int, string, string) Request(string path, NameValueCollection form) => this.site.Request(path, form);
 
-            HttpWebResponse response;
-            try
-            {
-                response = (HttpWebResponse)request.GetResponse();
-            }
-            catch (WebException e) when (e.Response != null)
-            {
-                response = (HttpWebResponse)e.Response;
-            }
-
-            using (response)
-            using (var reader = new StreamReader(response.GetResponseStream()))
-            {
-                return ((int)response.StatusCode, reader.ReadToEnd(), response.Headers["Location"]);
-            }
-        }
-
-        private object Scalar(string sql)
-        {
-            using (var connection = new SqlConnection(this.site.Sql.ConnectionString("ralvorix")))
-            using (var command = new SqlCommand(sql, connection))
-            {
-                connection.Open();
-                return command.ExecuteScalar();
-            }
-        }
+        private object Scalar(string sql) => this.site.Scalar(sql);
     }
 }

@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Specialized;
+using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using Tests.SqlServer;
 using Xunit;
 
@@ -53,6 +56,49 @@ namespace Tests.Web
             Directory.Delete(Path.Combine(Path.GetTempPath(), "web-console-" + this.Port), true);
             Directory.Delete(this.site, true);
             this.Sql.Dispose();
+        }
+
+        /// <summary>
+        /// Asks for a page (a POST when a form is given), following no redirect unless told to.
+        /// </summary>
+        public (int Status, string Body, string Location) Request(string path, NameValueCollection form = null, bool followRedirects = false)
+        {
+            var request = (HttpWebRequest)WebRequest.Create($"http://127.0.0.1:{this.Port}/{path}");
+            request.AllowAutoRedirect = followRedirects;
+            if (form != null)
+            {
+                var data = Encoding.ASCII.GetBytes(string.Join("&", form.AllKeys.SelectMany(key => form.GetValues(key).Select(value => key + "=" + Uri.EscapeDataString(value)))));
+                request.Method = "POST";
+                request.ContentType = "application/x-www-form-urlencoded";
+                using (var stream = request.GetRequestStream()) stream.Write(data, 0, data.Length);
+            }
+
+            HttpWebResponse response;
+            try
+            {
+                response = (HttpWebResponse)request.GetResponse();
+            }
+            catch (WebException e) when (e.Response != null)
+            {
+                response = (HttpWebResponse)e.Response;
+            }
+
+            using (response)
+            using (var reader = new StreamReader(response.GetResponseStream()))
+            {
+                return ((int)response.StatusCode, reader.ReadToEnd(), response.Headers["Location"]);
+            }
+        }
+
+        public object Scalar(string sql)
+        {
+            using (var connection = new SqlConnection(this.Sql.ConnectionString("ralvorix")))
+            using (var command = new SqlCommand(sql, connection))
+            {
+                connection.Open();
+                var value = command.ExecuteScalar();
+                return value is DBNull ? null : value;
+            }
         }
 
         private static int Run(string file, string arguments)
