@@ -147,10 +147,12 @@ namespace Stubs.SqlServer
             this.W.Write((byte)0x81);
             this.W.Write((ushort)result.Columns.Count);
 
-            foreach (var column in result.Columns)
+            for (var i = 0; i < result.Columns.Count; i++)
             {
+                // Nullable unless the browse mode's key information says NOT NULL; updatable unknown (not read-only)
+                var column = result.Columns[i];
                 this.W.Write(0u);
-                this.W.Write((ushort)0x0009); // nullable, updatable unknown (not read-only)
+                this.W.Write((ushort)(keyInfo?.Rows[i]["AllowDBNull"] is false ? 0x0008 : 0x0009));
                 this.W.Write(column.Type);
 
                 if (column.Type == 0xE7 || column.Type == 0xA5)
