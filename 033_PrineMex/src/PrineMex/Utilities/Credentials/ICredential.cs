@@ -25,10 +25,12 @@ public interface ICredential
 
 /// <summary>
 /// The kinds of credential the scanners use; a family groups the kinds that one way of scanning tries.
+/// The numbers are tsysCredentials.Credtype's, as the service's own SQL names them (1 Windows, 2 SNMP,
+/// 3 SSH, 4 VMware, 5 SNMPv3, 6 an SSH key); the kinds it does not number follow.
 /// </summary>
 public enum CredentialType
 {
-    Windows, ActiveDirectory, Snmp, Snmpv3, Ssh, SshKeyfile, UnixPassword, VMwareEsxi, VMwareVCenter, XendCredential
+    Windows = 1, Snmp, Ssh, VMwareEsxi, Snmpv3, SshKeyfile, ActiveDirectory, UnixPassword, VMwareVCenter, XendCredential
 }
 
 /// <summary>
