@@ -169,8 +169,13 @@ public class SqlRepository : ISqlRepository
     public void RemoveOldCurrentScans(IDB db, IDbConnection conn, string serverName) =>
         db.ExecuteNonQuery(conn, "DELETE FROM tsysCurrentScans WHERE scanserver = @s", db.NewDBParameter("@s", serverName));
 
+    /// <summary>
+    /// Removes the server's scans in progress (the scan progress writes the ones still running again) and
+    /// takes back the request to clear its queue.
+    /// </summary>
     public void ClearQueueForServer(IDB db, IDbConnection conn, string serverName) =>
-        db.ExecuteNonQuery(conn, "DELETE FROM tsysScanQueue WHERE Servername = @s", db.NewDBParameter("@s", serverName));
+        db.ExecuteNonQuery(conn, "DELETE FROM tsysCurrentScans WHERE scanserver = @s; UPDATE tsysASServers SET ClearQueue = 0 WHERE Servername = @s",
+            db.NewDBParameter("@s", serverName));
 
     public DataTable GetTsysAsServer(IDB db, IDbConnection conn, string serverName) =>
         db.ExecuteDataset(conn, "SELECT * FROM tsysASServers WHERE Servername = @s", db.NewDBParameter("@s", serverName));
@@ -234,10 +239,12 @@ public class SqlRepository : ISqlRepository
     public void TruncateRecognitionQueue(IDB db, IDbConnection conn) => db.ExecuteNonQuery(conn, "DELETE FROM tblSystemRecognitionQueue");
 
     /// <summary>
-    /// Records that the server's service runs, and how many assets it processed since it started.
+    /// Records that the server's service runs, and how many assets it processed since it started; a server
+    /// that has no row yet is a scanning server from now on, which the caches of the servers load anew.
     /// </summary>
     public void WriteServiceStatus(IDB db, string serverName, long totalProcessed) =>
-        db.ExecuteNonQuery("UPDATE tsysASServers SET LastSeen = GETDATE(), TotalProcessed = @t WHERE Servername = @s",
+        db.ExecuteNonQuery("IF NOT EXISTS (SELECT 1 FROM tsysASServers WHERE Servername = @s) BEGIN INSERT INTO tsysASServers (Servername) VALUES (@s); " +
+                           "UPDATE tsysUpdate SET AsServers = GETDATE() END; UPDATE tsysASServers SET LastSeen = GETDATE(), TotalProcessed = @t WHERE Servername = @s",
             db.NewDBParameter("@t", totalProcessed), db.NewDBParameter("@s", serverName));
 
     /// <summary>
