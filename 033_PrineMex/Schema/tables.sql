@@ -1102,7 +1102,7 @@ CREATE TABLE tblLinuxSystem (
     ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, AssetID int, HardwarePlatform nvarchar(250), KernelName nvarchar(250),
     KernelRelease nvarchar(250), KernelVersion nvarchar(250), MachineHardwareName nvarchar(250),
     Manufacturer nvarchar(250), NetworkNodeHostname nvarchar(250), OSRelease nvarchar(250),
-    OperatingSystem nvarchar(250), ProcessorType nvarchar(250), Serial nvarchar(250),
+    OperatingSystem nvarchar(250), ProcessorType nvarchar(250), Serial nvarchar(250), UUID nvarchar(250),
     lastchanged datetime DEFAULT (GETDATE())
 )
 GO
@@ -1120,7 +1120,8 @@ CREATE TABLE tblLinuxEnclosure (
 )
 GO
 CREATE TABLE tblLinuxProcessors (
-    ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, AssetID int, lastchanged datetime DEFAULT (GETDATE())
+    ProcessorID int IDENTITY(1,1) NOT NULL PRIMARY KEY, AssetID int, ID nvarchar(250), Status nvarchar(250),
+    Manufacturer nvarchar(250), lastchanged datetime DEFAULT (GETDATE())
 )
 GO
 CREATE TABLE tblLinuxMemoryController (
