@@ -5,18 +5,27 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Security;
+using System.Text;
 using System.Threading;
+using PrineMex.BL;
 using PrineMex.BL.Credentials;
+using PrineMex.Domain.PerformanceCounters;
 using PrineMex.Domain.Scanning;
 using PrineMex.Utilities.BaseClasses;
 using PrineMex.Utilities.Credentials;
+using PrineMex.Utilities.DataSource;
+using PrineMex.Utilities.Strings;
+using Ralvorix.Scanning.DataSource;
+using Ralvorix.Scanning.SSH;
+using Rebex.Net;
 using Xunit;
 
 namespace Tests.Service
 {
     /// <summary>
-    /// The IP scanner's SSH scan against Debian's sshd on 127.0.0.1 (a configuration, host key and
-    /// authorized key of its own, for the user running the tests), stopped by its process id.
+    /// The IP scanner's SSH scan, and the rescan queue's performance scan over SSH, against Debian's sshd on
+    /// 127.0.0.1 (a configuration, host key and authorized key of its own, for the user running the tests),
+    /// stopped by its process id.
     /// </summary>
     public class SshScanTests
     {
@@ -60,6 +69,19 @@ namespace Tests.Service
                 Assert.Contains("Release: " + Run("uname", "-r"), asset.Description);
                 Assert.EndsWith(File.ReadAllLines("/etc/os-release").Single(l => l.StartsWith("PRETTY_NAME=")).Substring(12).Trim('"'), asset.Description);
 
+                // The rescan queue's performance scan: the counters read through the logged-on session, and the sudo
+                // of a key login is the password of the same user's password credential.
+                using (var session = new SshHelper().CreateNewSsh())
+                {
+                    session.Connect("127.0.0.1", port);
+                    session.Login(Environment.UserName, new SshPrivateKey(Encoding.ASCII.GetBytes(File.ReadAllText($"{folder}/user")), ""));
+                    var own = Password(5, Environment.UserName, "own");
+                    var source = new SshDataSource(asset.CredentialsUsed.Single().GetSudo(new[] { Password(4, "other", "theirs"), own }), session.UserName, session.ServerName, session);
+                    Assert.Equal(new[] { "cpu", "disk", "memory" }, new PerformanceCountersManager().Scan(source, PerformanceMetrics.All).Metrics.Keys.OrderBy(k => k));
+                    Assert.Equal("own", source.Sudo.Password.SecureStringToString());
+                    Assert.Same(own.Password, own.GetSudo(null).Password);
+                }
+
                 var refused = new ScanningAsset { IpAddress = "127.0.0.1", SshPort = port };
                 refused.Credentials.Add(Key(1, File.ReadAllText($"{folder}/other")));
                 MacAddressHelper.ScanSshWithCredentials(refused, null, remembered);
@@ -81,6 +103,13 @@ namespace Tests.Service
             var secure = new SecureString();
             foreach (var c in key) secure.AppendChar(c);
             return new SystemCredential { Id = id, DisplayName = "key " + id, Type = CredentialType.Ssh, SshSubType = SshCredentialSubType.SshKey, Username = Environment.UserName, SSHKey = secure };
+        }
+
+        private static SystemCredential Password(int id, string user, string password)
+        {
+            var secure = new SecureString();
+            foreach (var c in password) secure.AppendChar(c);
+            return new SystemCredential { Id = id, DisplayName = "password " + id, Type = CredentialType.Ssh, SshSubType = SshCredentialSubType.Password, Username = user, Password = secure };
         }
 
         private static string Run(string program, string arguments)

@@ -18,5 +18,5 @@ public partial class ScanningAsset
     /// <summary>
     /// How sudo is used on the Linux host of the SSH login.
     /// </summary>
-    public Utilities.Credentials.Sudo Sudo { get; set; }
+    public Utilities.DataSource.Sudo Sudo { get; set; }
 }

@@ -35,56 +35,59 @@ namespace Ralvorix.Scanning.SSH
 
 namespace Ralvorix.Scanning.DataSource
 {
+    using PrineMex.Utilities.DataSource;
+
     /// <summary>
-    /// A logged-on SSH session as the source of a Linux host's readings: each command runs on the host, under sudo
-    /// with its password when the credentials give one.
+    /// A logged-on SSH session as the source of a host's readings: each command runs as the login's user, and the
+    /// sudo that the login's credentials allow goes with it.
     /// </summary>
-    public class SshDataSource
+    public class SshDataSource : IDataSource
     {
-        private readonly Sudo sudo;
         private readonly Ssh session;
 
         public SshDataSource(Sudo sudo, string userName, string serverName, Ssh session)
         {
-            this.sudo = sudo;
+            Sudo = sudo;
             this.session = session;
             UserName = userName;
             ServerName = serverName;
         }
 
+        public Sudo Sudo { get; }
+
         public string UserName { get; }
 
         public string ServerName { get; }
 
-        public string Run(string command, bool elevated = false) =>
-            session.RunCommand(elevated && sudo?.Password != null ? $"echo '{sudo.Password.Replace("'", "'\\''")}' | sudo -S -p '' {command}" : command);
-    }
-}
-
-namespace PrineMex.Utilities.Credentials
-{
-    using PrineMex.Utilities.Strings;
-
-    /// <summary>
-    /// The password that sudo asks on a Linux host: the one of the host's Unix password credential.
-    /// </summary>
-    public class Sudo
-    {
-        public string Password { get; set; }
-    }
-
-    public static class SudoExtensions
-    {
-        /// <summary>
-        /// Sudo for an SSH login: the password of the first Unix password credential among those for the host, or
-        /// the login's own.
-        /// </summary>
-        public static Sudo GetSudo(this ICredential credential, IEnumerable<ICredential> credentials) =>
-            new Sudo { Password = (credentials.FirstOrDefault(c => c.Type == CredentialType.UnixPassword) ?? credential).Password?.SecureStringToString() };
+        public string ExecuteCommand(string command) => session.RunCommand(command);
     }
 }
 
 namespace PrineMex.Utilities.DataSource
 {
-    // RescanQueue imports it beside Ralvorix.Scanning.DataSource and uses none of its types.
+    using System;
+    using System.Security;
+
+    /// <summary>
+    /// The password that sudo asks the login's user for on a Linux host; without one, sudo runs only what needs none.
+    /// </summary>
+    public class Sudo
+    {
+        public SecureString Password { get; set; }
+    }
+
+    public static class SudoExtensions
+    {
+        /// <summary>
+        /// Sudo for an SSH login: the credential's own password, or, for a key, that of a password credential of the
+        /// same user among the host's SSH credentials.
+        /// </summary>
+        public static Sudo GetSudo(this ICredential credential, IEnumerable<ICredential> credentials)
+        {
+            bool IsPassword(ICredential c) => c.Type == CredentialType.UnixPassword || c.Type == CredentialType.Ssh && c.SshSubType == SshCredentialSubType.Password;
+            var withPassword = IsPassword(credential) ? credential
+                : credentials?.FirstOrDefault(c => IsPassword(c) && string.Equals(c.Username, credential.Username, StringComparison.Ordinal));
+            return new Sudo { Password = withPassword?.Password };
+        }
+    }
 }
