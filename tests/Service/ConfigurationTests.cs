@@ -1,110 +1,108 @@
 using System;
-using System.Collections.Generic;
-using System.Data;
 using System.IO;
 using System.Linq;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Security.Cryptography;
-using System.Threading.Tasks;
+using log4net;
+using log4net.Appender;
+using log4net.Config;
 using PrineMex;
-using PrineMex.BL;
 using PrineMex.BL.DatabaseCache;
 using PrineMex.DL.Infrastructure;
-using PrineMex.IBL.Helper;
-using PrineMex.Interfaces;
-using PrineMex.Jobs;
+using PrineMex.Domain.Scanning;
+using PrineMex.Logging;
 using PrineMex.Utilities;
+using PrineMex.Utilities.BaseClasses;
+using PrineMex.Utilities.Credentials;
 using PrineMex.Utilities.Encryption;
-using PrineMex.Utilities.Jobs;
 using PrineMex.Utilities.License;
-using Tests.SqlServer;
 using Xunit;
 
 namespace Tests.Service
 {
     /// <summary>
-    /// The configuration caches, the licence and the stored secrets' encoding, against the SQL Server
-    /// stand-in. ScanConfiguration is not in the build yet, so the caches are refreshed as its
-    /// Refresh does: each with the time of its column in tsysUpdate.
+    /// The configuration (ServiceStart.ScanConfig) on the database that the service's schema upgrade made, its
+    /// licence, and the stored secrets' encoding.
     /// </summary>
-    public class ConfigurationTests : IClassFixture<SqlServerFixture>
+    [Collection("Service")]
+    public class ConfigurationTests
     {
-        private readonly SqlServerFixture sql;
-        private readonly string database = "config" + Guid.NewGuid().ToString("N");
+        private readonly ServiceFixture service;
 
-        public ConfigurationTests(SqlServerFixture sql)
+        public ConfigurationTests(ServiceFixture service)
         {
-            this.sql = sql;
-            sql.Execute("master", "CREATE DATABASE " + this.database);
-            DB.Instance.ConnectionString = sql.ConnectionString(this.database);
+            this.service = service;
+            service.Use();
         }
 
         [Fact]
-        public void TheCachesLoadThisServersRowsAndShowAChangedRowAfterTheNextRefresh()
+        public void RefreshLoadsEveryCacheAndAChangedRowOnceItsTableIsMarkedChanged()
         {
-            this.sql.Execute(this.database, "CREATE TABLE tsysUpdate (AsServers datetime, DoNotScan datetime, Credentials datetime)");
-            this.sql.Execute(this.database, "INSERT INTO tsysUpdate VALUES ('2024-01-01', '2024-01-01', NULL)");
-            this.sql.Execute(this.database, "CREATE TABLE tsysASServers (Servername nvarchar(150), MAKEACTIVE bit, NACOMPDAYS int, ProxyPasswordEncryptionKeyHash int)");
-            this.sql.Execute(this.database, "INSERT INTO tsysASServers VALUES ('OTHER', 0, 5, NULL), ('scan1', 1, 30, NULL)");
-            this.sql.Execute(this.database, "CREATE TABLE tsysDoNotScan (Servername nvarchar(150), Assetname nvarchar(150))");
-            this.sql.Execute(this.database, "INSERT INTO tsysDoNotScan VALUES ('SCAN1', 'lab'), ('OTHER', 'pc')");
-            this.sql.Execute(this.database, "CREATE TABLE tsysDomainCredentials (Domain nvarchar(150), CredID int, Priority int)");
-            this.sql.Execute(this.database, "INSERT INTO tsysDomainCredentials VALUES ('CORP', 7, 2), ('corp', 3, 1), ('LAB', 9, 1)");
-            var config = Fake<IScanConfig>(("ThisServer", "SCAN1"));
-            var servers = new TsysASServersCache(config);
-            var doNotScan = new TsysDoNotScanCache(config);
-            var domainCredentials = new TsysDomainCredentialsCache();
+            var config = service.Config;
+            string Secret(string text) => config.CredentialEncryption.EncodePassword(text);
+            service.Execute("INSERT INTO tsysDoNotScan (Servername, Assetname) VALUES (@p0, 'lab'), ('other', 'pc')", config.ThisServer);
+            service.Execute("INSERT INTO tsysCredentials (Credname, Credtype, Username, Password, KeyHash) VALUES ('admin', 1, 'admin', @p0, @p2), ('root', 3, 'root', @p1, @p2)",
+                Secret("pw1"), Secret("pw2"), config.CredentialEncryptionHash);
+            var ids = service.Rows("SELECT CredID FROM tsysCredentials WHERE Credname IN ('admin', 'root') ORDER BY Credname").Rows.Cast<System.Data.DataRow>().Select(r => (int)r[0]).ToArray();
+            service.Execute("INSERT INTO tsysDomainCredentials (Domain, CredID, Priority) VALUES ('CORP', @p1, 2), ('corp', @p0, 1); INSERT INTO tsysAwsScanningRegionCredentials (ScanningRegionID, CredID) VALUES (5, @p1)", ids[0], ids[1]);
+            service.Execute("UPDATE tsysASServers SET NACOMPDAYS = 30 WHERE Servername = @p0", config.ThisServer);
 
-            Action refresh = () =>
+            var log = new MemoryAppender();
+            BasicConfigurator.Configure(log);
+            Logger.IsInDebugMode = true;
+            try
             {
-                using (var conn = DB.Instance.NewDbConnection())
+                foreach (var table in Enum.GetNames(typeof(ConfigUpdateItem)))
                 {
-                    DataRow update = DB.Instance.ExecuteDataset(conn, "SELECT * FROM tsysUpdate").Rows[0];
-                    servers.Update(conn, update[nameof(ConfigUpdateItem.AsServers)].FixDbNullNullableDateTime());
-                    doNotScan.Update(conn, update[nameof(ConfigUpdateItem.DoNotScan)].FixDbNullNullableDateTime());
-                    domainCredentials.Update(conn, update[nameof(ConfigUpdateItem.Credentials)].FixDbNullNullableDateTime());
+                    service.Touch(table);
                 }
-            };
-            refresh();
 
-            Assert.Equal(2, servers.GetData().Count());
-            Assert.True(servers.ThisServer.MAKEACTIVE);
-            Assert.Equal(30, servers.ThisServer.NACOMPDAYS);
-            Assert.Equal(new[] { "lab" }, doNotScan.GetData().Select(r => r.Id));
-            Assert.True(doNotScan.GetData().Single().IsMatch("LAB-PC01"));
-            Assert.Equal(new[] { 3, 7 }, domainCredentials.GetData("Corp").Relations);
-
-            // A changed row stays unseen while its table's update time stands, and shows once it moves.
-            this.sql.Execute(this.database, "UPDATE tsysASServers SET MAKEACTIVE = 0 WHERE Servername = 'scan1'");
-            refresh();
-            Assert.True(servers.ThisServer.MAKEACTIVE);
-            this.sql.Execute(this.database, "UPDATE tsysUpdate SET AsServers = '2024-01-02'");
-            refresh();
-            Assert.False(servers.ThisServer.MAKEACTIVE);
-        }
-
-        [Fact]
-        public void AKeyThatCannotBeVerifiedIsRefusedAndTheLicensedJobDoesNotRun()
-        {
-            this.sql.Execute(this.database, "CREATE TABLE tblConfiguration (Setting nvarchar(100), Value nvarchar(max))");
-            this.sql.Execute(this.database, "INSERT INTO tblConfiguration VALUES ('license', @p0)", "ABCD-EFGH-IJKL-MNOP-QRST");
-            var license = new LicenseCache(new TsysConfigLicenseInformationSource(), new LicenseInformationDecoder(), new DateTimeService());
-            using (var conn = DB.Instance.NewDbConnection())
+                service.Refresh();
+            }
+            finally
             {
-                license.RefreshLicense(new DateTime(0), conn, 0, LicenseHashes.GetKnownHashes());
-
-                Assert.Equal("ABCD-EFGH-IJKL-MNOP-QRST", license.License.Key);
-                Assert.False(license.HasLicense);
-                Assert.Equal(LicenseStatus.Invalid, license.LicenseStatus);
-                Assert.False(license.License.HasAccessToFeatures());
-                Assert.True(license.License.IsOverAssetLimit(conn));
+                Logger.IsInDebugMode = false;
+                ((log4net.Repository.Hierarchy.Hierarchy)LogManager.GetRepository()).Root.RemoveAppender(log);
             }
 
-            var scanning = new CountingScanning();
-            var job = new PerformanceCounterScanningJob(Fake<IScanConfig>(("LicenseCache", license)), DB.Instance, scanning, Fake<IFirstRunHelper>(("WaitForFirstRun", Task.FromResult(0))));
-            job.Execute(new JobExecutionResultEventArgs());
-            Assert.Equal(0, scanning.Scans);
+            // A line for each of the 64 caches it loads, and no error.
+            var lines = log.GetEvents().Select(e => e.RenderedMessage + e.ExceptionObject).ToList();
+            Assert.DoesNotContain(lines, l => l.Contains("Error") || l.Contains("Exception"));
+            Assert.Equal(64, lines.Count(l => l.Contains(" rows loaded.")));
+            Assert.True(config.AssetIsExcluded("LAB-PC01", null, null, AssetTypes.Printer));
+            Assert.False(config.AssetIsExcluded("pc", null, null, AssetTypes.Printer));
+            Assert.Equal(new[] { ("admin", CredentialType.Windows), ("root", CredentialType.Ssh) },
+                config.CredentialManager.GetAllCredentialsForDomain("Corp").Select(c => (c.Username, c.Type)));
+            Assert.Equal(new[] { ids[1] }, config.TsysAwsScanningRegionCredentials.GetData(5).Relations);
+            Assert.Equal(30, config.TsysAsServersCache.ThisServer.NACOMPDAYS);
+
+            // A changed row stays unseen while its table's update time stands, and shows once it moves.
+            service.Execute("UPDATE tsysASServers SET NACOMPDAYS = 7 WHERE Servername = @p0", config.ThisServer);
+            service.Refresh();
+            Assert.Equal(30, config.TsysAsServersCache.ThisServer.NACOMPDAYS);
+            service.Touch("AsServers");
+            service.Refresh();
+            Assert.Equal(7, config.TsysAsServersCache.ThisServer.NACOMPDAYS);
+        }
+
+        [Fact]
+        public void AKeyThatCannotBeVerifiedIsRefusedAndTheIpScannerAddsNoAsset()
+        {
+            service.Execute("DELETE FROM tblConfiguration WHERE Setting = 'license'; INSERT INTO tblConfiguration (Setting, Value) VALUES ('license', 'ABCD-EFGH-IJKL-MNOP-QRST')");
+            service.Touch("License");
+            service.Refresh();
+            var license = service.Config.LicenseCache;
+            Assert.Equal(("ABCD-EFGH-IJKL-MNOP-QRST", false, LicenseStatus.Invalid, false),
+                (license.License.Key, license.HasLicense, license.LicenseStatus, license.License.HasAccessToFeatures()));
+
+            // Over the asset limit at once: the IP scanner's save adds no new asset.
+            var asset = new ScanningAsset { IpAddress = "10.20.30.40", AssetUnique = "10.20.30.40\\1", AssetName = "printer", AssetType = AssetTypes.Printer };
+            using (var conn = DB.Instance.NewDbConnection())
+            {
+                Assert.True(service.Config.IsOverAssetLimit(conn));
+                Assert.Null(IpScanner.UpdateAssetRecord(asset, conn, new DateTimeService(), false, false, null));
+            }
+
+            Assert.Empty(service.Rows("SELECT * FROM tblAssets WHERE IPAddress = '10.20.30.40'").Rows);
         }
 
         [Fact]
@@ -139,41 +137,6 @@ namespace Tests.Service
             Assert.True(PrineMex.Helper.MacVendors.TryGetValue("002272", out string vendor));
             Assert.Equal("American Micro-Fuel Device Corp.", vendor);
             Assert.Contains(LicenseHashes.GetResourceManager().GetResourceSet(System.Globalization.CultureInfo.CurrentUICulture, true, true).Cast<System.Collections.DictionaryEntry>(), e => (string)e.Key == "MacVendors");
-        }
-
-        /// <summary>
-        /// An object of the interface whose named members give the values given; the others their default.
-        /// </summary>
-        internal static T Fake<T>(params (string Member, object Value)[] values) =>
-            (T)new FakeProxy(typeof(T), values.ToDictionary(v => v.Member, v => v.Value)).GetTransparentProxy();
-
-        private sealed class FakeProxy : RealProxy
-        {
-            private readonly Dictionary<string, object> values;
-
-            public FakeProxy(Type type, Dictionary<string, object> values) : base(type) => this.values = values;
-
-            public override IMessage Invoke(IMessage message)
-            {
-                var call = (IMethodCallMessage)message;
-                string name = call.MethodName.StartsWith("get_") ? call.MethodName.Substring(4) : call.MethodName;
-                return new ReturnMessage(this.values.TryGetValue(name, out object value) ? value : null, null, 0, call.LogicalCallContext, call);
-            }
-        }
-
-        private sealed class CountingScanning : IPerformanceCounterScanning
-        {
-            public int Scans { get; private set; }
-
-            public void Interrupt()
-            {
-            }
-
-            public void Continue()
-            {
-            }
-
-            public void Scan(IDbConnection dbConnection) => this.Scans++;
         }
     }
 }

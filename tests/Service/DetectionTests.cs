@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Text;
 using System.Threading;
 using PrineMex.BL;
@@ -18,7 +21,7 @@ namespace Tests.Service
     /// </summary>
     public class DetectionTests
     {
-        private static readonly IScanConfig Config = ConfigurationTests.Fake<IScanConfig>(("WWWHeaders", true));
+        private static readonly IScanConfig Config = Fake<IScanConfig>(("WWWHeaders", true));
 
         [Fact]
         public void HttpDetectionReadsTitleServerAndRealmAndTypesTheDevice()
@@ -163,6 +166,12 @@ namespace Tests.Service
         }
 
         /// <summary>
+        /// An object of the interface whose named members give the values given; the others their default.
+        /// </summary>
+        private static T Fake<T>(params (string Member, object Value)[] values) =>
+            (T)new FakeProxy(typeof(T), values.ToDictionary(v => v.Member, v => v.Value)).GetTransparentProxy();
+
+        /// <summary>
         /// A web server on 127.0.0.1 that gives every request the same answer.
         /// </summary>
         private static TcpListener Serve(string status, string header, string body)
@@ -194,6 +203,20 @@ namespace Tests.Service
                 }
             }) { IsBackground = true }.Start();
             return server;
+        }
+
+        private sealed class FakeProxy : RealProxy
+        {
+            private readonly Dictionary<string, object> values;
+
+            public FakeProxy(Type type, Dictionary<string, object> values) : base(type) => this.values = values;
+
+            public override IMessage Invoke(IMessage message)
+            {
+                var call = (IMethodCallMessage)message;
+                string name = call.MethodName.StartsWith("get_") ? call.MethodName.Substring(4) : call.MethodName;
+                return new ReturnMessage(this.values.TryGetValue(name, out object value) ? value : null, null, 0, call.LogicalCallContext, call);
+            }
         }
     }
 }

@@ -6,14 +6,12 @@ using System.Linq;
 using System.Text;
 using PrineMex.BL;
 using PrineMex.BL.AssetChangeLog;
-using PrineMex.BL.DuplicateMerging;
 using PrineMex.DL;
 using PrineMex.DL.Infrastructure;
 using PrineMex.DL.Repositories;
 using PrineMex.Domain;
 using PrineMex.Domain.Enums;
 using PrineMex.Domain.Scanning;
-using PrineMex.IBL.DuplicateMerging;
 using PrineMex.Utilities;
 using PrineMex.Utilities.BaseClasses;
 using Tests.SqlServer;
@@ -23,9 +21,8 @@ namespace Tests.Service
 {
     /// <summary>
     /// The managers and repositories that the IP scanner's save (IpScanner.UpdateAssetRecord) calls,
-    /// against the SQL Server stand-in with a database made from the service's schema scripts. The IP
-    /// scanner itself is not in the build yet (it waits for names of other parts), so each rule is
-    /// taken at the call it makes.
+    /// against the SQL Server stand-in with a database made from the service's schema scripts; the
+    /// save itself is in IpScanTests.
     /// </summary>
     public class ManagerTests : IClassFixture<SqlServerFixture>
     {
@@ -58,45 +55,6 @@ namespace Tests.Service
                         }
                     }
                 }
-            }
-        }
-
-        [Fact]
-        public void AnIpScannedAssetIsMatchedToTheStoredOneWithItsMacAddressAndAWindowsOneWins()
-        {
-            int Add(string unique, string mac, AssetTypes type) => Convert.ToInt32(DB.Instance.ExecuteScalar(
-                "INSERT INTO tblAssets (AssetName, AssetUnique, Mac, Assettype) VALUES ('a', @u, @m, @t); SELECT SCOPE_IDENTITY()",
-                DB.Instance.NewDBParameter("@u", unique), DB.Instance.NewDBParameter("@m", mac), DB.Instance.NewDBParameter("@t", type)));
-            var printer = Add("printer1", "00:11:22:33:44:55", AssetTypes.Printer);
-            Add("DOM\\pc\\site", "AA:BB:CC:DD:EE:FF", AssetTypes.Windows);
-            ScanningAsset Scanned(string mac)
-            {
-                var asset = new ScanningAsset { AssetUnique = "10.0.0.9\\site", AssetType = AssetTypes.Printer };
-                asset.MacAddresses.AddFirst(mac);
-                return asset;
-            }
-
-            using (var conn = DB.Instance.NewDbConnection())
-            {
-                var checker = new DuplicateChecker();
-
-                // The stored asset's row is the one the save then updates, found by the ID the check gives the asset.
-                var same = Scanned("00:11:22:33:44:55");
-                Assert.Equal(DuplicateCheckResult.RelatedAssetIdInjected, checker.CheckForDuplicates(same, conn));
-                Assert.Equal(printer, same.AssetIdNumeric);
-                Assert.Equal("00:11:22:33:44:55", same.Mac);
-
-                Assert.Equal(DuplicateCheckResult.Existing, checker.CheckForDuplicates(Scanned("AA:BB:CC:DD:EE:FF"), conn));
-                Assert.Equal(DuplicateCheckResult.None, checker.CheckForDuplicates(Scanned("02:00:00:00:00:01"), conn));
-                Assert.Equal(DuplicateCheckResult.None, checker.CheckForDuplicates(new ScanningAsset { AssetUnique = "printer1" }, conn));
-
-                // Two other assets with the address: none is chosen, and the asset's errors say why.
-                var second = Add("printer2", "", AssetTypes.Printer);
-                DB.Instance.ExecuteNonQuery("INSERT INTO tblAssetMacAddress (AssetID, Mac) VALUES (@a, '00:11:22:33:44:55')", DB.Instance.NewDBParameter("@a", second));
-                var twice = Scanned("00:11:22:33:44:55");
-                Assert.Equal(DuplicateCheckResult.Invalid, checker.CheckForDuplicates(twice, conn));
-                Assert.Equal(0, twice.AssetIdNumeric);
-                Assert.Contains("printer2", twice.AssetErrors.Single().ErrorText);
             }
         }
 

@@ -18,8 +18,8 @@ using Xunit;
 namespace Tests.Service
 {
     /// <summary>
-    /// Debian's snmpd on udp:127.0.0.1:161 with a configuration of its own (community public, a v3
-    /// user), stopped by its process id.
+    /// Debian's snmpd on udp:127.0.0.1:161 with a configuration of its own (community public, community
+    /// system that sees the system group alone, a v3 user), stopped by its process id.
     /// </summary>
     public sealed class SnmpdFixture : IDisposable
     {
@@ -32,7 +32,8 @@ namespace Tests.Service
             var conf = Path.Combine(folder, "snmpd.conf");
             File.WriteAllLines(conf, new[]
             {
-                "agentAddress udp:127.0.0.1:161", "rocommunity public 127.0.0.1", "sysName probe-host", "sysLocation test-lab",
+                "agentAddress udp:127.0.0.1:161", "rocommunity public 127.0.0.1", "rocommunity system 127.0.0.1 .1.3.6.1.2.1.1",
+                "sysName probe-host", "sysLocation test-lab", "sysDescr Linux probe-host (edge router)",
                 "createUser probeuser SHA probe-auth-pass AES probe-priv-pass", "rouser probeuser priv", "persistentDir " + folder,
             });
             snmpd = Process.Start(new ProcessStartInfo("/usr/sbin/snmpd", $"-f -C -Lf {folder}/log -c {conf}") { UseShellExecute = false });
@@ -53,13 +54,11 @@ namespace Tests.Service
         private const string SysName = "1.3.6.1.2.1.1.5.0";
 
         [Fact]
-        public void SnmpProvidersReadTheAgentsSystemGroupAndInterfaces()
+        public void SnmpProvidersReadTheAgentsInterfacesAndWalkItsSystemGroupInEachVersion()
         {
+            // The system group through SnmpAssetScanner: IpScanTests.
             var v2 = new SnmpRequestProvider(SnmpVersion.Ver2, "127.0.0.1", "public");
-            var asset = new ScanningAsset { IpAddress = "127.0.0.1", Description = v2.Get("1.3.6.1.2.1.1.1.0").GetSnmpString() };
-            Assert.Equal("probe-host", v2.Get(SysName).GetSnmpString());
-            Assert.StartsWith("Linux", asset.Description);
-
+            var asset = new ScanningAsset { IpAddress = "127.0.0.1" };
             asset.SnmpInterfaceInfo = new SnmpInterfaceScanner().GetSnmpInterfaces(v2);
             var loopback = asset.SnmpInterfaceInfo.Single(i => i.IpAddress == "127.0.0.1");
             Assert.Equal("lo", loopback.Name);
