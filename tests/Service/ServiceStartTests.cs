@@ -38,8 +38,7 @@ namespace Tests.Service
             }
 
             var config = Path.Combine(folder, "PrineMex.exe.config");
-            File.WriteAllText(config, Regex.Replace(File.ReadAllText(config), "connectionString=\"[^\"]*\"", $"connectionString=\"{sql.ConnectionString("svc")}\"")
-                .Replace("<add key=\"debug\" value=\"0\" />", "<add key=\"debug\" value=\"1\" />"));
+            File.WriteAllText(config, Regex.Replace(File.ReadAllText(config), "connectionString=\"[^\"]*\"", $"connectionString=\"{sql.ConnectionString("svc")}\""));
             var log = Path.Combine(folder, "log", "PrineMex.txt");
             try
             {
