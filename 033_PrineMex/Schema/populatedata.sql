@@ -66,3 +66,6 @@ GO
 INSERT INTO tsysSqlLicenseTypes (LicenseType, LicenseTypeName) VALUES (1, N'Per core'), (2, N'Server + CAL')
 GO
 -- ==== end of the web console's scanning, helpdesk, asset and report rows ====
+-- ==== Web console: the helpdesk master: the header's look, the default one ====
+INSERT INTO htblheader (customheader) VALUES (0)
+GO

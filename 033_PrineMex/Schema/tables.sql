@@ -2644,3 +2644,69 @@ CREATE TABLE tblAzureNetworkInterface (
 )
 GO
 -- ==== end of S4's block ====
+-- ==== Web console: the helpdesk master ====
+-- The helpdesk's switches: the helpdesk off, the keyboard shortcuts, the knowledge base (for agents only);
+-- an agent's own switch of the shortcuts; the shortcuts' key codes by their number (1 to 11, as the
+-- master's script numbers them)
+ALTER TABLE htblHelpdeskSetup ADD disablehelpdesk bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE htblHelpdeskSetup ADD shortcuts bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE htblHelpdeskSetup ADD kbenabled bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE htblHelpdeskSetup ADD kbagentonly bit NOT NULL DEFAULT 0
+GO
+ALTER TABLE htblagents ADD shortcuts bit NOT NULL DEFAULT 1
+GO
+CREATE TABLE htblShortcuts (
+    ShortcutID int NOT NULL PRIMARY KEY,
+    Code int NOT NULL
+)
+GO
+-- The helpdesk header's look, one row: a custom header (one colour or a gradient, the text's colour and
+-- shadow, the font, the name shown) and the logo, a file of helpdesk/logo/
+CREATE TABLE htblheader (
+    customheader bit NOT NULL DEFAULT 0, singlebg bit NOT NULL DEFAULT 1, colorbg nvarchar(50), colorgradient1 nvarchar(50),
+    colorgradient2 nvarchar(50), colortext nvarchar(50), nameshadow bit NOT NULL DEFAULT 0, font nvarchar(100),
+    showname bit NOT NULL DEFAULT 0, name nvarchar(250), logo nvarchar(250)
+)
+GO
+-- The tickets' types (name, colour, an icon of helpdesk/icons/), the priorities' colours, a history entry's kind
+ALTER TABLE htbltickets ADD typeid int NULL
+GO
+CREATE TABLE htblTicketTypes (
+    typeid int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    name nvarchar(250) NOT NULL,
+    color nvarchar(50) NULL,
+    icon nvarchar(250) NULL
+)
+GO
+CREATE TABLE htblPriorities (
+    priority int NOT NULL PRIMARY KEY,
+    color nvarchar(50) NULL
+)
+GO
+ALTER TABLE htblHistory ADD typeid int NOT NULL DEFAULT 0
+GO
+-- The helpdesk calendar's events (RepeatType 0 once, 1 daily, 2 weekly, 3 monthly, 4 yearly) and their notices to
+-- a user (userid): a change by changedby or a reminder (InfoType, LS.Enums.EventInfoType's numbers), due from
+-- datechanged on and shown until the user checks it (htblEventInfoChecks)
+CREATE TABLE htblSchedule (
+    EventID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Title nvarchar(500) NOT NULL,
+    StartDate datetime NOT NULL,
+    AllDay bit NOT NULL DEFAULT 0,
+    RepeatType int NOT NULL DEFAULT 0
+)
+GO
+ALTER TABLE htblScheduleInfo ADD EventID int NULL
+GO
+ALTER TABLE htblScheduleInfo ADD userid int NULL
+GO
+ALTER TABLE htblScheduleInfo ADD changedby int NULL
+GO
+ALTER TABLE htblScheduleInfo ADD InfoType int NOT NULL DEFAULT 0
+GO
+ALTER TABLE htblScheduleInfo ADD datechanged datetime NULL
+GO
+-- ==== end of the helpdesk master's tables ====
