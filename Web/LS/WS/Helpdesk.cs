@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web;
@@ -126,6 +127,17 @@ namespace LS.WS
         }
 
         /// <summary>
+        /// The version of a user's picture (the directory's, tblADusers.Picture), which the helpdesk master puts
+        /// into the picture's address (v=...) so that a changed picture is fetched anew; v=0 without one. Its one
+        /// caller passes an empty first value, whose meaning no file shows.
+        /// </summary>
+        public static string GetUserImageVersion(string unused, string domain, string username)
+        {
+            var picture = DB.ExecuteScalar("SELECT Picture FROM tblADusers WHERE userdomain = @domain AND username = @username", DB.NewDBParameter("@domain", domain), DB.NewDBParameter("@username", username)) as byte[];
+            return "v=" + (picture == null ? "0" : BitConverter.ToString(System.Security.Cryptography.MD5.Create().ComputeHash(picture), 0, 4).Replace("-", string.Empty));
+        }
+
+        /// <summary>
         /// The active agents (agentid, name) a ticket can be assigned to.
         /// </summary>
         public static DataTable Agents()
@@ -138,10 +150,12 @@ namespace LS.WS
     /// The agent's notifications (helpdesk/HelpdeskActions2.aspx): the changes (htblHistory) that others
     /// made to the tickets assigned to the agent and that the agent has not checked (htblNotificationsChecked).
     /// action=checknotification answers their count as JSON; clearallnotifications, posted, checks them all.
+    /// Posted, bannershown and inactiveagenterror mark the session as having answered the helpdesk master's
+    /// banner and its warning to an inactive agent (Session of the same names), which it then no longer shows.
     /// </summary>
     public static class HelpdeskActions2
     {
-        private const string Unchecked = "FROM htblHistory h JOIN htbltickets t ON t.ticketid = h.ticketid JOIN htblagents a ON a.agentid = t.agentid"
+        internal const string Unchecked = "FROM htblHistory h JOIN htbltickets t ON t.ticketid = h.ticketid JOIN htblagents a ON a.agentid = t.agentid"
             + " WHERE CAST(a.userid AS nvarchar(50)) = @user AND CAST(h.userid AS nvarchar(50)) <> @user AND NOT EXISTS (SELECT 1 FROM htblNotificationsChecked c WHERE c.HistID = h.HistID AND CAST(c.userid AS nvarchar(50)) = @user)";
 
         public static void Load(object sender, EventArgs e)
@@ -153,11 +167,27 @@ namespace LS.WS
                 General.WriteJson(new { Count = Convert.ToInt32(DB.ExecuteScalar("SELECT COUNT(1) " + Unchecked, user)) });
             }
 
+            if ((request["action"] == "bannershown" || request["action"] == "inactiveagenterror") && request.HttpMethod == "POST")
+            {
+                HttpContext.Current.Session[request["action"]] = true;
+                General.Answer(null);
+            }
+
             if (request["action"] == "clearallnotifications" && request.HttpMethod == "POST")
             {
                 DB.Execute("INSERT INTO htblNotificationsChecked (HistID, userid, date) SELECT h.HistID, @user, @date " + Unchecked, user, DB.NewDBParameter("@date", DateTime.Now));
                 General.Answer(null);
             }
+        }
+
+        /// <summary>
+        /// The ticket list's filter tabs (helpdesk/Tickets.aspx?fid=N) that the user last had open, the latest
+        /// first, which the helpdesk master's shortcut to the ticket list goes back to. The ticket list and its
+        /// filters are in no file of the first commit, so no tab was opened: the list holds its first tab, 0.
+        /// </summary>
+        public static List<int> GetPrevTabs()
+        {
+            return new List<int> { 0 };
         }
     }
 
