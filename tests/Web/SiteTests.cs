@@ -17,7 +17,8 @@ namespace Tests.Web
     /// a free port of 127.0.0.1, from a copy of the site whose web.config points at a database that
     /// the schema scripts made in the SQL Server stand-in, with the signed-in user RALVORIX\admin
     /// (an administrator); Web/stop ends it afterwards. The copy also holds tests/Web/ConfigPage.aspx
-    /// as ~/configuration/TestPage.aspx, a page on the configuration master.
+    /// as ~/configuration/TestPage.aspx, a page on the configuration master, and tests/Web/HelpdeskPage.aspx
+    /// as ~/helpdesk/TestPage.aspx, one on the helpdesk master.
     /// </summary>
     public sealed class Site : IDisposable
     {
@@ -35,6 +36,7 @@ namespace Tests.Web
             }
 
             File.Copy(Path.Combine(root.FullName, "tests", "Web", "ConfigPage.aspx"), Path.Combine(Directory.CreateDirectory(Path.Combine(this.site, "configuration")).FullName, "TestPage.aspx"));
+            File.Copy(Path.Combine(root.FullName, "tests", "Web", "HelpdeskPage.aspx"), Path.Combine(this.site, "helpdesk", "TestPage.aspx"));
             var config = Path.Combine(this.site, "web.config");
             File.WriteAllText(config, File.ReadAllText(config).Replace("Data Source=127.0.0.1,1433;Initial Catalog=ralvorix;User ID=sa;Password=Stand-in.1", this.Sql.ConnectionString("ralvorix")));
             Assert.Equal(0, Run(Path.Combine(root.FullName, "033_PrineMex", "Schema", "create"), $"\"{this.Sql.ConnectionString("master").Replace(";Initial Catalog=master", string.Empty)}\" ralvorix \"RALVORIX\\admin\""));
@@ -59,12 +61,14 @@ namespace Tests.Web
         }
 
         /// <summary>
-        /// Asks for a page (a POST when a form is given), following no redirect unless told to.
+        /// Asks for a page (a POST when a form is given), following no redirect unless told to, in the
+        /// session of the cookies when given.
         /// </summary>
-        public (int Status, string Body, string Location) Request(string path, NameValueCollection form = null, bool followRedirects = false)
+        public (int Status, string Body, string Location) Request(string path, NameValueCollection form = null, bool followRedirects = false, CookieContainer cookies = null)
         {
             var request = (HttpWebRequest)WebRequest.Create($"http://127.0.0.1:{this.Port}/{path}");
             request.AllowAutoRedirect = followRedirects;
+            request.CookieContainer = cookies;
             if (form != null)
             {
                 var data = Encoding.ASCII.GetBytes(string.Join("&", form.AllKeys.SelectMany(key => form.GetValues(key).Select(value => key + "=" + Uri.EscapeDataString(value)))));
@@ -151,6 +155,37 @@ namespace Tests.Web
                 Assert.Contains("nextDateFormat = 'DD-MM-YYYY HH:mm';", script);
                 Assert.Contains("updatejson.aspx?state=InvalidKey&type=Freeware&", script);
             }
+        }
+
+        [Fact]
+        public void SignedInAgentGetsAHelpdeskPageWithItsTicketsNotificationsAndEvents()
+        {
+            this.site.Sql.Execute("ralvorix", "INSERT INTO htblusers (username, userdomain, name) VALUES (N'jane', N'RALVORIX', N'Jane Doe'); INSERT INTO htblagents (userid) SELECT userid FROM htblusers WHERE username = N'admin';"
+                + " INSERT INTO htblTicketTypes (name, color, icon) VALUES (N'Incident', N'#cc0000', N'incident.png'); INSERT INTO htblPriorities (priority, color) VALUES (2, N'#00aa00')");
+            this.site.Sql.Execute("ralvorix", "INSERT INTO htbltickets (subject, userid, typeid) SELECT N'Printer jammed', userid, 1 FROM htblusers WHERE username = N'jane'; INSERT INTO htbltickets (subject, userid, agentid) SELECT N'Mail is down', userid, 1 FROM htblusers WHERE username = N'jane';"
+                + " INSERT INTO htblHistory (ticketid, userid, date) SELECT 2, userid, '2024-03-02 09:30:00' FROM htblusers WHERE username = N'jane'; INSERT INTO htblSchedule (Title, StartDate, RepeatType) VALUES (N'Maintenance', '2030-01-01 08:00:00', 2), (N'Backup', '2030-01-01 08:00:00', 0);"
+                + " INSERT INTO htblScheduleInfo (EventID, userid, changedby, InfoType, datechanged) VALUES (1, 1, 2, 0, '2024-03-01 12:00:00'), (1, 1, 2, 2, '2024-03-01 12:05:00'), (2, 1, 2, 1, '2099-01-01 00:00:00')");
+            var page = this.site.Request("helpdesk/TestPage.aspx").Body;
+            Assert.Contains("<p id=\"testcontent\">A page on the helpdesk master</p>", page);
+            Assert.Contains("id=\"menuUsername\"><b>admin</b>", page);
+            Assert.Matches(@"#1: Printer jammed</b>\s+<div style=""margin-top: 5px; color:#cc0000;""><img [^>]+src=""/helpdesk/icons/incident.png""/>&nbsp;Incident</div>", page);
+            Assert.Contains("background-color: #00aa00;", page);
+            Assert.Contains("\\\"Name\\\":\\\"Jane Doe\\\",\\\"Subject\\\":\\\"Mail is down\\\"", page);
+            Assert.Contains("01-01-2030 08:00, Every week", page);
+            Assert.Matches(@"Event removed, Event changed by Jane Doe\.\s+</b>\s+<b [^>]+>\s+@01-03-2024 12:05", page);
+            Assert.DoesNotContain("Backup", page);
+
+            // The shortcuts, when the helpdesk's setup and the agent's own switch are on; the warning to an
+            // inactive agent until the session says it was answered.
+            this.site.Sql.Execute("ralvorix", "UPDATE htblHelpdeskSetup SET shortcuts = 1; INSERT INTO htblShortcuts (ShortcutID, Code) VALUES (1, 72); UPDATE htblusers SET inactive = 1");
+            var cookies = new CookieContainer();
+            page = this.site.Request("helpdesk/TestPage.aspx", cookies: cookies).Body;
+            Assert.Matches(@"if \(e.which == '72'\) {\s+window.location = '/helpdesk/Default.aspx';", page);
+            Assert.Contains("You are currently an inactive helpdesk agent", page);
+            this.site.Request("helpdesk/HelpdeskActions2.aspx?action=inactiveagenterror", new NameValueCollection { { "ok", "1" } }, cookies: cookies);
+            Assert.DoesNotContain("You are currently an inactive helpdesk agent", this.site.Request("helpdesk/TestPage.aspx", cookies: cookies).Body);
+            this.site.Sql.Execute("ralvorix", "UPDATE htblagents SET shortcuts = 0; UPDATE htblusers SET inactive = 0");
+            Assert.DoesNotContain("e.which == '72'", this.site.Request("helpdesk/TestPage.aspx").Body);
         }
 
         [Fact]
