@@ -25,3 +25,18 @@ public class NtlogMessage
     public int Id { get; set; }
     public string Message { get; set; }
 }
+
+/// <summary>
+/// An event log entry read from a Windows host (a Hyper-V host's or a cluster node's); its text is stored once as an
+/// <see cref="NtlogMessage"/>.
+/// </summary>
+public abstract class NtlogEntry
+{
+    public int? HyperVGuestId { get; set; }
+    public int EventCode { get; set; }
+    public int EventType { get; set; }
+    public string SourceName { get; set; }
+    public System.DateTime TimeGenerated { get; set; }
+    public string MessageContent { get; set; }
+    public NtlogMessage NtlogMessage { get; set; }
+}

@@ -43,7 +43,7 @@ namespace PrineMex.BL.HyperV
             return new List<T>();
         }
 
-        public static void Fill(dynamic log, ManagementBaseObject e)
+        public static void Fill(NtlogEntry log, ManagementBaseObject e)
         {
             log.EventCode = Convert.ToInt32(e["EventCode"]);
             log.EventType = Convert.ToInt32(e["EventType"]);
@@ -52,14 +52,14 @@ namespace PrineMex.BL.HyperV
             log.TimeGenerated = ManagementDateTimeConverter.ToDateTime(e["TimeGenerated"]?.ToString());
         }
 
-        public static void Save(string table, string ownerColumn, int ownerId, DateTime scanDate, IEnumerable<dynamic> logs, INtlogMessageManager messages, IDbContext context)
+        public static void Save(string table, string ownerColumn, int ownerId, DateTime scanDate, IEnumerable<NtlogEntry> logs, INtlogMessageManager messages, IDbContext context)
         {
             foreach (var log in logs)
             {
-                var message = log.NtlogMessage ?? messages.GetOrCreateNtLogMessage((string)log.MessageContent);
+                var message = log.NtlogMessage ?? messages.GetOrCreateNtLogMessage(log.MessageContent);
                 Sql.Run(context.Connection, $"INSERT INTO {table} ({ownerColumn}, EventMessageId, HyperVGuestId, EventCode, EventType, SourceName, TimeGenerated, ScanDate) " +
-                                            "VALUES (@o, @m, @g, @c, @t, @s, @time, @scan)", "@o", ownerId, "@m", message.Id, "@g", (int?)log.HyperVGuestId,
-                    "@c", (int)log.EventCode, "@t", (int)log.EventType, "@s", (string)log.SourceName, "@time", (DateTime)log.TimeGenerated, "@scan", scanDate);
+                                            "VALUES (@o, @m, @g, @c, @t, @s, @time, @scan)", "@o", ownerId, "@m", message.Id, "@g", log.HyperVGuestId,
+                    "@c", log.EventCode, "@t", log.EventType, "@s", log.SourceName, "@time", log.TimeGenerated, "@scan", scanDate);
             }
         }
 

@@ -3,17 +3,10 @@ using System.Collections.Generic;
 namespace PrineMex.Domain.HyperV;
 
 /// <summary>
-/// A Hyper-V event log entry of a host; its text is stored once as an <see cref="NtlogMessage"/>.
+/// A Hyper-V event log entry of a host.
 /// </summary>
-public class HyperVLog
+public class HyperVLog : NtlogEntry
 {
-    public int? HyperVGuestId { get; set; }
-    public int EventCode { get; set; }
-    public int EventType { get; set; }
-    public string SourceName { get; set; }
-    public System.DateTime TimeGenerated { get; set; }
-    public string MessageContent { get; set; }
-    public NtlogMessage NtlogMessage { get; set; }
 }
 
 public class HyperVLogScanResult

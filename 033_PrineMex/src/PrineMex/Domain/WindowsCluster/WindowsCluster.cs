@@ -20,15 +20,8 @@ public class WindowsClusterNode
     public string Name { get; set; }
 }
 
-public class WindowsClusterLog
+public class WindowsClusterLog : NtlogEntry
 {
-    public int? HyperVGuestId { get; set; }
-    public int EventCode { get; set; }
-    public int EventType { get; set; }
-    public string SourceName { get; set; }
-    public System.DateTime TimeGenerated { get; set; }
-    public string MessageContent { get; set; }
-    public NtlogMessage NtlogMessage { get; set; }
 }
 
 public class WindowsClusterLogScanResult
