@@ -27,13 +27,15 @@ CREATE TABLE sys.partitions (partition_id bigint, object_id int, index_id int, r
 CREATE TABLE sys.allocation_units (container_id bigint, total_pages bigint, used_pages bigint)";
 
         private const string Fill = @"DELETE FROM sys.all_objects; DELETE FROM sys.tables; DELETE FROM sys.columns; DELETE FROM sys.indexes;
-DELETE FROM sys.partitions; DELETE FROM sys.allocation_units; DELETE FROM sys.databases;
+DELETE FROM sys.databases;
 INSERT INTO sys.all_objects SELECT rowid, name, CASE type WHEN 'view' THEN 'V' ELSE 'U' END
     FROM main.sqlite_master WHERE type IN ('table', 'view') AND name NOT LIKE 'sqlite%';
 INSERT INTO sys.tables SELECT object_id, name FROM sys.all_objects WHERE type = 'U';
 INSERT INTO sys.columns SELECT o.object_id, c.name, c.cid + 1 FROM sys.all_objects o JOIN pragma_table_info(o.name, 'main') c;
 INSERT INTO sys.indexes SELECT object_id, 1, name, 1 FROM sys.tables
-    UNION ALL SELECT t.object_id, i.rowid + 1, i.name, 2 FROM sys.tables t JOIN main.sqlite_master i ON i.type = 'index' AND i.tbl_name = t.name;
+    UNION ALL SELECT t.object_id, i.rowid + 1, i.name, 2 FROM sys.tables t JOIN main.sqlite_master i ON i.type = 'index' AND i.tbl_name = t.name";
+
+        private const string FillSizes = @"DELETE FROM sys.partitions; DELETE FROM sys.allocation_units;
 INSERT INTO sys.partitions SELECT (object_id << 32) + index_id, object_id, index_id, 0 FROM sys.indexes;
 INSERT INTO sys.allocation_units SELECT p.partition_id, (coalesce(s.bytes, 0) + 8191) / 8192, (coalesce(s.used, 0) + 8191) / 8192
     FROM sys.partitions p JOIN sys.indexes i ON i.object_id = p.object_id AND i.index_id = p.index_id
@@ -42,9 +44,10 @@ INSERT INTO sys.allocation_units SELECT p.partition_id, (coalesce(s.bytes, 0) + 
         internal static void Attach(SqliteConnection db) => Execute(db, Schema);
 
         /// <summary>
-        /// Fills the views anew from the tables of the database as they are now, with each table's row count
+        /// Fills the views anew from the tables of the database as they are now; with sizes, also the partitions with each
+        /// table's row count and the allocation units (read from every page, so only for a query that names them)
         /// </summary>
-        internal static void Refresh(SqliteConnection db, string folder)
+        internal static void Refresh(SqliteConnection db, string folder, bool sizes)
         {
             Execute(db, Fill);
             var names = Directory.GetFiles(folder, "*.sqlite").Select(Path.GetFileNameWithoutExtension).Where(n => n != "master").OrderBy(n => n).ToList();
@@ -53,6 +56,12 @@ INSERT INTO sys.allocation_units SELECT p.partition_id, (coalesce(s.bytes, 0) + 
                 Execute(db, "INSERT INTO sys.databases VALUES (@id, @name, 0, 0)", i == 0 ? 1 : i + 4, i == 0 ? "master" : names[i - 1]);
             }
 
+            if (!sizes)
+            {
+                return;
+            }
+
+            Execute(db, FillSizes);
             var tables = new List<KeyValuePair<long, string>>();
 
             using (var command = new SqliteCommand("SELECT object_id, name FROM sys.tables", db))

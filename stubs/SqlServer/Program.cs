@@ -29,11 +29,12 @@ namespace Stubs.SqlServer
             File.WriteAllText(Path.Combine(folder, "SqlServer.pid"), Process.GetCurrentProcess().Id.ToString());
             Console.WriteLine($"SQL Server stand-in listening on 127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}, data in {folder}");
 
+            string user = Setting("User"), password = Setting("Password");
             while (true)
             {
                 var client = listener.AcceptTcpClient();
                 client.NoDelay = true;
-                var session = new Session(client, folder, Setting("User"), Setting("Password"));
+                var session = new Session(client, folder, user, password);
                 new Thread(session.Run) { IsBackground = true }.Start();
             }
         }

@@ -253,7 +253,7 @@ namespace Stubs.SqlServer
         {
             if (Regex.IsMatch(sql, @"\bsys\s*\.", RegexOptions.IgnoreCase))
             {
-                Catalog.Refresh(this.db, this.folder);
+                Catalog.Refresh(this.db, this.folder, Regex.IsMatch(sql, @"\bsys\s*\.\s*(partitions|allocation_units)\b", RegexOptions.IgnoreCase));
             }
 
             var command = new SqliteCommand(sql, this.db);
@@ -308,7 +308,11 @@ namespace Stubs.SqlServer
                     // Browse mode answers each column's base table and key; FMTONLY the columns alone
                     var keyInfo = this.browse ? reader.GetSchemaTable() : null;
                     var result = Result.Read(reader);
-                    result.Rows.RemoveAll(row => this.formatOnly);
+                    if (this.formatOnly)
+                    {
+                        result.Rows.Clear();
+                    }
+
                     var rows = result.Columns.Count > 0;
                     var counted = rows || Regex.IsMatch(statement, @"^(INSERT|UPDATE|DELETE)\b", RegexOptions.IgnoreCase);
 

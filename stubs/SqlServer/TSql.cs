@@ -55,6 +55,7 @@ namespace Stubs.SqlServer
         };
 
         private static readonly Regex Word = new Regex(@"\G[A-Za-z_]\w*");
+        private static readonly Regex TopPattern = new Regex(@"\bSELECT\s+(DISTINCT\s+)?TOP\s*\(?\s*(\d+|@\w+)\s*\)?\s+", RegexOptions.IgnoreCase);
 
         /// <summary>
         /// The statements and control flow of a batch, each statement translated
@@ -92,8 +93,7 @@ namespace Stubs.SqlServer
         /// </summary>
         private static string Top(string sql)
         {
-            var top = new Regex(@"\bSELECT\s+(DISTINCT\s+)?TOP\s*\(?\s*(\d+|@\w+)\s*\)?\s+", RegexOptions.IgnoreCase);
-            for (var m = top.Match(sql); m.Success; m = top.Match(sql))
+            for (var m = TopPattern.Match(sql); m.Success; m = TopPattern.Match(sql))
             {
                 var end = m.Index + m.Length;
                 for (var depth = 0; end < sql.Length && (sql[end] != ')' || depth-- > 0); end++)

@@ -283,10 +283,11 @@ namespace Stubs.SqlServer
 
                     break;
                 case 0x6A:
-                    var scaled = decimal.Round(Math.Abs(Convert.ToDecimal(value, CultureInfo.InvariantCulture)), column.Scale, MidpointRounding.AwayFromZero);
+                    var number = Convert.ToDecimal(value, CultureInfo.InvariantCulture);
+                    var scaled = decimal.Round(Math.Abs(number), column.Scale, MidpointRounding.AwayFromZero);
                     var bits = decimal.GetBits(decimal.Truncate(scaled * (decimal)Math.Pow(10, column.Scale)));
                     w.Write((byte)17);
-                    w.Write((byte)(Convert.ToDecimal(value, CultureInfo.InvariantCulture) < 0 ? 0 : 1));
+                    w.Write((byte)(number < 0 ? 0 : 1));
                     w.Write(bits[0]);
                     w.Write(bits[1]);
                     w.Write(bits[2]);
