@@ -51,10 +51,7 @@ namespace Tests.Service
 
             // A closed port adds nothing.
             var closed = new ScanningAsset { IpAddress = "127.0.0.1", PortScanner = new PortScanner("127.0.0.1", 1) };
-            var unused = new TcpListener(IPAddress.Loopback, 0);
-            unused.Start();
-            var port = ((IPEndPoint)unused.LocalEndpoint).Port;
-            unused.Stop();
+            var port = ProbeTests.FreePort();
             var windows = false;
             HttpAssetDetector.ScanHttp(port, HTTPProtocol.Http, closed, Config, ref windows);
             Assert.Empty(closed.HttpData);

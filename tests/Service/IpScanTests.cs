@@ -27,7 +27,7 @@ namespace Tests.Service
     /// update a stored asset but add none, so each device is stored first, as an earlier scan left it.
     /// </summary>
     [Collection("Service")]
-    public class IpScanTests : IClassFixture<SnmpdFixture>
+    public class IpScanTests
     {
         private readonly ServiceFixture service;
 

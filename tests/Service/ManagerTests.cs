@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.IO;
 using System.Linq;
-using System.Text;
 using PrineMex.BL;
 using PrineMex.BL.AssetChangeLog;
 using PrineMex.DL;
@@ -26,36 +24,9 @@ namespace Tests.Service
     /// </summary>
     public class ManagerTests : IClassFixture<SqlServerFixture>
     {
-        private readonly SqlServerFixture sql;
-
         public ManagerTests(SqlServerFixture sql)
         {
-            this.sql = sql;
-            var name = "managers" + Guid.NewGuid().ToString("N");
-            sql.Execute("master", "CREATE DATABASE " + name);
-            DB.Instance.ConnectionString = sql.ConnectionString(name);
-            var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(root.FullName, "033_PrineMex", "Schema"))) root = root.Parent;
-            using (var conn = DB.Instance.NewDbConnection())
-            {
-                // As UpgradeManager runs the scripts on a new database: batches cut at the lines holding only GO
-                foreach (var script in new[] { "tables", "views", "procedures", "populatedata" })
-                {
-                    var batch = new StringBuilder();
-                    foreach (var line in File.ReadAllLines(Path.Combine(root.FullName, "033_PrineMex", "Schema", script + ".sql")).Concat(new[] { "GO" }))
-                    {
-                        if (line.Trim() != "GO")
-                        {
-                            batch.AppendLine(line);
-                        }
-                        else if (batch.ToString().Trim().Length > 0)
-                        {
-                            DB.Instance.ExecuteUpgradeQueryBreakingNetwork(conn, batch.ToString());
-                            batch.Clear();
-                        }
-                    }
-                }
-            }
+            sql.CreateSchemaDatabase("managers");
         }
 
         [Fact]
@@ -104,22 +75,6 @@ namespace Tests.Service
                 Assert.True(servers.HasAnyServerAssetRecognitionEnabled(context));
                 Assert.Equal("1.0", servers.GetAsServerByServerName("SCAN1", context).Version);
             }
-        }
-
-        [Fact]
-        public void AScheduleGivesItsNextTimeOnTheAllowedDaysAndOnlyTheLastOfTheMissedOnes()
-        {
-            var monday = new DateTime(2024, 1, 1, 9, 0, 0);
-            var daily = Schedule.CreateSchedule(monday.Ticks, TimeSpan.FromDays(1).Ticks);
-            Assert.Equal(monday.AddDays(1), daily.GetNextSchedule(monday));
-            Assert.Equal(monday, daily.GetNextSchedule(monday.AddDays(-3)));
-            Assert.Equal(monday.AddDays(4), daily.GetNextSchedule(monday, monday.AddDays(4).AddHours(1)));
-
-            // Weekdays: bit 0 Sunday; Saturday and Sunday are left out.
-            var workdays = Schedule.CreateSchedule(monday.Ticks, TimeSpan.FromDays(1).Ticks, 0b0111110);
-            Assert.Equal(monday.AddDays(7), workdays.GetNextSchedule(monday.AddDays(4)));
-            var once = Schedule.CreateSchedule(monday.Ticks, 0);
-            Assert.Equal(DateTime.MaxValue, once.GetNextSchedule(monday));
         }
     }
 }

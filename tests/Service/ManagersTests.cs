@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.IO;
 using System.Linq;
-using System.Text;
 using PrineMex.BL.ActiveDirectory;
 using PrineMex.BL.HyperV;
 using PrineMex.BL.WindowsCluster;
@@ -33,21 +31,7 @@ namespace Tests.Service
 
         public ManagersTests(SqlServerFixture sql)
         {
-            var name = "managers" + Guid.NewGuid().ToString("N");
-            sql.Execute("master", "CREATE DATABASE " + name);
-            db.ConnectionString = sql.ConnectionString(name);
-            var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(root.FullName, "033_PrineMex", "Schema"))) root = root.Parent;
-            using var conn = db.NewDbConnection();
-            foreach (var script in new[] { "tables", "views", "procedures", "populatedata" })
-            {
-                var batch = new StringBuilder();
-                foreach (var line in File.ReadAllLines(Path.Combine(root.FullName, "033_PrineMex", "Schema", script + ".sql")))
-                {
-                    if (line.Trim() != "GO") batch.AppendLine(line);
-                    else if (batch.ToString().Trim().Length > 0) { db.ExecuteUpgradeQueryBreakingNetwork(conn, batch.ToString()); batch.Clear(); }
-                }
-            }
+            sql.CreateSchemaDatabase("managers");
         }
 
         private string[] Strings(string sql) => db.ExecuteDataset(sql).Rows.Cast<DataRow>().Select(r => string.Join(" ", r.ItemArray)).ToArray();

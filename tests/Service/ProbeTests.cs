@@ -49,7 +49,8 @@ namespace Tests.Service
         }
     }
 
-    public class ProbeTests : IClassFixture<SnmpdFixture>
+    [Collection("Service")]
+    public class ProbeTests
     {
         private const string SysName = "1.3.6.1.2.1.1.5.0";
 
@@ -164,7 +165,7 @@ namespace Tests.Service
             Assert.False(AppleDeviceDetector.IsAppleDevice(new ScanningAsset { IpAddress = "127.0.0.1", PingTTL = 64, PortScanner = new PortScanner("127.0.0.1", 1) }));
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();

@@ -71,7 +71,7 @@ namespace Tests.Service
     }
 
     [CollectionDefinition("Service")]
-    public class ServiceCollection : ICollectionFixture<ServiceFixture>
+    public class ServiceCollection : ICollectionFixture<ServiceFixture>, ICollectionFixture<SnmpdFixture>
     {
     }
 }

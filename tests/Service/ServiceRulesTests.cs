@@ -1,7 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using PrineMex.AD;
 using PrineMex.Helper;
+using PrineMex.Utilities;
 using PrineMex.Win32;
 using Xunit;
 
@@ -61,6 +63,22 @@ namespace Tests.Service
         {
             // Netapi32 is Windows' own: here the call fails, and the lookup gives null.
             Assert.Null(Winapi.GetWorkstationInfo("127.0.0.1"));
+        }
+
+        [Fact]
+        public void AScheduleGivesItsNextTimeOnTheAllowedDaysAndOnlyTheLastOfTheMissedOnes()
+        {
+            var monday = new DateTime(2024, 1, 1, 9, 0, 0);
+            var daily = Schedule.CreateSchedule(monday.Ticks, TimeSpan.FromDays(1).Ticks);
+            Assert.Equal(monday.AddDays(1), daily.GetNextSchedule(monday));
+            Assert.Equal(monday, daily.GetNextSchedule(monday.AddDays(-3)));
+            Assert.Equal(monday.AddDays(4), daily.GetNextSchedule(monday, monday.AddDays(4).AddHours(1)));
+
+            // Weekdays: bit 0 Sunday; Saturday and Sunday are left out.
+            var workdays = Schedule.CreateSchedule(monday.Ticks, TimeSpan.FromDays(1).Ticks, 0b0111110);
+            Assert.Equal(monday.AddDays(7), workdays.GetNextSchedule(monday.AddDays(4)));
+            var once = Schedule.CreateSchedule(monday.Ticks, 0);
+            Assert.Equal(DateTime.MaxValue, once.GetNextSchedule(monday));
         }
     }
 }

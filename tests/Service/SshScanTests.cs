@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Security;
 using System.Text;
 using System.Threading;
 using PrineMex.BL;
@@ -38,10 +37,7 @@ namespace Tests.Service
             foreach (var key in new[] { "host", "user", "other" })
                 Run("ssh-keygen", $"-q -t rsa -b 2048 -m PEM -N \"\" -f {folder}/{key}");
             File.Copy($"{folder}/user.pub", $"{folder}/authorized_keys");
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            var port = ProbeTests.FreePort();
             File.WriteAllLines($"{folder}/sshd_config", new[]
             {
                 $"Port {port}", "ListenAddress 127.0.0.1", $"HostKey {folder}/host", $"PidFile {folder}/sshd.pid", $"AuthorizedKeysFile {folder}/authorized_keys",
@@ -100,16 +96,12 @@ namespace Tests.Service
 
         private static SystemCredential Key(int id, string key)
         {
-            var secure = new SecureString();
-            foreach (var c in key) secure.AppendChar(c);
-            return new SystemCredential { Id = id, DisplayName = "key " + id, Type = CredentialType.Ssh, SshSubType = SshCredentialSubType.SshKey, Username = Environment.UserName, SSHKey = secure };
+            return new SystemCredential { Id = id, DisplayName = "key " + id, Type = CredentialType.Ssh, SshSubType = SshCredentialSubType.SshKey, Username = Environment.UserName, SSHKey = key.StringToSecureString() };
         }
 
         private static SystemCredential Password(int id, string user, string password)
         {
-            var secure = new SecureString();
-            foreach (var c in password) secure.AppendChar(c);
-            return new SystemCredential { Id = id, DisplayName = "password " + id, Type = CredentialType.Ssh, SshSubType = SshCredentialSubType.Password, Username = user, Password = secure };
+            return new SystemCredential { Id = id, DisplayName = "password " + id, Type = CredentialType.Ssh, SshSubType = SshCredentialSubType.Password, Username = user, Password = password.StringToSecureString() };
         }
 
         private static string Run(string program, string arguments)

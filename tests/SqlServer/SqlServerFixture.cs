@@ -2,7 +2,9 @@ using System;
 using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
 using System.Text.RegularExpressions;
+using PrineMex.DL.Infrastructure;
 
 namespace Tests.SqlServer
 {
@@ -48,6 +50,29 @@ namespace Tests.SqlServer
 
                 connection.Open();
                 command.ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>
+        /// Makes a new database from the service's schema scripts, as UpgradeManager runs them on a new database (batches cut
+        /// at the lines holding only GO), and points the service's DB at it
+        /// </summary>
+        public void CreateSchemaDatabase(string prefix)
+        {
+            var name = prefix + Guid.NewGuid().ToString("N");
+            this.Execute("master", "CREATE DATABASE " + name);
+            DB.Instance.ConnectionString = this.ConnectionString(name);
+            var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!Directory.Exists(Path.Combine(root.FullName, "033_PrineMex", "Schema"))) root = root.Parent;
+            using var conn = DB.Instance.NewDbConnection();
+            foreach (var script in new[] { "tables", "views", "procedures", "populatedata" })
+            {
+                var batch = new StringBuilder();
+                foreach (var line in File.ReadAllLines(Path.Combine(root.FullName, "033_PrineMex", "Schema", script + ".sql")))
+                {
+                    if (line.Trim() != "GO") batch.AppendLine(line);
+                    else if (batch.ToString().Trim().Length > 0) { DB.Instance.ExecuteUpgradeQueryBreakingNetwork(conn, batch.ToString()); batch.Clear(); }
+                }
             }
         }
 

@@ -5,8 +5,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using Tests.SqlServer;
 using Xunit;
 
@@ -41,10 +41,7 @@ namespace Tests.Web
             File.WriteAllText(config, File.ReadAllText(config).Replace("Data Source=127.0.0.1,1433;Initial Catalog=ralvorix;User ID=sa;Password=Stand-in.1", this.Sql.ConnectionString("ralvorix")));
             Assert.Equal(0, Run(Path.Combine(root.FullName, "033_PrineMex", "Schema", "create"), $"\"{this.Sql.ConnectionString("master").Replace(";Initial Catalog=master", string.Empty)}\" ralvorix \"RALVORIX\\admin\""));
 
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            this.Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            this.Port = Service.ProbeTests.FreePort();
             Assert.Equal(0, Run(Path.Combine(this.site, "start"), this.Port.ToString()));
         }
 
@@ -93,6 +90,17 @@ namespace Tests.Web
                 return ((int)response.StatusCode, reader.ReadToEnd(), response.Headers["Location"]);
             }
         }
+
+        /// <summary>
+        /// Asks for a page as <see cref="Request"/> does, answering its status and text alone.
+        /// </summary>
+        public (int Status, string Body) Send(string path, NameValueCollection form = null, bool followRedirects = false)
+        {
+            var (status, body, _) = this.Request(path, form, followRedirects);
+            return (status, body);
+        }
+
+        public static string ViewState(string page) => Regex.Match(page, "id=\"__VIEWSTATE\" value=\"([^\"]*)\"").Groups[1].Value;
 
         public object Scalar(string sql)
         {
@@ -203,13 +211,9 @@ namespace Tests.Web
 
         private string Location(string path)
         {
-            var request = (HttpWebRequest)WebRequest.Create($"http://127.0.0.1:{this.site.Port}/{path}");
-            request.AllowAutoRedirect = false;
-            using (var response = (HttpWebResponse)request.GetResponse())
-            {
-                Assert.Equal(HttpStatusCode.Found, response.StatusCode);
-                return response.Headers["Location"];
-            }
+            var (status, _, location) = this.site.Request(path);
+            Assert.Equal((int)HttpStatusCode.Found, status);
+            return location;
         }
     }
 }
