@@ -18,7 +18,9 @@ internal static class TableLoader
         {
             adapter.FillSchema(dataTable, SchemaType.Source);
         }
-
-        adapter.Fill(dataTable);
+        else
+        {
+            adapter.Fill(dataTable);
+        }
     }
 }

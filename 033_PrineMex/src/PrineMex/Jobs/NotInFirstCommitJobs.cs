@@ -8,205 +8,42 @@ using PrineMex.Utilities.Jobs;
 
 namespace PrineMex.Jobs;
 
-public class AssetRadarJob() : JobDefinition(TimeSpan.FromMinutes(5))
+/// <summary>
+/// A job run every 5 minutes that does nothing.
+/// </summary>
+public abstract class IdleJob() : JobDefinition(TimeSpan.FromMinutes(5))
 {
     public override void Execute(JobExecutionResultEventArgs e)
     {
     }
 }
 
-public class ActiveScanJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class CreateDefaultPerformanceScanningTargetJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class RecognitionPrerequisitesJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class RecognitionDispatchJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class RecognitionFillQueueJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class RecognitionNewInstallDispatchJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class WarrantyPrerequisitesJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class LdapConfigurationTestJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class MailProcessingJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class EventLogMailingJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class ReportMailingJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class SyncEchoConfigurationJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class AzureScanningJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class IntuneScanningJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class IntuneV2ScanningJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class Office365ScanningJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class Office365V2ScanningJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class AzureAdScanningJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class AwsScanningJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class ChromeOsScanningJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class SccmScanningJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class AirWatchScanningJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class NotificationsJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class JsonImportJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class UpdateDeviceCatalogDataJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class ExtendedDisplayScanningJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class ResourceApiJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
-
-public class UpdateCatalogSoftwareDataJob() : JobDefinition(TimeSpan.FromMinutes(5))
-{
-    public override void Execute(JobExecutionResultEventArgs e)
-    {
-    }
-}
+public class AssetRadarJob : IdleJob { }
+public class ActiveScanJob : IdleJob { }
+public class CreateDefaultPerformanceScanningTargetJob : IdleJob { }
+public class RecognitionPrerequisitesJob : IdleJob { }
+public class RecognitionDispatchJob : IdleJob { }
+public class RecognitionFillQueueJob : IdleJob { }
+public class RecognitionNewInstallDispatchJob : IdleJob { }
+public class WarrantyPrerequisitesJob : IdleJob { }
+public class LdapConfigurationTestJob : IdleJob { }
+public class MailProcessingJob : IdleJob { }
+public class EventLogMailingJob : IdleJob { }
+public class ReportMailingJob : IdleJob { }
+public class SyncEchoConfigurationJob : IdleJob { }
+public class AzureScanningJob : IdleJob { }
+public class IntuneScanningJob : IdleJob { }
+public class IntuneV2ScanningJob : IdleJob { }
+public class Office365ScanningJob : IdleJob { }
+public class Office365V2ScanningJob : IdleJob { }
+public class AzureAdScanningJob : IdleJob { }
+public class AwsScanningJob : IdleJob { }
+public class ChromeOsScanningJob : IdleJob { }
+public class SccmScanningJob : IdleJob { }
+public class AirWatchScanningJob : IdleJob { }
+public class NotificationsJob : IdleJob { }
+public class JsonImportJob : IdleJob { }
+public class UpdateDeviceCatalogDataJob : IdleJob { }
+public class ExtendedDisplayScanningJob : IdleJob { }
+public class ResourceApiJob : IdleJob { }
+public class UpdateCatalogSoftwareDataJob : IdleJob { }

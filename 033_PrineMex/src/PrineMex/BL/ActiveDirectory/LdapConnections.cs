@@ -74,7 +74,7 @@ public sealed class LsLdapConnection : IDisposable
             if (!network.UserName.Contains("\\") && !network.UserName.Contains("@")) network.Domain = domainNetbios;
             try
             {
-                Connection = ((LdapConnectionCreator)creator).GetLdapConnection(logSection, server, network, authType);
+                Connection = creator.GetLdapConnection(logSection, server, network, authType);
                 networkCredential = network;
                 selectedUser = credential.DisplayName;
                 error = string.Empty;
@@ -108,7 +108,7 @@ public sealed class LsLdapConnection : IDisposable
         credential ??= domain == null ? null : new NetworkCredential(domain.Username, domain.Password);
         try
         {
-            Connection = ((LdapConnectionCreator)creator).GetLdapConnection(logSection, server, credential, authType ?? preferredAuthType);
+            Connection = creator.GetLdapConnection(logSection, server, credential, authType ?? preferredAuthType);
             authType = Connection.AuthType;
         }
         catch (Exception ex)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.IO;
 using System.Linq;
 using PrineMex.Domain;
 using PrineMex.Domain.ExtendedDisplay;
@@ -123,7 +122,7 @@ public class ExtendedDisplayUniCache
             return new List<ExtendedDisplayUni>();
         }
 
-        return new StringReader(text).ReadToEnd().Split('\n').Select(l => l.TrimEnd('\r').Split('\t')).Where(f => f.Length >= 2 && f[1].Length > 0)
+        return text.Split('\n').Select(l => l.TrimEnd('\r').Split('\t')).Where(f => f.Length >= 2 && f[1].Length > 0)
             .Select(f => new ExtendedDisplayUni
             {
                 Manufacturer = f[0], Model = f[1], DisplayName = f.ElementAtOrDefault(2), ScreenSize = decimal.TryParse(f.ElementAtOrDefault(3), System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out var size) ? size : (decimal?)null,

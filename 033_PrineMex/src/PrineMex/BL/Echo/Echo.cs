@@ -121,11 +121,11 @@ namespace PrineMex.BL.Echo
 
         public EchoRelayConfig GetEchoRelayConfig(IDbContext context, string serverName = null)
         {
-            var row = DB.Instance.ExecuteDataset(context.Connection, "SELECT TOP 1 * FROM tsysLsAgentRelayConfig").Rows.Cast<System.Data.DataRow>().FirstOrDefault();
             var config = configs.GetEchoRelayConfig(context);
             if (config != null)
             {
-                config.ScanServer = new AsServerRepository().GetAsServerByServerName(row["Servername"] as string, context) ?? new AsServer { Servername = row["Servername"] as string };
+                var server = DB.Instance.ExecuteScalar(context.Connection, "SELECT TOP 1 Servername FROM tsysLsAgentRelayConfig") as string;
+                config.ScanServer = new AsServerRepository().GetAsServerByServerName(server, context) ?? new AsServer { Servername = server };
             }
 
             return config == null || serverName == null || string.Equals(serverName, config.ScanServer.Servername, StringComparison.OrdinalIgnoreCase) ? config : null;

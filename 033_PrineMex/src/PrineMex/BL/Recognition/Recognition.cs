@@ -12,6 +12,7 @@ using PrineMex.Domain.Scanning;
 using PrineMex.IBL.Recognition;
 using PrineMex.IDL.Recognition;
 using PrineMex.Utilities;
+using PrineMex.Utilities.IpAddresses;
 using Ralvorix.EF.Toolkit;
 
 namespace PrineMex.IBL.Recognition
@@ -154,7 +155,7 @@ namespace PrineMex.BL.Recognition
             var found = NetworkInterface.GetAllNetworkInterfaces()
                 .Where(n => n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback)
                 .SelectMany(n => n.GetIPProperties().UnicastAddresses.Where(a => a.Address.AddressFamily == AddressFamily.InterNetwork && a.IPv4Mask != null)
-                    .Select(a => (Name: n.Name, Start: Range(a.Address, a.IPv4Mask, false), End: Range(a.Address, a.IPv4Mask, true))))
+                    .Select(a => (Name: n.Name, Start: a.Address.GetNetworkAddress(a.IPv4Mask).ToString(), End: a.Address.GetBroadcastAddress(a.IPv4Mask).ToString())))
                 .ToList();
             var known = DB.Instance.ExecuteDataset(connection, "SELECT Name, IpStart FROM tsysInitialNetworkInterfaces WHERE Servername = @s", RecognitionManager.P("@s", config.ThisServer))
                 .Rows.Cast<DataRow>().Select(r => (Name: r[0] as string, Start: r[1] as string)).ToList();
@@ -183,9 +184,5 @@ namespace PrineMex.BL.Recognition
                 DB.Instance.ExecuteNonQuery(connection, "UPDATE tsysUpdate SET InitialNetworkInterfaces = GETDATE()");
             }
         }
-
-        // The first or the last address of the address's subnet.
-        private static string Range(System.Net.IPAddress address, System.Net.IPAddress mask, bool last) =>
-            new System.Net.IPAddress(address.GetAddressBytes().Zip(mask.GetAddressBytes(), (a, m) => (byte)(last ? a | ~m : a & m)).ToArray()).ToString();
     }
 }

@@ -73,9 +73,9 @@ namespace PrineMex.BL.CertificateScanning
         }
 
         public void RemoveCertificatesByAssetId(int assetId, IDbContext context = null) =>
-            Own(context, c => Sql.Run(c.Connection, "DELETE FROM tblCertificateLocation WHERE AssetID = @a", "@a", assetId));
+            DL.Repositories.AssetRepository.Own(context, c => Sql.Run(c.Connection, "DELETE FROM tblCertificateLocation WHERE AssetID = @a", "@a", assetId));
 
-        public void SaveCertificates(IList<Certificate> certificates, IDbContext context = null) => Own(context, c =>
+        public void SaveCertificates(IList<Certificate> certificates, IDbContext context = null) => DL.Repositories.AssetRepository.Own(context, c =>
         {
             foreach (var certificate in certificates)
             {
@@ -91,8 +91,6 @@ namespace PrineMex.BL.CertificateScanning
 
             return 0;
         });
-
-        internal static int Own(IDbContext context, Func<IDbContext, int> work) => DL.Repositories.AssetRepository.Own(context, work);
     }
 }
 
@@ -103,7 +101,7 @@ namespace PrineMex.BL.DriverScanning
     /// </summary>
     public class DriverScanningManager : IDriverScanningManager
     {
-        public void SaveWindowsDriverDataRetrievedFromXml(IScanningAsset asset, XmlDriverData driverData) => CertificateScanning.CertificateScanningManager.Own(null, c =>
+        public void SaveWindowsDriverDataRetrievedFromXml(IScanningAsset asset, XmlDriverData driverData) => DL.Repositories.AssetRepository.Own(null, c =>
         {
             foreach (var section in driverData.Sections)
             {
@@ -161,7 +159,7 @@ namespace PrineMex.BL
             return scan;
         }
 
-        public void Save(PerformanceCountersScan scan, IDbConnection connection = null) => CertificateScanning.CertificateScanningManager.Own(connection == null ? null : new DatabaseContext(connection), c =>
+        public void Save(PerformanceCountersScan scan, IDbConnection connection = null) => DL.Repositories.AssetRepository.Own(connection == null ? null : new DatabaseContext(connection), c =>
         {
             var id = Sql.Insert(c.Connection, "INSERT INTO tblPerformanceCountersScan (AssetID, ScanDateTime) VALUES (@a, @d)", "@a", scan.AssetId, "@d", scan.ScanDateTime);
             foreach (var metric in scan.Metrics)

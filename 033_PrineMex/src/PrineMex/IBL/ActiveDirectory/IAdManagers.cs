@@ -54,4 +54,10 @@ public interface ILdapConnectionCreator
     /// The domain's root entry, bound with the credential given or the service's own account.
     /// </summary>
     DirectoryEntry GetPrincipalContext(LogSection logSection, string domain, string username = null, string password = null);
+
+    /// <summary>
+    /// A bound LDAP connection to the server, with the credential given or anonymously.
+    /// </summary>
+    System.DirectoryServices.Protocols.LdapConnection GetLdapConnection(LogSection logSection, string server, System.Net.NetworkCredential credential,
+        System.DirectoryServices.Protocols.AuthType authType);
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -34,12 +35,15 @@ public static class XmlUtils
         return clean.ToString();
     }
 
+    private static readonly ConcurrentDictionary<(Type, string), XmlSerializer> Serializers = new ConcurrentDictionary<(Type, string), XmlSerializer>();
+
     /// <summary>
     /// The object that the node's XML serializes (the node's name is the root's).
     /// </summary>
     public static T DeserializeXml<T>(XmlNode node)
     {
-        var serializer = new XmlSerializer(typeof(T), new XmlRootAttribute(node.Name));
+        // A serializer made with a root attribute is not cached by the framework, and each makes an assembly of its own.
+        var serializer = Serializers.GetOrAdd((typeof(T), node.Name), key => new XmlSerializer(key.Item1, new XmlRootAttribute(key.Item2)));
         using (var reader = new StringReader(node.OuterXml))
         {
             return (T)serializer.Deserialize(reader);

@@ -21,6 +21,7 @@ public abstract class RepositoryBase<T>
     where T : class
 {
     private static readonly ConcurrentDictionary<string, string[]> Columns = new(StringComparer.OrdinalIgnoreCase);
+    private readonly ConcurrentDictionary<string, PropertyInfo> properties = new(StringComparer.OrdinalIgnoreCase);
 
     protected virtual string Table => "tbl" + typeof(T).Name;
 
@@ -157,7 +158,10 @@ public abstract class RepositoryBase<T>
             : Convert.ChangeType(value, type);
     }
 
-    private PropertyInfo Property(string column)
+    // Looked up once a column: it runs for every column of every row read.
+    private PropertyInfo Property(string column) => properties.GetOrAdd(column, FindProperty);
+
+    private PropertyInfo FindProperty(string column)
     {
         var name = Renames.Select(r => r.Split('=')).FirstOrDefault(r => r[0].Equals(column, StringComparison.OrdinalIgnoreCase))?[1] ?? column;
         var property = typeof(T).GetProperty(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
