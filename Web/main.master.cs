@@ -19,8 +19,7 @@ public partial class main : MasterPage
     protected HtmlForm serverform;
 
     private DataTable scanServers;
-    private CloudConfigOverview cloudConfigOverView;
-    private bool cloudConfigRead;
+    private readonly Lazy<CloudConfigOverview> cloudConfigOverView = new Lazy<CloudConfigOverview>(CloudConfigOverview.Read);
 
     /// <summary>
     /// The scanning servers (column Servername), by name.
@@ -30,19 +29,7 @@ public partial class main : MasterPage
     /// <summary>
     /// The cloud site the installation is linked with; null when it is linked with none.
     /// </summary>
-    public CloudConfigOverview CloudConfigOverView
-    {
-        get
-        {
-            if (!this.cloudConfigRead)
-            {
-                this.cloudConfigOverView = CloudConfigOverview.Read();
-                this.cloudConfigRead = true;
-            }
-
-            return this.cloudConfigOverView;
-        }
-    }
+    public CloudConfigOverview CloudConfigOverView => this.cloudConfigOverView.Value;
 
     /// <summary>
     /// Every page in this frame needs website access, even one that omits its own check.

@@ -211,7 +211,8 @@ namespace LS.CF
             selected = int.TryParse(request["selected"], out value) ? value : 0;
             page = int.TryParse(request["page"], out value) ? value : 0;
             var (e1, t1, n1, d1) = (enabled, type, target, description);
-            var rows = ScanningServerActions.Targets(scanserver).AsEnumerable()
+            var all = ScanningServerActions.Targets(scanserver);
+            var rows = all.AsEnumerable()
                 .Where(r => (e1 < 0 || (bool)r["Enabled"] == (e1 == 1)) && (t1 == 0 || (int)r["Type"] == t1)
                     && r["TargetName"].ToString().IndexOf(n1, StringComparison.OrdinalIgnoreCase) >= 0 && r["Description"].ToString().IndexOf(d1, StringComparison.OrdinalIgnoreCase) >= 0)
                 .OrderBy(r => r["TargetName"].ToString(), StringComparer.OrdinalIgnoreCase).ToList();
@@ -219,7 +220,7 @@ namespace LS.CF
             var s1 = selected.ToString();
             var index = rows.FindIndex(r => r["Id"].ToString() == s1);
             page = index >= 0 ? index / 25 : Math.Max(0, Math.Min(page, (amount - 1) / 25));
-            targets = rows.Skip(page * 25).Take(25).Aggregate(ScanningServerActions.Targets(string.Empty), (t, r) => { t.ImportRow(r); return t; });
+            targets = rows.Skip(page * 25).Take(25).Aggregate(all.Clone(), (t, r) => { t.ImportRow(r); return t; });
         }
     }
 
