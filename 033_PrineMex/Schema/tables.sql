@@ -1965,6 +1965,9 @@ ALTER TABLE tsysIPScanRanges ADD StartIP decimal(18, 0) NULL
 GO
 ALTER TABLE tsysIPScanRanges ADD EndIP decimal(18, 0) NULL
 GO
+-- When the IP master last queued the range's addresses (issue 21)
+ALTER TABLE tsysIPScanRanges ADD LastScanned datetime NULL
+GO
 -- The agents: the relay that reaches them (Servername the scanning server it hands to), their
 -- groups' names, default and state, and what is known of each agent
 CREATE TABLE tsysLsAgentRelayConfig (

@@ -11,10 +11,13 @@ using PrineMex.DL.Infrastructure;
 using PrineMex.Domain.Enums;
 using PrineMex.Domain.Scanning;
 using PrineMex.IpScanning.Hardware;
+using PrineMex.Jobs;
 using PrineMex.Utilities;
 using PrineMex.Utilities.BaseClasses;
 using PrineMex.Utilities.Credentials;
+using PrineMex.Utilities.Data;
 using PrineMex.Utilities.IpScanning;
+using PrineMex.Utilities.Jobs;
 using Ralvorix.EF.Toolkit;
 using Ralvorix.Scanning;
 using Xunit;
@@ -119,6 +122,37 @@ namespace Tests.Service
             service.Refresh();
             Assert.True(service.Config.AssetIsExcluded(null, null, "192.168.5.7", AssetTypes.Printer));
             Assert.False(service.Config.AssetIsExcluded(null, null, "192.168.6.7", AssetTypes.Printer));
+        }
+
+        [Fact]
+        public void TheIpMasterQueuesTheAnsweringAddressesOfTheDueRangesOnceOnlyBehindTheLicenceAndNotWhileCleared()
+        {
+            var server = service.Config.ThisServer;
+            var today = ((int)DateTime.Now.DayOfWeek + 6) % 7 + 1;
+            service.Execute("INSERT INTO tsysIPExclude (Ipaddress, Servername) VALUES ('127.0.0.2', @p0)", server);
+            service.Execute($"INSERT INTO tsysIPScanRanges (Servername, StartIP, EndIP, Day{today}, Day{today}time) VALUES (@p0, 2130706433, 2130706435, 1, '2024-01-01')", server);
+            service.Execute("INSERT INTO tsysIPScanRanges (Servername, StartIP, EndIP, Recurring, Waittime, LastScanned) VALUES (@p0, 2130706437, 2130706438, 1, 1, GETDATE())", server);
+            service.Touch("IPScanRanges");
+            service.Touch("IPExclude");
+            service.Refresh();
+            var waiting = RescanQueue.IpWaitQueue;
+
+            DiContainer.GetInstance<IpMasterJob>().Execute(new JobExecutionResultEventArgs());
+            Assert.Empty(waiting);
+
+            IpMasterScanner.ClearQueue(service.Config, DB.Instance);
+            IpMasterScanner.PingDueRanges(service.Config, DB.Instance, new DateTimeService());
+            Assert.Empty(waiting);
+
+            IpMasterScanner.Continue();
+            IpMasterScanner.PingDueRanges(service.Config, DB.Instance, new DateTimeService());
+            Assert.Equal(new[] { "127.0.0.1", "127.0.0.3" }, waiting.Select(ip => ip.IPToPing).OrderBy(ip => ip));
+
+            waiting.Clear();
+            service.Touch("IPScanRanges");
+            service.Refresh();
+            IpMasterScanner.PingDueRanges(service.Config, DB.Instance, new DateTimeService());
+            Assert.Empty(waiting);
         }
 
         /// <summary>

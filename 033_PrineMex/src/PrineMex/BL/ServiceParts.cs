@@ -1,8 +1,13 @@
 using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using PrineMex.BL;
 using PrineMex.IBL.Helper;
 using PrineMex.Logging;
+using PrineMex.Utilities.BaseClasses;
+using PrineMex.Utilities.IpAddresses;
 
 namespace PrineMex.BL.Helper
 {
@@ -32,22 +37,73 @@ namespace PrineMex.BL.Helper
 namespace PrineMex.Utilities.Data
 {
     /// <summary>
-    /// The IP master: the queue of IP addresses it pings to find those in use, cleared and resumed with the scan
-    /// queue. Filling that queue is in no file of the first commit, so a run finds it empty.
+    /// The IP master: the IP ranges of this server that are due (weekly, or recurring) have their addresses
+    /// queued; it pings them, leaving out this server's IP exclusions, and hands each address that answers to
+    /// the IP scan queue (RescanQueue) with the range's SSH settings. Cleared and resumed with the scan queue.
     /// </summary>
     public static class IpMasterScanner
     {
-        private static bool cleared;
+        private static readonly ConcurrentQueue<IpAddressToScan> queue = new ConcurrentQueue<IpAddressToScan>();
+        private static volatile bool cleared;
 
         public static void PingQueuedIpAddresses(BL.IScanConfig scanConfig, IDB db, IDateTimeService dateTimeService, Ralvorix.Scanning.IAssetFactory assetFactory, IFirstRunHelper firstRunHelper)
         {
-            if (!cleared)
+            //No license, no reason to search for new computers
+            if (!scanConfig.LicenseCache.HasLicense)
+                return;
+
+            PingDueRanges(scanConfig, db, dateTimeService);
+        }
+
+        internal static void PingDueRanges(BL.IScanConfig scanConfig, IDB db, IDateTimeService dateTimeService)
+        {
+            try
             {
-                Logger.LogSection(LogSection.Scanning, LogLevel.Trace, "No IP addresses queued for the IP master");
+                if (cleared)
+                    return;
+
+                var now = dateTimeService.GetDatabaseDateTime();
+                foreach (var range in scanConfig.TsysIpScanRanges.GetData().Where(r => r.IsDue(now)))
+                {
+                    var first = ((long)range.StartIP).NumberToIPAddress();
+                    var last = ((long)range.EndIP).NumberToIPAddress();
+                    Logger.LogSection(LogSection.IPScan, LogLevel.Verbose, $"Queueing IP range {first} - {last}", LoggingType.Instance);
+                    for (var number = (long)range.StartIP; number <= (long)range.EndIP; number++)
+                    {
+                        var ip = number.NumberToIPAddress();
+                        if (!scanConfig.TsysIPExclude.GetData().Any(w => w.InRange(ip)))
+                            queue.Enqueue(new IpAddressToScan { IPToPing = ip, PingTimeOut = range.Timeout ?? 4, NoSsh = range.NoSsh, SshPort = range.SshPort, ScanMethodDescription = $"{first} - {last}" });
+                    }
+
+                    range.LastScanned = now;
+                    db.ExecuteNonQuery("UPDATE tsysIPScanRanges SET LastScanned = @time WHERE RangeID = @id", db.NewDBParameter("@time", now), db.NewDBParameter("@id", range.RangeID));
+                }
+
+                var waiting = new List<IpAddressToScan>();
+                while (queue.TryDequeue(out var ip))
+                    waiting.Add(ip);
+
+                Parallel.ForEach(waiting, new ParallelOptions { MaxDegreeOfParallelism = Math.Max(scanConfig.IpScanThreads, 1) }, (ip, state) =>
+                {
+                    if (cleared)
+                        state.Stop();
+                    else if (MacAddressHelper.PingIpAddress(ip.IPToPing, ip.PingTimeOut, out _))
+                        RescanQueue.QueueIpScan(ip.IPToPing, ScanMethod.Ipscan, ip.ScanMethodDescription, false, false, false, ip.NoSsh, ip.SshPort, true, false, ip.PingTimeOut, false);
+                });
+            }
+            catch (Exception ex)
+            {
+                Logger.Info(ex, "Error during the IP master");
             }
         }
 
-        public static void ClearQueue(BL.IScanConfig scanConfig, IDB db) => cleared = true;
+        public static void ClearQueue(BL.IScanConfig scanConfig, IDB db)
+        {
+            cleared = true;
+            while (queue.TryDequeue(out _))
+            {
+            }
+        }
 
         public static void Continue() => cleared = false;
     }

@@ -294,17 +294,28 @@ public class TsysOidLookupCachedRow
 }
 
 /// <summary>
-/// An IP range of this server, as numbers (see IpAddressExtensions), with its SSH settings.
+/// An IP range of this server, as numbers (see IpAddressExtensions), with its SSH settings, its ping
+/// timeout in seconds, and its schedule: the weekly days and times, or recurring every Waittime minutes
+/// (Minutes) or hours after its last run.
 /// </summary>
-public class TsysIPScanRangesCachedRow
+public class TsysIPScanRangesCachedRow : ScheduleCachedRow
 {
     public int RangeID { get; set; }
     public decimal StartIP { get; set; }
     public decimal EndIP { get; set; }
     public bool NoSsh { get; set; }
     public int SshPort { get; set; }
+    public int? Timeout { get; set; }
+    public bool Enabled { get; set; }
+    public bool Recurring { get; set; }
+    public int Waittime { get; set; }
+    public bool Minutes { get; set; }
 
     public bool InRange(IPAddress ip) => ip.IPAddressToNumber() >= StartIP && ip.IPAddressToNumber() <= EndIP;
+
+    public bool IsDue(DateTime now) => Enabled && (Recurring
+        ? !(LastScanned > now - (Minutes ? TimeSpan.FromMinutes(Waittime) : TimeSpan.FromHours(Waittime)))
+        : IsScheduledNow(now));
 }
 
 /// <summary>
