@@ -21,6 +21,6 @@ public partial class asset : System.Web.SessionState.IRequiresSessionState
 
         DsGroups = LS.WS.Assets.Groups(id);
         License = (LS.License)LS.Controllers.CacheController.GetFromCache(LS.Enums.CacheItem.License);
-        Header.Title = Asset["AssetName"] + " | Asset";
+        Header.Title = System.Web.HttpUtility.HtmlEncode(Asset["AssetName"]) + " | Asset";
     }
 }

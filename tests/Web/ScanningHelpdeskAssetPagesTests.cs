@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Specialized;
+using System.Linq;
 using Xunit;
 
 namespace Tests.Web
@@ -22,20 +23,32 @@ namespace Tests.Web
         [Fact]
         public void ScanningMethodsPageShowsTheServersTargetsAndTheirSchedules()
         {
-            this.site.Sql.Execute("ralvorix", "INSERT INTO tsysASServers (Servername) VALUES (N'SCAN1'); INSERT INTO tsysIPScanRanges (Servername, StartIP, EndIP, Description, Day1, Day1time) VALUES (N'SCAN1', 3232235777, 3232236030, N'Office', 1, '2024-01-01 08:30:00'); INSERT INTO tsysIPExclude (Ipaddress, Servername) VALUES (N'192.168.1.9', N'SCAN1')");
+            this.site.Sql.Execute("ralvorix", "INSERT INTO tsysASServers (Servername) VALUES (N'SCAN1'); INSERT INTO tsysIPScanRanges (Servername, StartIP, EndIP, Description, Day1, Day1time) VALUES (N'SCAN1', 3232235777, 3232236030, N'Office', 1, '2024-01-01 08:30:00'); INSERT INTO tsysIPScanRanges (Servername, StartIP, EndIP, Description, Enabled) VALUES (N'SCAN1', 167772161, 167772210, N'Lab', 0); INSERT INTO tsysIPExclude (Ipaddress, Servername) VALUES (N'192.168.1.9', N'SCAN1')");
             var (status, page) = this.site.Send("Scanning/ScanningMethods/Default.aspx?server=SCAN1");
             Assert.Equal(200, status);
             Assert.Contains("var server = \"SCAN1\";", page);
             Assert.Contains("<td axis=\"TargetName\">192.168.1.1 - 192.168.1.254</td>", page);
             Assert.Contains("<td>ip</td><td>192.168.1.9</td>", page);
+            Assert.Contains("<input type=\"text\" class=\"filtercol\" id=\"scanningtargetfilter2\" value=\"\">", page);
             // Without a verified licence the gated scanning targets say so.
             Assert.Contains("Scanning targets: this feature is disabled for your license type.", page);
+
+            // The list as the page's script reloads it, with the header's boxes (type, target, description, enabled): undefined ones filter nothing.
+            const string list = "Scanning/ScanningMethods/ScanningTargets.aspx?Server=SCAN1&page=0&sort=1&order=asc&sel=";
+            Assert.Contains(">10.0.0.1 - 10.0.0.50<", this.site.Send(list + "-1&f1=undefined&f2=undefined&f3=undefined&f4=undefined").Body);
+            var office = this.site.Send(list + "undefined&f1=3&f2=192.168&f3=off&f4=1").Body;
+            Assert.Contains(">192.168.1.1 - 192.168.1.254<", office);
+            Assert.DoesNotContain("10.0.0.1", office);
+            Assert.Contains("id=\"scanningtargetfilter2\" value=\"192.168\"", office);
+            Assert.DoesNotContain("192.168.1.1", this.site.Send(list + "undefined&f1=0&f2=&f3=&f4=0").Body);
+            this.site.Sql.Execute("ralvorix", "INSERT INTO tsysASWorkgroups (ServerName, Workgroup) VALUES " + string.Join(", ", Enumerable.Range(10, 25).Select(i => $"(N'SCAN1', N'WG{i}')")));
+            Assert.Contains("id=\"targetspage\" value=\"1\"", this.site.Send(list + this.site.Scalar("SELECT MAX(ID) FROM tsysASWorkgroups") + "&f1=0&f2=&f3=&f4=-1").Body);
 
             var id = this.site.Scalar("SELECT RangeID FROM tsysIPScanRanges WHERE Description = N'Office'");
             Assert.Contains("Scheduled every monday at 08:30", this.site.Send("Scanning/ScanningMethods/ShowSchedule.aspx?type=IPRange&id=" + id).Body);
             Assert.Equal((404, "The scanning target was not found."), this.site.Send("Scanning/ScanningMethods/ShowSchedule.aspx?type=IPRange&id=999"));
             Assert.Contains("id=\"IPStart\"", this.site.Send(Actions + "actaddscanningtarget").Body);
-            this.site.Sql.Execute("ralvorix", "DELETE FROM tsysIPScanRanges; DELETE FROM tsysIPExclude");
+            this.site.Sql.Execute("ralvorix", "DELETE FROM tsysIPScanRanges; DELETE FROM tsysIPExclude; DELETE FROM tsysASWorkgroups");
         }
 
         [Fact]
@@ -103,6 +116,16 @@ namespace Tests.Web
             Assert.Contains(">It still jams</textarea>", this.site.Send(actions + "editnote&noteid=" + note).Body);
             Assert.Equal(Ok, this.site.Send(actions + "editnote&noteid=" + note, Form("note", "It jams again")).Body);
             Assert.Equal("It jams again", this.site.Scalar("SELECT note FROM htblnotes WHERE noteid = " + note));
+            // A client gets its ticket's internal note as the notes list does: not at all.
+            this.site.Sql.Execute("ralvorix", "INSERT INTO tsysRoles (Name) VALUES (N'Client'); INSERT INTO tsysRolePermissions (RoleID, PermissionID) SELECT RoleID, 1 FROM tsysRoles WHERE Name = N'Client';"
+                + " UPDATE htblusers SET roleid = (SELECT RoleID FROM tsysRoles WHERE Name = N'Client') WHERE username = N'admin'; UPDATE htbltickets SET userid = (SELECT userid FROM htblusers WHERE username = N'admin')");
+            var internalNote = this.site.Scalar("SELECT noteid FROM htblnotes WHERE notetype = 1");
+            var (shown, posted, own) = (this.site.Send(actions + "editnote&noteid=" + internalNote).Body, this.site.Send(actions + "editnote&noteid=" + internalNote, Form("note", "Overwritten")).Body, this.site.Send(actions + "editnote&noteid=" + note).Body);
+            this.site.Sql.Execute("ralvorix", "UPDATE htblusers SET roleid = (SELECT RoleID FROM tsysRoles WHERE Name = N'Administrator') WHERE username = N'admin'; UPDATE htbltickets SET userid = (SELECT userid FROM htblusers WHERE username = N'jane')");
+            Assert.Equal("{\"Error\":true,\"Emsg\":\"The note was not found.\"}", shown);
+            Assert.Equal("{\"Error\":true,\"Emsg\":\"The note was not found.\"}", posted);
+            Assert.Equal("Check the tray", this.site.Scalar("SELECT note FROM htblnotes WHERE noteid = " + internalNote));
+            Assert.Contains(">It jams again</textarea>", own);
             var agent = this.site.Scalar("SELECT agentid FROM htblagents").ToString();
             Assert.Contains("<option value=\"" + agent + "\">admin</option>", this.site.Send(actions + "assignticket&tid=" + tid).Body);
             Assert.Contains("\"Emsg\":\"Please select an active agent.\"", this.site.Send(actions + "assignticket&tid=" + tid, Form("agentid", "999")).Body);
@@ -113,6 +136,11 @@ namespace Tests.Web
             this.site.Sql.Execute("ralvorix", "INSERT INTO htblHistory (ticketid, userid, description) SELECT @p0, userid, N'Note added' FROM htblusers WHERE username = N'jane'", int.Parse(tid));
             Assert.Equal("{\"Count\":1}", this.site.Send("helpdesk/HelpdeskActions2.aspx?action=checknotification").Body);
             Assert.Equal(Ok, this.site.Send("helpdesk/HelpdeskActions2.aspx?action=clearallnotifications", Form("all", "1")).Body);
+            Assert.Equal("{\"Count\":0}", this.site.Send("helpdesk/HelpdeskActions2.aspx?action=checknotification").Body);
+            // Opening the notifications panel checks them too: the masters' scripts post notificationschecked.
+            this.site.Sql.Execute("ralvorix", "INSERT INTO htblHistory (ticketid, userid, description) SELECT @p0, userid, N'Note edited' FROM htblusers WHERE username = N'jane'", int.Parse(tid));
+            Assert.Equal("{\"Count\":1}", this.site.Send("helpdesk/HelpdeskActions2.aspx?action=checknotification").Body);
+            Assert.Equal(Ok, this.site.Send("helpdesk/helpdeskactions.aspx?action=notificationschecked", Form()).Body);
             Assert.Equal("{\"Count\":0}", this.site.Send("helpdesk/HelpdeskActions2.aspx?action=checknotification").Body);
 
             const string templates = "helpdesk/TicketTemplateActions.aspx?action=";
@@ -148,6 +176,14 @@ namespace Tests.Web
             Assert.Contains(">PC02</a></td><td>Windows</td><td>192.168.1.5</td>", this.site.Send("Assets.aspx?search=192.168").Body);
             Assert.Contains("asset.aspx?AssetID=" + asset + "\">PC02</a>", this.site.Send("user.aspx?username=admin&userdomain=RALVORIX").Body);
             Assert.Contains("This user was not found.", this.site.Send("user.aspx?username=nobody&userdomain=X").Body);
+            // A name from a scan or the directory stays text in the page's title.
+            this.site.Sql.Execute("ralvorix", "INSERT INTO tblAssets (AssetName, Assettype) VALUES (N'</title><script>x()</script>', -1); INSERT INTO htblusers (username, userdomain, name) VALUES (N'eve', N'RALVORIX', N'</title><script>y()</script>')");
+            page = this.site.Send("asset.aspx?AssetID=" + this.site.Scalar("SELECT MAX(AssetID) FROM tblAssets")).Body;
+            Assert.Contains("&lt;/title&gt;&lt;script&gt;x()&lt;/script&gt; | Asset", page);
+            Assert.DoesNotContain("<script>x()", page);
+            page = this.site.Send("user.aspx?username=eve&userdomain=RALVORIX").Body;
+            Assert.Contains("&lt;/title&gt;&lt;script&gt;y()&lt;/script&gt; | User", page);
+            Assert.DoesNotContain("<script>y()", page);
 
             this.site.Sql.Execute("ralvorix", "INSERT INTO tblSqlServers (AssetID, version, Edition) VALUES (@p0, N'15.0', N'Standard'); INSERT INTO tsysreports (ReportQuery, Reporttitle) VALUES (N'web50SQLlicenses', N'SQL Server licenses')", int.Parse(asset));
             Assert.Contains("<td>PC02</td><td>15.0</td><td>Standard</td></tr>", this.site.Send("licensecalsSQL.aspx").Body);

@@ -194,8 +194,9 @@ namespace LS.CF
 
     /// <summary>
     /// The targets list of a scanning server (ScanningTargets.aspx?Server=NAME), filtered by the query's
-    /// enabled (1, 0), type and target, 25 a page (page, from 0), the page holding the target selected
-    /// names when given; amount is the number of targets the filter leaves.
+    /// f1 to f4, the boxes of its header that the scanning page's script sends (type, target, description,
+    /// enabled 1 or 0; an empty or undefined one filters nothing), 25 a page (page, from 0), the page holding
+    /// the target sel names when given; amount is the number of targets the filter leaves.
     /// </summary>
     public static class ScanningTargets
     {
@@ -203,12 +204,13 @@ namespace LS.CF
         {
             User.Current().CheckRoleRedirect(Permission.Default_Manage);
             var request = HttpContext.Current.Request;
+            string Box(string name) => request[name] == "undefined" ? string.Empty : request[name] ?? string.Empty;
             scanserver = request["Server"];
-            enabled = int.TryParse(request["enabled"], out var value) ? value : -1;
-            type = int.TryParse(request["type"], out value) ? value : 0;
-            target = request["target"] ?? string.Empty;
-            description = request["description"] ?? string.Empty;
-            selected = int.TryParse(request["selected"], out value) ? value : 0;
+            enabled = int.TryParse(request["f4"], out var value) ? value : -1;
+            type = int.TryParse(request["f1"], out value) ? value : 0;
+            target = Box("f2");
+            description = Box("f3");
+            selected = int.TryParse(request["sel"], out value) ? value : 0;
             page = int.TryParse(request["page"], out value) ? value : 0;
             var (e1, t1, n1, d1) = (enabled, type, target, description);
             var all = ScanningServerActions.Targets(scanserver);

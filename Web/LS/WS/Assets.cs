@@ -26,7 +26,7 @@ namespace LS.WS
                 Assets = DB.ExecuteDataset("SELECT AssetID, AssetName, IPAddress, Lastseen FROM tblAssets WHERE Username = @name AND Userdomain = @domain ORDER BY AssetName",
                     DB.NewDBParameter("@name", request["username"] ?? string.Empty), DB.NewDBParameter("@domain", request["userdomain"] ?? string.Empty)),
             };
-            header.Title = (model.User?["name"] as string ?? request["username"]) + " | User";
+            header.Title = HttpUtility.HtmlEncode(model.User?["name"] as string ?? request["username"]) + " | User";
             return model;
         }
     }

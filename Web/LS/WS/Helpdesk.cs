@@ -68,8 +68,9 @@ namespace LS.WS
     /// <summary>
     /// The dialogs of helpdesk/HelpdeskActions.aspx, by action: jumptoticket (the ticket number to go
     /// to; posted ticketnr, answered {Error false, Emsg the ticket's id} or the refusal), editnote
-    /// (noteid: the note's text in strdata; posted note, saved) and assignticket (tid; posted agentid, the
-    /// ticket's agent, by an agent). Posts answer as JSON.
+    /// (noteid: the note's text in strdata, an internal one for agents only; posted note, saved),
+    /// notificationschecked (posted when the notifications panel opens: the agent's notifications
+    /// checked) and assignticket (tid; posted agentid, the ticket's agent, by an agent). Posts answer as JSON.
     /// </summary>
     public static class HelpdeskActions
     {
@@ -90,7 +91,8 @@ namespace LS.WS
 
                     break;
                 case "editnote":
-                    var note = DB.ExecuteDataset("SELECT noteid, ticketid, note FROM htblnotes WHERE noteid = @id", DB.NewDBParameter("@id", request["noteid"]));
+                    var note = DB.ExecuteDataset("SELECT noteid, ticketid, note FROM htblnotes WHERE noteid = @id AND (@internal = 1 OR notetype = 0)",
+                        DB.NewDBParameter("@id", request["noteid"]), DB.NewDBParameter("@internal", User.Current().IsAgent() ? 1 : 0));
                     if (note.Rows.Count == 0)
                     {
                         General.Answer("The note was not found.");
@@ -103,6 +105,14 @@ namespace LS.WS
                     {
                         DB.Execute("UPDATE htblnotes SET note = @note WHERE noteid = @id", DB.NewDBParameter("@note", request.Form["note"] ?? string.Empty), DB.NewDBParameter("@id", note.Rows[0]["noteid"]));
                         TicketNotes.History(tid, "Note edited");
+                        General.Answer(null);
+                    }
+
+                    break;
+                case "notificationschecked":
+                    if (post)
+                    {
+                        HelpdeskActions2.Check();
                         General.Answer(null);
                     }
 
@@ -175,9 +185,17 @@ namespace LS.WS
 
             if (request["action"] == "clearallnotifications" && request.HttpMethod == "POST")
             {
-                DB.Execute("INSERT INTO htblNotificationsChecked (HistID, userid, date) SELECT h.HistID, @user, @date " + Unchecked, user, DB.NewDBParameter("@date", DateTime.Now));
+                Check();
                 General.Answer(null);
             }
+        }
+
+        /// <summary>
+        /// Records the agent's notifications as checked (htblNotificationsChecked), so that none is counted.
+        /// </summary>
+        internal static void Check()
+        {
+            DB.Execute("INSERT INTO htblNotificationsChecked (HistID, userid, date) SELECT h.HistID, @user, @date " + Unchecked, DB.NewDBParameter("@user", User.Current().UserId), DB.NewDBParameter("@date", DateTime.Now));
         }
 
         /// <summary>
