@@ -32,6 +32,10 @@ namespace Stubs.SqlServer
             Rule(@"\bLEN\s*\(", m => "length("),
             Rule(@"^TRUNCATE\s+TABLE\b", m => "DELETE FROM"),
 
+            // DATEADD(day, n or @p, a date): the date moved by the days, as text in the form dates are kept in
+            Rule(@"\bDATEADD\s*\(\s*day\s*,\s*([-+]?\s*\d+|@\w+)\s*,\s*((?>[^()]+|\((?<open>)|\)(?<-open>))*(?(open)(?!)))\)",
+                m => $"strftime('%Y-%m-%d %H:%M:%f', {m.Groups[2].Value.Trim()}, ({m.Groups[1]}) || ' days')"),
+
             // the catalog: DB_NAME(), OBJECT_ID(name[, type]) from sys.all_objects, IDENT_CURRENT(table) from SQLite's counters
             Rule(@"\bDB_NAME\s*\(\s*\)", m => "'" + database.Replace("'", "''") + "'"),
             Rule(@"\bOBJECT_ID\s*\(\s*(\x01\d+\x02)\s*(?:,\s*(\x01\d+\x02)\s*)?\)", m => $"(SELECT object_id FROM sys.all_objects WHERE name = {m.Groups[1]}"
