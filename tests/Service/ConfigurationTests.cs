@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
+using System.Threading;
 using log4net;
 using log4net.Appender;
 using log4net.Config;
@@ -9,11 +10,13 @@ using PrineMex;
 using PrineMex.BL.DatabaseCache;
 using PrineMex.DL.Infrastructure;
 using PrineMex.Domain.Scanning;
+using PrineMex.Jobs;
 using PrineMex.Logging;
 using PrineMex.Utilities;
 using PrineMex.Utilities.BaseClasses;
 using PrineMex.Utilities.Credentials;
 using PrineMex.Utilities.Encryption;
+using PrineMex.Utilities.Jobs;
 using PrineMex.Utilities.License;
 using Xunit;
 
@@ -82,6 +85,42 @@ namespace Tests.Service
             service.Touch("AsServers");
             service.Refresh();
             Assert.Equal(7, config.TsysAsServersCache.ThisServer.NACOMPDAYS);
+        }
+
+        [Fact]
+        public void TheCleanupRemovesTheErrorsAndScanHistoryOlderThanTheServersRetentionAndKeepsTheNewer()
+        {
+            var now = DateTime.Now;
+            service.Execute("UPDATE tsysASServers SET DELSYSLOGDAYS = 30, ScanHistoryDays = 10 WHERE Servername = @p0", service.Config.ThisServer);
+            service.Execute("INSERT INTO tsysErrors (Errortext, Added) VALUES ('old error', @p0), ('new error', @p1); INSERT INTO tblScanHistory (AssetID, ScanTime) VALUES (-1, @p2), (-2, @p3)",
+                now.AddDays(-31), now.AddDays(-29), now.AddDays(-11), now.AddDays(-9));
+            service.Touch("AsServers");
+            service.Refresh();
+
+            // The cleanup job's run, until it waits for its next day (it waits on its own thread, ended here)
+            var log = new MemoryAppender();
+            BasicConfigurator.Configure(log);
+            var cleanup = new Thread(() => DiContainer.GetInstance<CleanUpJob>().Execute(new JobExecutionResultEventArgs())) { IsBackground = true };
+            try
+            {
+                cleanup.Start();
+                for (var waited = 0; waited < 120 && !log.GetEvents().Any(e => e.RenderedMessage.EndsWith("Cleanup complete")); waited++)
+                {
+                    Thread.Sleep(500);
+                }
+            }
+            finally
+            {
+                cleanup.Abort();
+                ((log4net.Repository.Hierarchy.Hierarchy)LogManager.GetRepository()).Root.RemoveAppender(log);
+            }
+
+            // Each step without an SQL error but the shrink's, which the stand-in cannot run
+            var lines = log.GetEvents().Select(e => e.RenderedMessage + e.ExceptionObject).ToList();
+            Assert.Empty(new[] { "[cmdLogCleanup] Cleanup DELSYSLOGDAYS", "[cmdLogCleanup] Cleanup Scan history", "[cmdLogCleanup] Cleanup complete" }.Except(lines));
+            Assert.Empty(lines.Where(l => l.Contains("Exception") && !l.StartsWith("CLEANUP SHRINK")));
+            Assert.Equal(new[] { "new error" }, service.Rows("SELECT Errortext FROM tsysErrors WHERE Errortext IN ('old error', 'new error')").Rows.Cast<System.Data.DataRow>().Select(r => (string)r[0]));
+            Assert.Equal(new[] { -2 }, service.Rows("SELECT AssetID FROM tblScanHistory WHERE AssetID < 0").Rows.Cast<System.Data.DataRow>().Select(r => (int)r[0]));
         }
 
         [Fact]

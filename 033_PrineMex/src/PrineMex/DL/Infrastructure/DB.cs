@@ -107,7 +107,7 @@ public sealed class DB : IDB
     public int ExecuteDelete(string table, string keyColumn, string condition, IDbConnection conn, params JoinTable[] joins)
     {
         var joined = string.Concat(joins.Select(j => $" INNER JOIN {j.Table} ON {j.Table}.{j.Column} = {table}.{j.DeletedTableColumn}"));
-        return ExecuteNonQuery(conn, $"DELETE FROM {table} WHERE {keyColumn} IN (SELECT {table}.{keyColumn} FROM {table}{joined} WHERE {condition})");
+        return ExecuteNonQuery(conn, $"DELETE FROM {table} WHERE {keyColumn} IN (SELECT {table}.{keyColumn} FROM {table}{joined} WHERE {table}.{keyColumn} IN (SELECT {table}.{keyColumn} FROM {table} WHERE {condition}))");
     }
 
     public int GetUniqueKey(IDbConnection conn, string selectSql, string insertSql, params object[] parameters)

@@ -58,7 +58,8 @@ public interface IDB
     DataTable ExecuteDataset(IDbConnection conn, string sql, params object[] parameters);
 
     /// <summary>
-    /// Deletes the rows of the table that meet the condition, which may name the joined tables' columns.
+    /// Deletes the rows of the table that meet the condition, which may name the joined tables' columns by their
+    /// table; a column it names alone is the table's own, as the condition is read with that table innermost.
     /// </summary>
     int ExecuteDelete(string table, string keyColumn, string condition, IDbConnection conn, params JoinTable[] joins);
 
