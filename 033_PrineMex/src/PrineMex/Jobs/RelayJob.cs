@@ -30,7 +30,7 @@ namespace PrineMex.Jobs
             {
                 // Validation is requested only when the relay config for this server is enabled;
                 // otherwise the run does nothing.
-                if (echoRelayConfigManager.GetEchoRelayConfig(dbContext, ServiceStart.ScanConfig.ThisServer).Enabled)
+                if (echoRelayConfigManager.GetEchoRelayConfig(dbContext, ServiceStart.ScanConfig.ThisServer)?.Enabled == true)
                 {
                     echoRelayConfigManager.RequestRelayValidation(dbContext);
                 }
