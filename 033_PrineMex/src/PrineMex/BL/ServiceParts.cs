@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -43,7 +42,6 @@ namespace PrineMex.Utilities.Data
     /// </summary>
     public static class IpMasterScanner
     {
-        private static readonly ConcurrentQueue<IpAddressToScan> queue = new ConcurrentQueue<IpAddressToScan>();
         private static volatile bool cleared;
 
         public static void PingQueuedIpAddresses(BL.IScanConfig scanConfig, IDB db, IDateTimeService dateTimeService, Ralvorix.Scanning.IAssetFactory assetFactory, IFirstRunHelper firstRunHelper)
@@ -63,6 +61,8 @@ namespace PrineMex.Utilities.Data
                     return;
 
                 var now = dateTimeService.GetDatabaseDateTime();
+                var exclusions = scanConfig.TsysIPExclude.GetData();
+                var waiting = new List<IpAddressToScan>();
                 foreach (var range in scanConfig.TsysIpScanRanges.GetData().Where(r => r.IsDue(now)))
                 {
                     var first = ((long)range.StartIP).NumberToIPAddress();
@@ -71,17 +71,13 @@ namespace PrineMex.Utilities.Data
                     for (var number = (long)range.StartIP; number <= (long)range.EndIP; number++)
                     {
                         var ip = number.NumberToIPAddress();
-                        if (!scanConfig.TsysIPExclude.GetData().Any(w => w.InRange(ip)))
-                            queue.Enqueue(new IpAddressToScan { IPToPing = ip, PingTimeOut = range.Timeout ?? 4, NoSsh = range.NoSsh, SshPort = range.SshPort, ScanMethodDescription = $"{first} - {last}" });
+                        if (!exclusions.Any(w => w.InRange(ip)))
+                            waiting.Add(new IpAddressToScan { IPToPing = ip, PingTimeOut = range.Timeout ?? 4, NoSsh = range.NoSsh, SshPort = range.SshPort, ScanMethodDescription = $"{first} - {last}" });
                     }
 
                     range.LastScanned = now;
                     db.ExecuteNonQuery("UPDATE tsysIPScanRanges SET LastScanned = @time WHERE RangeID = @id", db.NewDBParameter("@time", now), db.NewDBParameter("@id", range.RangeID));
                 }
-
-                var waiting = new List<IpAddressToScan>();
-                while (queue.TryDequeue(out var ip))
-                    waiting.Add(ip);
 
                 Parallel.ForEach(waiting, new ParallelOptions { MaxDegreeOfParallelism = Math.Max(scanConfig.IpScanThreads, 1) }, (ip, state) =>
                 {
@@ -97,13 +93,10 @@ namespace PrineMex.Utilities.Data
             }
         }
 
-        public static void ClearQueue(BL.IScanConfig scanConfig, IDB db)
-        {
-            cleared = true;
-            while (queue.TryDequeue(out _))
-            {
-            }
-        }
+        /// <summary>
+        /// Stops a run in progress: the addresses it has not pinged yet are dropped, and no run starts until Continue.
+        /// </summary>
+        public static void ClearQueue(BL.IScanConfig scanConfig, IDB db) => cleared = true;
 
         public static void Continue() => cleared = false;
     }
