@@ -106,10 +106,10 @@ using System.Web.UI.WebControls.WebParts;
         private void @__Render__control1(System.Web.UI.HtmlTextWriter @__w, System.Web.UI.Control parameterContainer) {
             
             #line 10 "/js_client/page/master.js.cs"
-            // 10080 minutes is 7 days, so the browser may reuse this script for up to a week. The
-            // user id, date formats and agent branch written below are those of the user at the
-            // time of fetch.
+            // The user id, date formats and agent branch written below are those of the user at the
+            // time of fetch, so the browser must not reuse this script from its cache.
             Response.Expires = 10080;
+            Response.Cache.SetCacheability(System.Web.HttpCacheability.NoCache);
             
             
             #line default
