@@ -397,9 +397,9 @@ internal sealed partial class ComputerScanner : IComputerScanning
             "Checking if AWS asset " + scanAsset.AssetUnique + " with id " + scanAsset.AssetID +
             " needs to be merged");
 
-        // The MAC is lowercased inside FindAssetByMac but passed as-is to the duplicate count, so
+        // The MAC is lowercased inside FindAwsAssetByMac but passed as-is to the duplicate count, so
         // a mixed-case MAC can count a duplicate here and still find no row.
-        ScanningAsset existingWindowsAsset = FindAssetByMac(connection, scanAsset.Mac);
+        ScanningAsset existingWindowsAsset = FindAwsAssetByMac(connection, scanAsset);
         // merge an existing asset with the same mac address into this one
         if (existingWindowsAsset != null && !string.IsNullOrEmpty(existingWindowsAsset.AssetID) &&
             !existingWindowsAsset.AssetID.Equals("-1"))
@@ -480,6 +480,30 @@ internal sealed partial class ComputerScanner : IComputerScanning
             else
             {
                 Logger.Info("No instance could be found that has a Mac Address of " + macaddress);
+            }
+
+            return existingInstance;
+        }
+    }
+
+    private ScanningAsset FindAwsAssetByMac(IDbConnection connection, IScanningAsset scanAsset)
+    {
+        using (DataTable dt = database.ExecuteDataset(connection, @"SELECT tblAssets.AssetId, tblAssets.AssetUnique FROM tblAssetMacAddress
+                JOIN tblAssets on tblAssets.AssetId = tblAssetMacAddress.AssetId
+                WHERE tblAssetMacAddress.Mac = @macAddress AND tblAssets.AssetUnique != @assetUnique AND tblAssets.Assettype = @Assettype",
+            database.NewDBParameter("@macAddress", scanAsset.Mac?.ToLower()),
+            database.NewDBParameter("@assetUnique", scanAsset.AssetUnique),
+            database.NewDBParameter("@Assettype", AssetTypes.ComputerAws)))
+        {
+            ScanningAsset existingInstance = assetFactory.Create();
+            if (dt != null && dt.Rows.Count > 0)
+            {
+                existingInstance.AssetID = dt.Rows[0]["AssetId"].ToString();
+                existingInstance.AssetUnique = dt.Rows[0]["AssetUnique"].ToString();
+            }
+            else
+            {
+                Logger.Info("No instance could be found that has a Mac Address of " + scanAsset.Mac);
             }
 
             return existingInstance;
