@@ -128,6 +128,8 @@ internal sealed partial class ComputerScanner : PrineMex.Interfaces.IComputerSca
                         DeploymentConfig.EndDeployment(depl, database, scanConfig, dateTimeService);
                         DeploymentConfig.WriteDeploymentLog(log, database, dateTimeService);
                         success = false;
+                        deploymentAccess.AccessOk = false;
+                        return deploymentAccess;
                     }
                     if (success)
                     {
