@@ -95,7 +95,7 @@ internal sealed class DataSetSync
 				}
 			}
 
-			if (!matched)
+			if (!matched || !unmatchedExisting.Contains(matchIndex))
 			{
 				rowsToAdd.Add(incoming.Rows[incomingIndex]);
 				continue;
@@ -212,7 +212,7 @@ internal sealed class DataSetSync
 			.Select(column => column.ColumnName)
 			.ToList();
 
-		var existingByKey = new Dictionary<string, DataRow>();
+		var existingByKey = new Dictionary<string, List<DataRow>>();
 		foreach (DataRow row in existing.Rows)
 		{
 			string key = "";
@@ -223,8 +223,15 @@ internal sealed class DataSetSync
 					key += row[column].ToString();
 				}
 			}
-			// When several stored rows share a key, the last one is kept in the lookup.
-			existingByKey[key] = row;
+			// When several stored rows share a key, all of them are kept in the lookup in table
+			// order.
+			List<DataRow> rowsForKey;
+			if (!existingByKey.TryGetValue(key, out rowsForKey))
+			{
+				rowsForKey = new List<DataRow>();
+				existingByKey[key] = rowsForKey;
+			}
+			rowsForKey.Add(row);
 		}
 
 		foreach (DataRow incomingRow in incoming.Rows)
@@ -238,9 +245,10 @@ internal sealed class DataSetSync
 				}
 			}
 
-			DataRow existingRow;
-			if (existingByKey.TryGetValue(key, out existingRow))
+			List<DataRow> matchingRows;
+			if (existingByKey.TryGetValue(key, out matchingRows))
 			{
+				DataRow existingRow = matchingRows[0];
 				bool changed = false;
 				int rowIndex = existing.Rows.IndexOf(existingRow);
 
@@ -273,10 +281,14 @@ internal sealed class DataSetSync
 					result.Updated++;
 				}
 
-				// The key is removed once it is used, so a second incoming row with the same key
-				// is added as a new row. Keys still left after the loop mark stored rows to
-				// delete.
-				existingByKey.Remove(key);
+				// Each stored row is used once and the key is removed when none are left, so an
+				// extra incoming row with the same key is added as a new row. Rows still left
+				// after the loop are deleted.
+				matchingRows.RemoveAt(0);
+				if (matchingRows.Count == 0)
+				{
+					existingByKey.Remove(key);
+				}
 			}
 			else
 			{
@@ -291,7 +303,7 @@ internal sealed class DataSetSync
 			}
 		}
 
-		foreach (DataRow staleRow in existingByKey.Values)
+		foreach (DataRow staleRow in existingByKey.Values.SelectMany(rows => rows))
 		{
 			if (trackChanges && !isNewSection)
 			{
@@ -389,7 +401,7 @@ internal sealed class DataSetSync
 					isFirstColumn = false;
 				}
 
-				if (matched)
+				if (matched && unmatchedExisting.Contains(existingIndex))
 				{
 					found = true;
 					break;
@@ -472,7 +484,7 @@ internal sealed class DataSetSync
 					}
 				}
 
-				if (keysMatch)
+				if (keysMatch && unmatchedExisting.Contains(existingIndex))
 				{
 					found = true;
 					bool isFirstColumn = true;
