@@ -31,6 +31,9 @@ internal sealed class DeploymentProcessor
     /// </summary>
     private const int CreateBreakawayFromJob = 0x01000000;
 
+    /// <summary>Guards changes to config.DeploymentThreads made by the loop and the workers, here and in PackageScheduler.</summary>
+    internal static readonly object DeploymentThreadsLock = new object();
+
     /// <summary>Method to run threads</summary>
     public static void RunDeploymentLoop(IDB db, IScanConfig config, IDateTimeService dateTimeService)
     {
@@ -88,7 +91,10 @@ internal sealed class DeploymentProcessor
                                     // Counted before the thread starts so the next pass cannot
                                     // start more threads than the limit. The worker's finally
                                     // block decrements it.
-                                    config.DeploymentThreads = config.DeploymentThreads + 1;
+                                    lock (DeploymentThreadsLock)
+                                    {
+                                        config.DeploymentThreads = config.DeploymentThreads + 1;
+                                    }
 
                                     // Each worker gets its own DeploymentPackage built from the
                                     // queued one.
@@ -229,7 +235,7 @@ internal sealed class DeploymentProcessor
 
                         oParams["sValueName"] = "Errorcode";
                         results = wpClass.InvokeMethod("GetStringValue", oParams, null);
-                        if (!String.IsNullOrWhiteSpace(results.Properties["sValue"].Value.ToString()))
+                        if (!String.IsNullOrWhiteSpace(Convert.ToString(results.Properties["sValue"].Value)))
                         {
                             error = Convert.ToInt32(results.Properties["sValue"].Value);
                         }
@@ -486,7 +492,10 @@ internal sealed class DeploymentProcessor
             pkg = null;
             // Always runs, so the slot counted in RunDeploymentLoop is released even when
             // processing throws.
-            config.DeploymentThreads = config.DeploymentThreads - 1;
+            lock (DeploymentThreadsLock)
+            {
+                config.DeploymentThreads = config.DeploymentThreads - 1;
+            }
         }
     }
 
