@@ -372,7 +372,7 @@ internal static class DeploymentScheduler
                     var getId = GetAssetIds(packageEdit, true, agentDb, settings);
 
                     //Check if deploym8ent needs to be done on current asset
-                    if (getId.Ids.Rows.Count > 0)
+                    if (getId?.Ids.Rows.Count > 0)
                     {
                         foreach (DataRow row in getId.Ids.Rows)
                         {
@@ -626,8 +626,8 @@ internal static class DeploymentScheduler
 
                 // @server is added only when ReportParams is set.
                 cmds.Add(agentDb.NewDBParameter("@server", settings.ThisServer));
-                sql = agentDb.GetNoReportSQL(package.Reportquery);
             }
+            sql = agentDb.GetNoReportSQL(package.Reportquery);
         }
         else
         {
