@@ -59,9 +59,8 @@ internal static class DeploymentTasks
                 packageCount = packageQueue.PackageProcessList.Count;
             }
            
-            // The count is read once before the loop, so the loop runs until an exception or
-            // forever while packages remained at start; re-queued work is found through the
-            // priority queue.
+            // The count is read again after each pass, so the loop ends once the pending list is
+            // empty; re-queued work is found through the priority queue.
             while (packageCount > 0)
             {
                 KeyValuePair<long, DeploymentPackage>? next;
@@ -104,6 +103,11 @@ internal static class DeploymentTasks
                 // A short pause between checks so the loop does not spin a core while no package
                 // is due.
                 await Task.Delay(10);
+
+                lock (packageQueue.PackageProcessListLock)
+                {
+                    packageCount = packageQueue.PackageProcessList.Count;
+                }
             }
         }
         catch (Exception ex)
