@@ -295,7 +295,10 @@ internal static class HttpAssetDetector
       // The ESX login page is probed only over HTTPS, when no title was found, and when the asset
       // is not already ESX or vCenter.
       if (!string.IsNullOrEmpty(title) || asset.AssetType == AssetTypes.ESX || asset.AssetType == AssetTypes.vCenter || protocol != HTTPProtocol.Https)
+      {
+        response?.Close();
         return;
+      }
       string loginPage = HttpUtils.DownloadString(url + "/ui/#/login");
       if (!string.IsNullOrEmpty(loginPage))
       {
@@ -307,7 +310,7 @@ internal static class HttpAssetDetector
       }
       else
         Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, string.Format("Port {0} closed on {1}", (object) port, (object) ipAddress));
-      // The response closes here only when the early return above was not taken.
+      // The response closes here when the early return above was not taken.
       if (response == null)
         return;
       response.Close();
