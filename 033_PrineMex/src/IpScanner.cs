@@ -180,7 +180,8 @@ internal sealed class IpScanner : IIpScan
                     asset.SshPort <= 0 ? 22 : asset.SshPort,
                     23,25, 80, 443, 8080, 8443, 8008, 62078, asset.SipPort, 9100
                 );
-                MacAddressHelper.GetMacAddress(IPAddress.Parse(asset.IpAddress), out isArp, 3, true);
+                mac = MacAddressHelper.GetMacAddress(IPAddress.Parse(asset.IpAddress), out isArp, 3, true);
+                asset.MacAddresses.AddFirst(mac);
             }
             // Having a MAC address from ARP is what marks the asset as being on the scan server's
             // subnet.
