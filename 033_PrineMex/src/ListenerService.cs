@@ -165,7 +165,7 @@ internal sealed class ListenerService : IScanInfoReader
                             HandleEchoRequest(request.InputStream, response, remoteAddress);
 
                             //If asset has not been imported into database, but, waiting for processing, the response should not be "OK"
-                            writer.WriteLine(response.StatusCode == (int)HttpStatusCode.ServiceUnavailable ? $"Scan server {_scanConfig.ThisServer} failed to process the LsAgent scan(s) directly via the scan server. Try to increase the memory of the scan server or redirect the LsAgent files to another scan server." : "OK");
+                            writer.WriteLine(response.StatusCode == (int)HttpStatusCode.ServiceUnavailable ? $"Scan server {_scanConfig.ThisServer} failed to process the LsAgent scan(s) directly via the scan server. Try to increase the memory of the scan server or redirect the LsAgent files to another scan server." : response.StatusCode == (int)HttpStatusCode.InternalServerError ? $"Scan server {_scanConfig.ThisServer} failed to save the LsAgent scan(s)." : "OK");
                         }
                         else
                         {
@@ -382,7 +382,11 @@ internal sealed class ListenerService : IScanInfoReader
         }
         catch (Exception ex)
         {
-            Logger.LogSection(LogSection.EchoManager_Listen, LogLevel.Debug, ex, remoteAddress + " " + ex.Message);
+            Logger.LogSection(LogSection.EchoManager_Listen, LogLevel.Warn, ex, remoteAddress + " " + ex.Message);
+            if (requestVariable.Action == RequestAction.SendFile)
+            {
+                response.StatusCode = (int)HttpStatusCode.InternalServerError;
+            }
         }
     }
 
@@ -443,7 +447,7 @@ internal sealed class ListenerService : IScanInfoReader
             outputHtml.AppendLine("<td valign=top>");
             foreach (ScanningAsset scanningAsset in _computerWaitQueue.GetEnumerator(ComputerQueue.PriorityQueue))
             {
-                outputHtml.AppendLine(scanningAsset.LoggedOn + " " + scanningAsset.Domain + "\\" + scanningAsset.AssetName + "<br>");
+                outputHtml.AppendLine(WebUtility.HtmlEncode(scanningAsset.LoggedOn + " " + scanningAsset.Domain + "\\" + scanningAsset.AssetName) + "<br>");
             }
             outputHtml.AppendLine("</td>");
             outputHtml.AppendLine("<td valign=top>");
@@ -451,11 +455,11 @@ internal sealed class ListenerService : IScanInfoReader
             {
                 if (scanningAsset.ScanOnIP)
                 {
-                    outputHtml.AppendLine(scanningAsset.LoggedOn + " " + scanningAsset.IpAddress + "<br>");
+                    outputHtml.AppendLine(WebUtility.HtmlEncode(scanningAsset.LoggedOn + " " + scanningAsset.IpAddress) + "<br>");
                 }
                 else
                 {
-                    outputHtml.AppendLine(scanningAsset.LoggedOn + " " + scanningAsset.Domain + "\\" + scanningAsset.AssetName + "<br>");
+                    outputHtml.AppendLine(WebUtility.HtmlEncode(scanningAsset.LoggedOn + " " + scanningAsset.Domain + "\\" + scanningAsset.AssetName) + "<br>");
                 }
             }
             outputHtml.AppendLine("</td>");
@@ -465,7 +469,7 @@ internal sealed class ListenerService : IScanInfoReader
             outputHtml.AppendLine("<td valign=top>");
             for (int i = 0; i <= _threadListManager.MyThreadList.Count - 1; i++)
             {
-                outputHtml.AppendLine(_threadListManager.MyThreadList[i].TheThread.Name + "<br>");
+                outputHtml.AppendLine(WebUtility.HtmlEncode(_threadListManager.MyThreadList[i].TheThread.Name) + "<br>");
             }
             outputHtml.AppendLine("</td>");
         }
