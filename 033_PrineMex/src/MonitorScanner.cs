@@ -93,7 +93,7 @@ internal sealed class MonitorScanner : IAssetSaver
 							desktopMonitors.Add(new DesktopMonitor
 							{
 								Model = (String)monitor["name"],
-								MonitorManufacturer = (String)monitor["manufacturer"],
+								MonitorManufacturer = (String)monitor[asset.IsWin2000 ? "monitormanufacturer" : "manufacturer"],
 								PNPDEviceID = (String)monitor["PNPDEviceID"],
 							});
 						}
