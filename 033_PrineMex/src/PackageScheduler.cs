@@ -542,7 +542,8 @@ internal sealed class PackageScheduler
                                     // lowered in the worker's finally block. The budget check
                                     // above therefore counts threads that have not begun running
                                     // yet.
-                                    scanConfig.DeploymentThreads += 1;
+                                    lock (DeploymentProcessor.DeploymentThreadsLock)
+                                        scanConfig.DeploymentThreads += 1;
                                     new Thread(
                                         delegate ()
                                         {
@@ -560,7 +561,8 @@ internal sealed class PackageScheduler
                             }
                             else
                             {
-                                scanConfig.DeploymentThreads += 1;
+                                lock (DeploymentProcessor.DeploymentThreadsLock)
+                                    scanConfig.DeploymentThreads += 1;
                                 new Thread(
                                     delegate ()
                                     {
@@ -878,7 +880,8 @@ internal sealed class PackageScheduler
         {
             // This balances the increment made in StartRunNowDeployments before the thread
             // started.
-            scanConfig.DeploymentThreads -= 1;
+            lock (DeploymentProcessor.DeploymentThreadsLock)
+                scanConfig.DeploymentThreads -= 1;
         }
     }
 
@@ -959,10 +962,10 @@ internal sealed class PackageScheduler
                             // @server is always added, so report SQL can filter by this scan
                             // server.
                             reportParams.Add(myDb.NewDBParameter("@server", scanConfig.ThisServer));
-                            // When ReportParams is null, sql stays empty and only @server-free
-                            // parameters are passed.
-                            sql = myDb.GetNoReportSQL(package.Reportquery);
                         }
+
+                        // When ReportParams is null, no parameters are passed.
+                        sql = myDb.GetNoReportSQL(package.Reportquery);
                     }
                     else
                         sql = myDb.GetReportSQL(package.Reportquery);
