@@ -537,7 +537,7 @@ namespace PrineMex.AD
                                     }
                                     else
                                     {
-                                        row[sqlField] = null;
+                                        row[sqlField] = DBNull.Value;
                                     }
                                 }
                             }
