@@ -608,7 +608,7 @@ namespace PrineMex
                                     // the connection's domain controller is not in the list at
                                     // all.
                                     bool hasWriteableDcs = dcs.All(e => e.Item1 != domainControllerDns ||
-                                                                        (e.Item1 == domainControllerDns && !e.Item2));
+                                                                        (e.Item1 == domainControllerDns && e.Item2));
                                     // This detects whether the users read through the first
                                     // connection already carry non-zero lastLogon values.
                                     bool entriesHaveLastLogon = users.Any(e => e.Attributes.Contains("lastLogon") &&
