@@ -97,6 +97,14 @@ namespace PrineMex.BaseClasses
             catch (Exception)
             {
             }
+            finally
+            {
+                // WindowsIdentity holds its own duplicate of the token, so the logon handle can go.
+                if (tokenHandle != IntPtr.Zero)
+                {
+                    CloseHandle(tokenHandle);
+                }
+            }
             return null;
         }
     }
