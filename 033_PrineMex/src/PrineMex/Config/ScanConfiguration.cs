@@ -1090,9 +1090,10 @@ namespace PrineMex.Config
                 }
             }
 
-            // The outgoing and incoming passwords share one PasswordKeyHash column. Once the first
-            // pass stamps the hash, a row whose incoming password was not yet converted no longer
-            // matches the second query.
+            // The outgoing and incoming passwords share one PasswordKeyHash column, so the incoming
+            // rows are read before the first pass stamps the hash.
+            var incomingAccounts = db.ExecuteDataset(conn, "SELECT accountid, passwordincoming FROM htblemailaccounts WHERE PasswordKeyHash IS NULL AND passwordincoming IS NOT NULL",
+                new IDbDataParameter[0]);
             using (var result = db.ExecuteDataset(conn, "SELECT accountid, passwordoutgoing FROM htblemailaccounts WHERE PasswordKeyHash IS NULL AND passwordoutgoing IS NOT NULL",
                 new IDbDataParameter[0]))
             {
@@ -1121,8 +1122,7 @@ namespace PrineMex.Config
                 }
             }
 
-            using (var result = db.ExecuteDataset(conn, "SELECT accountid, passwordincoming FROM htblemailaccounts WHERE PasswordKeyHash IS NULL AND passwordincoming IS NOT NULL",
-                new IDbDataParameter[0]))
+            using (var result = incomingAccounts)
             {
                 foreach (DataRow account in result.Rows)
                 {
