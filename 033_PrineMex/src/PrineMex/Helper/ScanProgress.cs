@@ -305,9 +305,8 @@ public partial class ScanProgress : IScanProgress
                                 // and server.
                                 if (long.TryParse(output?.ToString(), out scanId))
                                 {
-                                    // TryAdd keeps an existing id for the target and does not
-                                    // overwrite it.
-                                    ScanIds.TryAdd(item.Target, scanId);
+                                    // The newest id replaces any existing id for the target.
+                                    ScanIds[item.Target] = scanId;
                                 }
 
                                 break;
