@@ -181,6 +181,11 @@ WHERE n.AssetID = @assetid",
             {
                 try
                 {
+                    if (endpoint.AddressFamily == AddressFamily.InterNetwork)
+                    {
+                        socket.EnableBroadcast = true;
+                    }
+
                     socket.Connect(endpoint);
                     // The packet is sent twice, once with DontFragment off and once with it on.
                     socket.DontFragment = false;
