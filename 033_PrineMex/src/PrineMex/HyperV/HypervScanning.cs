@@ -162,8 +162,8 @@ namespace PrineMex.HyperV
             {
                 try
                 {
-                    // A failure partway through keeps the VMs already read; the list returned may
-                    // be partial or empty.
+                    // A failure partway through is passed on to the caller, so a partial list is
+                    // never returned; a host without Hyper-V still gives an empty list.
                     foreach (ManagementBaseObject managementBaseObject in managementObjectSearcher.Get())
                     {
                         var info = new HyperVVmInfo()
@@ -192,11 +192,13 @@ namespace PrineMex.HyperV
                     else
                     {
                         Logger.DBG(myScanningAsset, e);
+                        throw;
                     }
                 }
                 catch (Exception e)
                 {
                     Logger.DBG(myScanningAsset, e);
+                    throw;
                 }
             }
 
@@ -291,11 +293,13 @@ namespace PrineMex.HyperV
                     else
                     {
                         Logger.DBG(myScanningAsset, e);
+                        throw;
                     }
                 }
                 catch (Exception e)
                 {
                     Logger.DBG(myScanningAsset, e);
+                    throw;
                 }
             }
         }
