@@ -294,8 +294,8 @@ using PrineMex.VproAmt;
                   RegistryValues.SystemRoot.Value);
                 // SystemDrive keeps only the drive letter. For example "C:\Windows" gives "C",
                 // which is later joined with "$" to form an admin share name. An empty SystemRoot
-                // would make Substring throw here.
-                assetToScan.SystemDrive = assetToScan.SystemRoot.Substring(0, 1);
+                // gives an empty SystemDrive.
+                assetToScan.SystemDrive = string.IsNullOrEmpty(assetToScan.SystemRoot) ? string.Empty : assetToScan.SystemRoot.Substring(0, 1);
 
                 Logger.LogSection(LogSection.LoggerSectionScanSoftware, LogLevel.Info, assetToScan, "Scanning registry and software");
 
