@@ -226,7 +226,10 @@ namespace PrineMex.Jobs
 					{
 						// The address is marked in progress before its thread starts. ScanIp
 						// removes the mark in its finally block.
-						_scanProgressManager.IpProcessList.Add(ipAddressToScan.IPToPing);
+						lock (_ipWaitQueue.LockObject)
+						{
+							_scanProgressManager.IpProcessList.Add(ipAddressToScan.IPToPing);
+						}
 						_scanProgressManager.UpdateScan(ipAddressToScan.IPToPing, global::PrineMex.Domain.ScanProgressType.IpScanning);
 						Logger.LogSection(LogSection.SCANNING, LogLevel.DEBUG, "Add IP scanning thread for " + ipAddressToScan.IPToPing);
 						ScanThread scanThread = _threadFactory.CreateIpScanThread(ScanIp, new IPThreadInfo
