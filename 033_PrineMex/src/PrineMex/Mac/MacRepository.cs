@@ -340,9 +340,9 @@ namespace PrineMex.Mac
 				foreach (MacDisplayDataType mymacdisplaydata in myMac.MacScanResult.MacDisplays)
 				{
 					string mainname = mymacdisplaydata.Name;
-					// One row is written per display under its parent's name. Because rows are
-					// keyed on AssetID plus Name, several displays under one parent share the same
-					// key.
+					// One row is written per display under its parent's name. Rows are matched by
+					// MergeRows rather than on AssetID plus Name, so several displays under one
+					// parent are not forced onto a single key.
 					foreach (MacDisplay mymacdisplay in mymacdisplaydata.displays)
 					{
 						DataRow dr = addedtable.NewRow();
@@ -383,8 +383,7 @@ namespace PrineMex.Mac
 					}
 				}
 
-				DataSetSync.CompareDatasets("MAC", sqltable, addedtable, "tblMacDisplays", myMac, sqlcon,
-					new string[] {"AssetID", "Name"}, null, null);
+				DataSetSync.MergeRows("MAC", sqltable, addedtable, "tblMacDisplays", myMac, sqlcon);
 
 				DataTableSaver.UpdateTable(da0, "MACDISPLAYS", sqltable, sqlcon, false);
 			}
