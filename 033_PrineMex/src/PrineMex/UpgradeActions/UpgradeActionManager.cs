@@ -36,7 +36,8 @@ namespace PrineMex.UpgradeActions
         public void HandleUpgrade()
         {
             // All entries are read once before any action runs. An action that throws is logged
-            // and the loop goes on to the next entry.
+            // and the loop goes on to the next entry. Its pair stays in the file for the next start.
+            int failedCount = 0;
             foreach (UpgradeEntry upgradeI in GetUpgradeItems())
             {
                 try
@@ -44,10 +45,18 @@ namespace PrineMex.UpgradeActions
                     ExecuteUpgrade(upgradeI.Action, upgradeI.Version);
                     // Runs only after the action returned without throwing. An unknown action name
                     // also returns normally, so its pair is removed as well.
-                    RemoveFirstUpgradeLine();
+                    if (failedCount == 0)
+                    {
+                        RemoveFirstUpgradeLine();
+                    }
+                    else
+                    {
+                        RemoveUpgradePair(failedCount);
+                    }
                 }
                 catch (Exception ex)
                 {
+                    failedCount++;
                     Logger.AlwaysLogSection(LogSection.UpgradeActions, LogLevel.Error, "Unable to perform upgrade action", null, ex);
                 }
             }
@@ -95,6 +104,22 @@ namespace PrineMex.UpgradeActions
             // file. When no lines remain, the file is deleted, so the next start finds no file and
             // runs nothing.
             string[] array = File.ReadAllLines(upgradefilename).Skip(2).ToArray();
+            if (array.Length > 0)
+            {
+                File.WriteAllLines(upgradefilename, array);
+            }
+            else
+            {
+                File.Delete(upgradefilename);
+            }
+        }
+
+        private static void RemoveUpgradePair(int pairIndex)
+        {
+            string upgradefilename = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) ?? string.Empty, "PrineMex.UpgradeActions.txt");
+            // Drops the version and action lines of the pair at pairIndex, keeping the pairs before it.
+            string[] lines = File.ReadAllLines(upgradefilename);
+            string[] array = lines.Take(pairIndex * 2).Concat(lines.Skip(pairIndex * 2 + 2)).ToArray();
             if (array.Length > 0)
             {
                 File.WriteAllLines(upgradefilename, array);
