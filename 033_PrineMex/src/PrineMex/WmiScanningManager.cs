@@ -1909,13 +1909,12 @@ namespace PrineMex
                     tblexsql["AssetID"] = myScanningAsset.AssetID;
                     foreach (PropertyData prop in queryObj.Properties)
                     {
-                        // A positive SMBIOSMemoryType is stored in MemoryType. Zero or an
-                        // unparsable value is ignored. A null value throws, which ends this scan
-                        // and goes to the error handler.
+                        // A positive SMBIOSMemoryType is stored in MemoryType. Zero, null or an
+                        // unparsable value is ignored.
                         if (string.Equals(prop.Name, "SMBIOSMemoryType", StringComparison.InvariantCultureIgnoreCase))
                         {
                             int memtype;
-                            if (int.TryParse(queryObj[prop.Name].ToString().Trim(), out memtype))
+                            if (int.TryParse(queryObj[prop.Name]?.ToString().Trim(), out memtype))
                             {
                                 if (memtype > 0)
                                 {
