@@ -412,7 +412,7 @@ internal sealed class RescanQueue
             }
 
             //Asset rescan will never ignore 'dead' ip adresses.
-            QueueIpScan(di, type, "AssetId: " + asset_id, true, true, true);
+            QueueIpScan(di, type, "AssetId: " + asset_id, true, true, forceFullRescan);
         }
     }
 
