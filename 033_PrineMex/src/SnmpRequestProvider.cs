@@ -126,9 +126,9 @@ internal sealed class SnmpRequestProvider : SnmpProvider
             if (response?.Count > 0)
             {
                 rootSearch = response.Last().Key.ToString();
-                // Responses can run past the subtree; only OIDs whose text contains the root are
+                // Responses can run past the subtree; only OIDs equal to the root or below it are
                 // kept.
-                Dictionary<Oid, AsnType> resultTmp = response.Where(e => e.Key.ToString().Contains(root)).ToDictionary(e => e.Key, e => e.Value);
+                Dictionary<Oid, AsnType> resultTmp = response.Where(e => e.Key.ToString() == root || e.Key.ToString().StartsWith(root + ".", StringComparison.Ordinal)).ToDictionary(e => e.Key, e => e.Value);
 
                 // Overlapping rounds can return the same OID again; the count then stops growing
                 // and the loop ends.
