@@ -234,7 +234,7 @@ internal sealed class SnmpV3Provider : SnmpProvider
             // This occurs when a requested OID doesn't exist. This is quite common as some OIDs only
             // exist on certain printers/asset types
             string error = $"SNMP target {address} has returned error code {SnmpError.ErrorMessage(result.Pdu.ErrorStatus)} " +
-                $"on index {result.Pdu.ErrorIndex}: oid {result.Pdu.VbList[result.Pdu.ErrorIndex]?.ToString() ?? string.Empty}";
+                $"on index {result.Pdu.ErrorIndex}: oid {(result.Pdu.ErrorIndex > 0 && result.Pdu.ErrorIndex <= result.Pdu.VbList.Count ? result.Pdu.VbList[result.Pdu.ErrorIndex - 1]?.ToString() : null) ?? string.Empty}";
 
             Logger.LogSection(LogSection.SNMP, LogLevel.TRACE, error, LoggingType.Diagnostics);
             return null;
