@@ -38,9 +38,9 @@ internal static class SonosDetector
 
                     try
                     {
-                        // The downloaded text is re-encoded as ASCII, so any non-ASCII characters
-                        // in room or display names become '?' before parsing.
-                        stream = new MemoryStream(Encoding.ASCII.GetBytes(doc));
+                        // The downloaded text is re-encoded as UTF-8, so non-ASCII characters
+                        // in room or display names are kept intact for parsing.
+                        stream = new MemoryStream(Encoding.UTF8.GetBytes(doc));
                         stream.Position = 0;
                         xd.Load(stream);
 
