@@ -391,12 +391,11 @@ internal sealed class WarrantyScanner : IWarrantyScanning
                     }
                 }
 
-                // assetWarranty.Key is used both as the asset ID for TsysLastscan and as the batch
-                // queue key. That only works if the scraper keys its results by a value that
-                // serves as both.
-                SaveLastScanTime(conn, _dateTimeService.GetDatabaseDateTime() - datetimeStart, assetWarranty.Key);
+                // The asset ID is used for TsysLastscan and the asset unique value as the batch
+                // queue key, both taken from the scanning asset of the result.
+                SaveLastScanTime(conn, _dateTimeService.GetDatabaseDateTime() - datetimeStart, assetWarranty.Value.ScanningAsset.AssetID);
 
-                BatchWarrantyQueue.TryRemove(assetWarranty.Key, out var _);
+                BatchWarrantyQueue.TryRemove(assetWarranty.Value.ScanningAsset.AssetUnique, out var _);
             }
         }
         catch (WarrantyScraper.ScrapingException exception)
