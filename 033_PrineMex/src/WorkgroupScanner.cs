@@ -282,7 +282,7 @@ internal sealed class WorkgroupScanner : IWorkgroupScanning
                 // The buffer is freed on every iteration, including error results.
                 PrineMex.Win32.Winapi.NetApiBufferFree(srvInfo);
             }
-            while (rdTotalEntries < er && rdTotalEntries != 0);
+            while (false);
         }
         catch (Exception e)
         {
