@@ -1059,8 +1059,8 @@ namespace ASP {
                         "m #sites\');\r\n            sitesList.find(\'option\').remove();\r\n            if " +
                         "(sites.length > 1) {\r\n                sitesList.append(\'<option value=\"\">None s" +
                         "elected...</option>\');\r\n            }\r\n            $.each(sites, function(index," +
-                        " value) {\r\n                sitesList.append(\'<option name=\"\' + value.Name + \'\" v" +
-                        "alue=\"\' + value.Id + \'\">\' + value.Name + \'</option>\');\r\n            });\r\n  " +
+                        " value) {\r\n                sitesList.append(\'<option name=\"\' + escapeDuplicateValue(value.Name) + \'\" v" +
+                        "alue=\"\' + value.Id + \'\">\' + escapeDuplicateValue(value.Name) + \'</option>\');\r\n            });\r\n  " +
                         "          if (sites.length === 1) {\r\n                $(\'#addCloudConfigurationF" +
                         "orm #sites option:first-child\').attr(\'selected\', \'selected\');\r\n            }\r" +
                         "\n\r\n            if (sites.length > 0) {\r\n                sitesList.css(\'color\', " +
@@ -1192,7 +1192,7 @@ namespace ASP {
                         "                                $(\'#installationOrInstallationsSpan\').html(\"installation \");\r\n" +
                         "                                $(\'#itOrThemSpan\').html(\"it \");\r\n" +
                         "                            }\r\n" +
-                        "                            $(\'.selectedSiteSpan\').html(siteName);\r\n" +
+                        "                            $(\'.selectedSiteSpan\').text(siteName);\r\n" +
                         "                        } else {\r\n" +
                         "                            nextToAutoUpdateButtonEvent();\r\n" +
                         "                        }\r\n" +
@@ -1225,6 +1225,9 @@ namespace ASP {
                         "            $(\'#cloudUserCodeSpinner\').hide();\r\n" +
                         "            $(\'#cloudUserCodeDiv\').hide();\r\n" +
                         "        }\r\n" +
+                        "        function escapeDuplicateValue(text) {\r\n" +
+                        "            return String(text).replace(/&/g, \'&amp;\').replace(/</g, \'&lt;\').replace(/>/g, \'&gt;\').replace(/\"/g, \'&quot;\').replace(/\'/g, \'&#39;\');\r\n" +
+                        "        }\r\n" +
                         "        function applyDuplicateInstallationsFound(installations) {\r\n" +
                         "            var table = document.getElementById(\'duplicateInstallationTable\');\r\n" +
                         "            var tbody = table.getElementsByTagName(\'tbody\')[0];\r\n" +
@@ -1239,12 +1242,12 @@ namespace ASP {
                         "                var assetCountCell = row.insertCell(6);\r\n" +
                         "                var linkDateCell = row.insertCell(7);\r\n" +
                         "                checkboxCell.id = \'checkboxCell\';\r\n" +
-                        "                checkboxCell.innerHTML = \'<input type=\"checkbox\" value=\"\' + value.InstallKey + \'\" name=\"\' + value.InstallationName + \'\"/>\';\r\n" +
-                        "                installationNameCell.innerHTML = \'<div class=\"duplicateCell\">\' + value.InstallationName + \'</div>\';\r\n" +
+                        "                checkboxCell.innerHTML = \'<input type=\"checkbox\" value=\"\' + escapeDuplicateValue(value.InstallKey) + \'\" name=\"\' + escapeDuplicateValue(value.InstallationName) + \'\"/>\';\r\n" +
+                        "                installationNameCell.innerHTML = \'<div class=\"duplicateCell\">\' + escapeDuplicateValue(value.InstallationName) + \'</div>\';\r\n" +
                         "                installationNameCell.title = value.InstallationName;\r\n" +
-                        "                descriptionCell.innerHTML = \'<div class=\"duplicateCell\">\' + value.Description + \'</div>\';\r\n" +
+                        "                descriptionCell.innerHTML = \'<div class=\"duplicateCell\">\' + escapeDuplicateValue(value.Description) + \'</div>\';\r\n" +
                         "                descriptionCell.title = value.Description;\r\n" +
-                        "                syncServerCell.innerHTML = \'<div class=\"duplicateCell\">\' + value.SyncServer.ServerName + \'</div>\';\r\n" +
+                        "                syncServerCell.innerHTML = \'<div class=\"duplicateCell\">\' + escapeDuplicateValue(value.SyncServer.ServerName) + \'</div>\';\r\n" +
                         "                syncServerCell.title = value.SyncServer.ServerName;\r\n" +
                         "                statusCell.innerHTML = \'<div class=\"duplicateCell\">\' + value.Status + \'</div>\';\r\n" +
                         "                statusCell.title = value.Status;\r\n" +
