@@ -1340,7 +1340,7 @@ namespace ASP {
                                 // is placed inside a single-quoted JS string whose content is
                                 // later inserted as HTML. Reversing the order, or dropping one
                                 // step, would let quotes or markup in a subject break the script.
-                                __w.Write(System.Web.HttpUtility.HtmlEncode(System.Web.HttpUtility.JavaScriptStringEncode(not.Subject)));
+                                __w.Write(System.Web.HttpUtility.JavaScriptStringEncode(System.Web.HttpUtility.HtmlEncode(not.Subject)));
                                 
                                 #line default
                                 #line hidden
