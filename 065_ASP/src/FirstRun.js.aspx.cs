@@ -664,7 +664,7 @@ function saveCloudConfig() {
         }
         else {
             $('#firstrunCloudLoginMessage').html('');
-            $('#cloudLoginHolder').before('<div id=""linkedToSite"">Linked to " + Encode(CloudSiteLabel) + @" <b>' + $('#sites option:selected').text() + '</b></div>');
+            $('#cloudLoginHolder').before('<div id=""linkedToSite"">Linked to " + Encode(CloudSiteLabel) + @" <b>' + htmlEscape($('#sites option:selected').text()) + '</b></div>');
             $('#cloudLoginHolder').remove();
             $('#cloudConfigCreationError').remove();
             if(window.advancedScanningConfig === '1') {
