@@ -376,9 +376,11 @@ public partial class ScanProgress : IScanProgress
                 _computerWaitQueue.Clear();
             }
 
+            string[] ipProcesses;
             lock (_ipWaitQueue.LockObject)
             {
                 _ipWaitQueue.Clear();
+                ipProcesses = IpProcessList.ToArray();
             }
 
             lock (ScanProgressTableLock)
@@ -403,7 +405,7 @@ public partial class ScanProgress : IScanProgress
                 }
 
                 // IP scans in progress are requeued with the IP as both target and address.
-                foreach (var process in IpProcessList)
+                foreach (var process in ipProcesses)
                 {
                     _ = ScanProgressQueue.Enqueue(process, 0);
                     ScanProgressTable[process] = new ScanRequest
