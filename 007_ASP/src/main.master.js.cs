@@ -87,6 +87,7 @@ namespace ASP
         private void __Render__control1(global::System.Web.UI.HtmlTextWriter __w, global::System.Web.UI.Control parameterContainer) {
             
             Response.Expires = 10080;
+            Response.Cache.SetCacheability(System.Web.HttpCacheability.NoCache);
             LS.License license = (LS.License)LS.Controllers.CacheController.GetFromCache(LS.Enums.CacheItem.License);
             __w.Write("\r\n\r\nvar div;\r\nvar menucalculated = false;\r\nvar menucalculated2 = false;\r\nvar dashmenucalculat" +
                     "ed = false;\r\nvar menuscroll = 0;\r\nvar shorcutignore = false;\r\nvar eventsOpen = false;\r\nv" +
@@ -535,8 +536,8 @@ namespace ASP
                                 "ss=\"stoppropagation\" style=\"display: block;\" href=\"");
                         __w.Write(LS.General.PathPrefix());
                         __w.Write("helpdesk/Ticket.aspx?tid=\' + this.TicketID + \'\"><div><b class=\"notificationtitle\" sty" +
-                                "le=\"margin-bottom: 4px;\";>#\' + this.TicketID + \': \' + this.Subject.replace( /\'/" +
-                                "g , \'\') + \'<\\/b><\\/div><div>\';\r\n                        text += makeTicketHis" +
+                                "le=\"margin-bottom: 4px;\";>#\' + this.TicketID + \': \' + htmlEncode(this.Subject.replace( /\'/" +
+                                "g , \'\')) + \'<\\/b><\\/div><div>\';\r\n                        text += makeTicketHis" +
                                 "toryItem(this.TypeID, this.Action, this.ActionName, this.Type, this.IconColor, \'" +
                                 "\', \'\', this.RuleName);\r\n                        text += \'<\\/div><div class=\"noti" +
                                 "ficationhistoryid\">\' + this.HistoryID + \'<\\/div>\';\r\n\r\n                        tr.a" +
@@ -571,7 +572,7 @@ namespace ASP
                                 "<td width=\"100%\"><a class=\"stoppropagation\" style=\"display: block;\" href=\"");
                         __w.Write(LS.General.PathPrefix());
                         __w.Write("helpdesk/Ticket.aspx?tid=\' + this.TicketID + \'\"><b style=\"width: 100%;\">#\' + this." +
-                                "TicketID + \': \' + this.Subject + \'<\\/b>\';\r\n                        table += \'<div s" +
+                                "TicketID + \': \' + htmlEncode(this.Subject) + \'<\\/b>\';\r\n                        table += \'<div s" +
                                 "tyle=\"margin-top: 5px; color:\' + this.TypeColor + \';\"><img align=\"absbottom\" al" +
                                 "t=\"\" src=\"");
                         __w.Write(LS.General.PathPrefix());
