@@ -802,7 +802,7 @@ function saveCloudConfig() {
             
             #line default
             #line hidden
-            @__w.Write(" <b>\' + $(\'#sites option:selected\').text() + \'</b></div>\');\r\n            $(\'#" +
+            @__w.Write(" <b>\' + htmlEscape($(\'#sites option:selected\').text()) + \'</b></div>\');\r\n            $(\'#" +
                     "cloudLoginHolder\').remove();\r\n            $(\'#cloudConfigCreationError\').remove(" +
                     ");\r\n            if(window.advancedScanningConfig === \'1\') {\r\n                cl" +
                     "oudFirstFirstrunNext();\r\n            }\r\n            else {\r\n                saveF" +
