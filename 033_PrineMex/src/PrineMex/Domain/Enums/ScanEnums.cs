@@ -105,11 +105,14 @@ public enum AutoUpdateStatus
 }
 
 /// <summary>
-/// The extra values an Active Directory user scan hands on, under these names.
+/// The extra values an Active Directory user scan hands on, under these names: the domain's
+/// password ages are added under the names that a user's expiration and changeable dates read.
 /// </summary>
 public enum ExtraAdUserParameter
 {
-    DomainControllers, LogonDomainControllers, LastLogon, PasswordMinAge, PasswordMaxAge, PwdExpiration, PwdChangeable
+    [System.ComponentModel.Description("domainControllers")] DomainControllers, LogonDomainControllers, LastLogon,
+    [System.ComponentModel.Description("minpwdage")] PasswordMinAge, [System.ComponentModel.Description("maxpwdage")] PasswordMaxAge,
+    [System.ComponentModel.Description("maxpwdage")] PwdExpiration, [System.ComponentModel.Description("minpwdage")] PwdChangeable
 }
 
 /// <summary>
