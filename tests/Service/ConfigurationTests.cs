@@ -171,6 +171,23 @@ namespace Tests.Service
         }
 
         [Fact]
+        public void AMailAccountsIncomingAndOutgoingPasswordsUnderTheStaticKeyAreBothReadableAfterTheConversionToTheServersKey()
+        {
+            var config = service.Config;
+            service.Execute("INSERT INTO htblEmailAccounts (Address, PasswordOutgoing, PasswordIncoming) VALUES ('helpdesk@corp.local', @p0, @p1)",
+                config.StaticKeyEncryption.EncodePassword("out"), config.StaticKeyEncryption.EncodePassword("in"));
+            using (var conn = DB.Instance.NewDbConnection())
+            {
+                DB.Instance.OpenConn(conn);
+                config.InitCredentialEncryption(conn, DB.Instance);
+            }
+
+            var account = service.Rows("SELECT PasswordOutgoing, PasswordIncoming, PasswordKeyHash FROM htblEmailAccounts WHERE Address = 'helpdesk@corp.local'").Rows[0];
+            int? hash = Convert.ToInt32(account[2]);
+            Assert.Equal(("out", "in"), (config.CredentialEncryption.DecodePassword((string)account[0], hash), config.CredentialEncryption.DecodePassword((string)account[1], hash)));
+        }
+
+        [Fact]
         public void TheServiceResourcesServeTheVendorListThatMacVendorsReads()
         {
             Assert.True(PrineMex.Helper.MacVendors.TryGetValue("002272", out string vendor));

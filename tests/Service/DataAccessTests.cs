@@ -50,5 +50,39 @@ namespace Tests.Service
             var saved = db.ExecuteDataset("SELECT AssetID, Name FROM tblMonitor ORDER BY MonitorID").Rows.Cast<DataRow>();
             Assert.Equal(new[] { "1 kept", "1 new", "2 other", "1 added" }, saved.Select(r => r["AssetID"] + " " + r["Name"]));
         }
+
+        [Fact]
+        public void EachSyncTheScannersUseKeepsASecondIdenticalScannedRowBesideTheStoredOne()
+        {
+            // As MacRepository merges displays, IpScanner replaces UPS rows and merges toners by key: one row stored,
+            // the same row scanned twice (two identical displays).
+            var syncs = new (string, Action<DataTable, DataTable>)[]
+            {
+                ("MergeRows", (stored, scanned) => DataSetSync.MergeRows("MAC", stored, scanned, "1", null, null)),
+                ("ReplaceMissingRows", (stored, scanned) => DataSetSync.ReplaceMissingRows(stored, scanned, "tblUps", null)),
+                ("MergeByKeys", (stored, scanned) => DataSetSync.MergeByKeys(stored, scanned, new[] { "AssetID", "Name" }, null)),
+            };
+            foreach (var (name, sync) in syncs)
+            {
+                var stored = Rows(1);
+                sync(stored, Rows(2));
+                Assert.Equal((name, 2), (name, stored.Select().Length));
+            }
+        }
+
+        /// <summary>
+        /// Rows as the adapter fills them: an identity first (never compared), then the asset's columns.
+        /// </summary>
+        private static DataTable Rows(int count)
+        {
+            var table = new DataTable();
+            table.Columns.Add("ID", typeof(int));
+            table.Columns.Add("AssetID", typeof(int));
+            table.Columns.Add("Name");
+            table.Columns.Add("lastchanged", typeof(DateTime));
+            for (var i = 0; i < count; i++) table.Rows.Add(i + 1, 1, "Display", DateTime.Now);
+            table.AcceptChanges();
+            return table;
+        }
     }
 }
