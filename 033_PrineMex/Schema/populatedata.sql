@@ -29,7 +29,7 @@ SELECT RoleID, 19 FROM tsysRoles WHERE Name = N'Administrator' UNION ALL
 SELECT RoleID, 20 FROM tsysRoles WHERE Name = N'Administrator'
 GO
 
--- ===== Scanning service (issue 13): the rows its code expects to find =====
+-- ===== Scanning service: the rows its code expects to find =====
 -- The settings row; its schema version is the one UpgradeManager upgrades to (TargetSchemaVersion), so a
 -- database made by these scripts counts as current.
 INSERT INTO tsysConfig (Config, Schemaversion) VALUES (1, 800)

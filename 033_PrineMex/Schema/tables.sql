@@ -102,7 +102,7 @@ CREATE TABLE tblAssets (
 )
 GO
 
--- ===== Scanning service (issue 13): the tables its jobs read and write, beside the web console's above. Columns are
+-- ===== Scanning service: the tables its jobs read and write, beside the web console's above. Columns are
 -- the ones the service's SQL names and the types its code reads them as. =====
 -- Assets: the asset row, its custom fields, MAC addresses, relations, comments and groups
 CREATE TABLE tblAssetCustom (
@@ -1881,7 +1881,7 @@ GO
 
 -- ==== end of the web console's top bar, menus, first run, cloud link and licence tables ====
 
--- ==== Scanning service, managers and repositories (issue 16, part A) ====
+-- ==== Scanning service, managers and repositories: change log, schedules, notifications ====
 -- Changes of an asset's tracked fields (AssetField) and where each new value came from (AssetChangeSource)
 CREATE TABLE tblAssetChangeLog (
     ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, AssetID int NOT NULL, Field int NOT NULL, OldValue nvarchar(max),
@@ -1965,7 +1965,7 @@ ALTER TABLE tsysIPScanRanges ADD StartIP decimal(18, 0) NULL
 GO
 ALTER TABLE tsysIPScanRanges ADD EndIP decimal(18, 0) NULL
 GO
--- When the IP master last queued the range's addresses (issue 21)
+-- When the IP master last queued the range's addresses
 ALTER TABLE tsysIPScanRanges ADD LastScanned datetime NULL
 GO
 -- The agents: the relay that reaches them (Servername the scanning server it hands to), their
@@ -2037,9 +2037,9 @@ ALTER TABLE tsysAutoUpdateHistory ADD OsVersion nvarchar(250) NULL
 GO
 ALTER TABLE tsysAutoUpdateHistory ADD Date datetime NULL
 GO
--- ==== end of the scanning service's managers and repositories (issue 16, part A) ====
+-- ==== end of the managers and repositories' change log, schedules, notifications ====
 
--- ==== the scanning service's managers and repositories, part B (issue 16): directory objects' extra ====
+-- ==== the scanning service's managers and repositories, scanned details: directory objects' extra ====
 -- ==== attributes, BitLocker keys, relations and website groups; logons; event logs of Hyper-V     ====
 -- ==== hosts and cluster nodes; clusters                                                            ====
 CREATE TABLE tsysADObjectPropertyTypes (
@@ -2100,9 +2100,9 @@ ALTER TABLE tblWindowsClusterLog ADD TimeGenerated datetime NULL
 GO
 ALTER TABLE tblWindowsClusterLog ADD ScanDate datetime NULL
 GO
--- ==== end of the managers and repositories, part B ====
+-- ==== end of the managers and repositories' scanned details ====
 
--- ==== the scanning service's managers and repositories, part B continued (issue 16, S3b): VMware hosts and ====
+-- ==== the scanning service's managers and repositories, more scanned details: VMware hosts and ====
 -- ==== vCenters, XenServer pools, Mac applications, Chrome OS devices, Windows versions, certificates,      ====
 -- ==== drivers, performance counters, the scanning targets and the directory servers                        ====
 ALTER TABLE tblVmwareInfo ADD Hostname nvarchar(250) NULL
@@ -2225,7 +2225,7 @@ CREATE TABLE tsysPerformanceCounterTargets (
     ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, AssetID int NOT NULL, PerformanceMetrics int NOT NULL DEFAULT 0
 )
 GO
--- ==== end of the managers and repositories, part B continued ====
+-- ==== end of the managers and repositories' more scanned details ====
 
 -- ==== Web console: configuration pages ====
 
@@ -2347,14 +2347,14 @@ GO
 
 -- ==== end of the web console's configuration tables ====
 
--- ==== S1, issue 15: the deployment packages' step conditions (tsysPackages is above) ====
+-- ==== Deployment: the deployment packages' step conditions (tsysPackages is above) ====
 CREATE TABLE tsysPackageStepConditions (
     ConditionID int NOT NULL PRIMARY KEY, Value nvarchar(250)
 )
 GO
--- ==== end of S1's block ====
+-- ==== end of the deployment's block ====
 
--- ==== S1b, issue 15: the custom fields that custom OIDs fill, and the scan history's asset and server ====
+-- ==== Custom OIDs: the custom fields that custom OIDs fill, and the scan history's asset and server ====
 ALTER TABLE tblAssetCustom ADD Custom1 nvarchar(max) NULL
 GO
 ALTER TABLE tblAssetCustom ADD Custom2 nvarchar(max) NULL
@@ -2399,7 +2399,7 @@ ALTER TABLE tblScanHistory ADD AssetID int NULL
 GO
 ALTER TABLE tblScanHistory ADD Servername nvarchar(150) NULL
 GO
--- ==== end of S1b's block ====
+-- ==== end of the custom OIDs' block ====
 
 -- ==== Web console: scanning, helpdesk, asset and report pages ====
 
@@ -2632,7 +2632,7 @@ GO
 ALTER TABLE tblSqlServers ADD LicenseType int NULL
 GO
 -- ==== end of the web console's scanning, helpdesk, asset and report tables ====
--- ==== S4, issue 17: the upgrade's new features and web tab controls, Azure's network interfaces ====
+-- ==== Upgrade: the upgrade's new features and web tab controls, Azure's network interfaces ====
 CREATE TABLE tsysNewFeatures (
     ID int IDENTITY(1,1) NOT NULL PRIMARY KEY, Name nvarchar(250), Description nvarchar(max), Icon nvarchar(250),
     Link nvarchar(500), MenuLink nvarchar(250), Version nvarchar(50), IsGated bit, PermissionId int
@@ -2646,7 +2646,7 @@ CREATE TABLE tblAzureNetworkInterface (
     Id int IDENTITY(1,1) NOT NULL PRIMARY KEY, AzureVirtualMachineId int, AzureResourceGroupId int
 )
 GO
--- ==== end of S4's block ====
+-- ==== end of the upgrade's block ====
 -- ==== Web console: the helpdesk master ====
 -- The helpdesk's switches: the helpdesk off, the keyboard shortcuts, the knowledge base (for agents only);
 -- an agent's own switch of the shortcuts; the shortcuts' key codes by their number (1 to 11, as the

@@ -2,7 +2,7 @@ using System.Data;
 using PrineMex.Domain.Scanning;
 using PrineMex.Logging;
 
-// The asset's row, found or made before a Windows scan (issue 15).
+// The asset's row, found or made before a Windows scan.
 internal sealed partial class ComputerScanner
 {
     /// <summary>

@@ -4,7 +4,7 @@ using System.Linq;
 using System.ServiceProcess;
 using PrineMex.Logging;
 
-// What the start and the configuration ask of ServiceStart beside its own file (issue 15).
+// What the start and the configuration ask of ServiceStart beside its own file.
 internal sealed partial class ServiceStart
 {
     /// <summary>

@@ -46,13 +46,13 @@ namespace Stubs.SqlServer
             Rule(@"\b(?:int|integer)\s+IDENTITY\s*\(\s*1\s*,\s*1\s*\)\s*(?:NOT\s+NULL\s+)?PRIMARY\s+KEY\b", m => "INTEGER PRIMARY KEY AUTOINCREMENT NOT NULL"),
             Rule(@"\bIDENTITY\s*\(", m => throw new SqlError(102, 16, "The stand-in takes IDENTITY only as IDENTITY(1,1) on an int PRIMARY KEY column.")),
 
-            // ==== S4, issue 17: what the scanning service's start asks of the server ====
+            // ==== What the scanning service's start asks of the server ====
             // SERVERPROPERTY: the stand-in's own version (it speaks the TDS of SQL Server 2012 and later), engine (2, a
             // standard edition), edition and name; others NULL. TYPE_ID: no user types (CREATE TYPE is answered with an error).
             Rule(@"\bSERVERPROPERTY\s*\(\s*(\x01\d+\x02)\s*\)", m => $"(CASE upper({m.Groups[1]}) WHEN 'PRODUCTVERSION' THEN '16.0.1000.6' WHEN 'ENGINEEDITION' THEN 2 "
                 + "WHEN 'EDITION' THEN 'SQL Server stand-in (SQLite)' WHEN 'SERVERNAME' THEN '" + Environment.MachineName.Replace("'", "''") + "' END)"),
             Rule(@"\bTYPE_ID\s*\(\s*\x01\d+\x02\s*\)", m => "NULL"),
-            // ==== end of S4's block ====
+            // ==== end of the start's block ====
 
             // parameter and variable names, matched without regard to case
             Rule(@"@\w+", m => m.Value.ToLowerInvariant()),

@@ -21,8 +21,8 @@ using Xunit;
 namespace Tests.Service
 {
     /// <summary>
-    /// The rules of the managers that the cleanup, the scanners and the agent's scans save through (issue 16,
-    /// part B), on a database that the schema scripts made in the SQL Server stand-in. Their first-commit
+    /// The rules of the managers that the cleanup, the scanners and the agent's scans save through, on a
+    /// database that the schema scripts made in the SQL Server stand-in. Their first-commit
     /// callers (DatabaseCleanup, AdUserCleanup, PushScanner, ComputerScanner) join the build with ServiceStart.
     /// </summary>
     public class ManagersTests : IClassFixture<SqlServerFixture>

@@ -6,7 +6,7 @@ using PrineMex.Utilities.Collections;
 
 namespace PrineMex.BL;
 
-// The deployment's lists (issue 15): the first logic's here, the second's in PackageDeploymentQueuesV2.
+// The deployment's lists: the first logic's here, the second's in PackageDeploymentQueuesV2.
 public partial interface IScanConfig
 {
     PackageDeploymentQueuesV2 PackageDeploymentQueuesV2 { get; }

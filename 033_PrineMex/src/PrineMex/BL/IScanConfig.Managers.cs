@@ -3,7 +3,7 @@ using PrineMex.Domain.ExtendedDisplay;
 
 namespace PrineMex.BL;
 
-// What the managers of issue 16 read of the configuration.
+// What the managers and repositories read of the configuration.
 public partial interface IScanConfig
 {
     List<ExtendedDisplayUni> ExtendedDisplayUniCache { get; }

@@ -1,6 +1,6 @@
 namespace PrineMex.BL;
 
-// What the network probes (issue 15) ask of the configuration beside the caches.
+// What the network probes ask of the configuration beside the caches.
 public partial interface IScanConfig
 {
     /// <summary>

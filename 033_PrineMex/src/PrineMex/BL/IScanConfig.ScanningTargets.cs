@@ -2,7 +2,7 @@ using PrineMex.Domain.ScanningTargets;
 
 namespace PrineMex.BL;
 
-// The cloud scanning targets' and performance scan targets' caches (issue 16, part B).
+// The cloud scanning targets' and performance scan targets' caches.
 public partial interface IScanConfig
 {
     Office365ScanningTargetCache Office365ScanningTargetCache { get; }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using PrineMex.Domain.Enums;
 
-// The records that the managers and repositories read and write (issue 16), beside the domain model.
+// The records that the managers and repositories read and write, beside the domain model.
 namespace PrineMex.Domain
 {
     /// <summary>

@@ -11,7 +11,7 @@ using Ralvorix.EF.Toolkit;
 
 namespace PrineMex.BL.DatabaseCache;
 
-// The caches of issue 16's tables, refreshed as the others when their tsysUpdate column moves.
+// The caches of the managers' tables, refreshed as the others when their tsysUpdate column moves.
 
 /// <summary>
 /// The settings that the installation's cloud site set for it (tsysRemoteConfiguration).

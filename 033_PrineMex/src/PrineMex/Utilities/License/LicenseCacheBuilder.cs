@@ -6,8 +6,6 @@ using PrineMex.Utilities.Encryption;
 
 namespace PrineMex.Utilities.License;
 
-// Out of the build until ISqlRepository, IPrivacyManager and ISystemUpdateRepository (issue 16) are in it.
-
 /// <summary>
 /// Builds the licence cache that ScanConfiguration keeps: the key from the installation's
 /// settings, decoded by the decoder (which refuses every key).
