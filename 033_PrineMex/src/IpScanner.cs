@@ -1803,7 +1803,7 @@ WHERE
                         // The domain is written when the scan found one, so an empty scan result
                         // does not wipe a stored domain. An asset type of -1 also writes it, even
                         // when empty.
-                        if ((int)asset.AssetType == -1 || !string.IsNullOrEmpty(asset.Domain))
+                        if (asset.AssetType == AssetTypes.Windows || !string.IsNullOrEmpty(asset.Domain))
                         {
                             oDataRow["Domain"] = asset.Domain;
                         }

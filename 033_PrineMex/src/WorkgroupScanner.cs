@@ -251,8 +251,8 @@ internal sealed class WorkgroupScanner : IWorkgroupScanning
                 IntPtr srvInfo;
                 int enumNetapi = Convert.ToInt32(Winapi.NetServerEnum(null, 101, out srvInfo, -1, ref rdTotalEntries, ref er, PrineMex.Win32.Winapi.SV_101_TYPES.SV_TYPE_SERVER, terminalServerName, IntPtr.Zero));
 
-                // 234 signals more data is available; entries already returned are still read.
-                if (0 == enumNetapi || enumNetapi == 234 || rdTotalEntries > 0)
+                // ERROR_MORE_DATA signals more data is available; entries already returned are still read.
+                if (Winapi.ERROR_SUCCESS == enumNetapi || enumNetapi == Winapi.ERROR_MORE_DATA || rdTotalEntries > 0)
                 {
                     var tmp = srvInfo;
 

@@ -4458,7 +4458,7 @@ namespace PrineMex
         public void LSFeature(ScanningAsset myScanningAsset, string section, IDbConnection sqlConnection)
         {
             // Win8/2012 and later only
-            if ((int)myScanningAsset.WindowsVersion < 61)
+            if (myScanningAsset.WindowsVersion < WinOsVersion.WinServer2008r2)
             {
                 return;
             }
@@ -4529,7 +4529,7 @@ namespace PrineMex
         public void LSUSBDevices(ScanningAsset myScanningAsset, string section, IDbConnection sqlConnection)
         {
             // Win7/2008R2 and later
-            if ((int)myScanningAsset.WindowsVersion < 60)
+            if (myScanningAsset.WindowsVersion < WinOsVersion.WinVista)
             {
                 return;
             }

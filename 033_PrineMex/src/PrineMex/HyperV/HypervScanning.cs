@@ -32,7 +32,7 @@ namespace PrineMex.HyperV
         /// Asset type number for Hyper-V guests; if the scan config excludes it, unmatched guests
         /// are never created as new assets.
         /// </summary>
-        private const int HyperVGuestAssetType = 92;
+        private const int HyperVGuestAssetType = (int)PrineMex.Utilities.BaseClasses.AssetTypes.HyperVGuestComputer;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private readonly IScanConfig _scanConfig;
