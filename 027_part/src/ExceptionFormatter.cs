@@ -6,5 +6,5 @@ using System;
 /// </summary>
 internal static class ExceptionFormatter
 {
-    internal static string asc(Exception ex) => ex.Message;
+    internal static string MessageOf(Exception ex) => ex.Message;
 }

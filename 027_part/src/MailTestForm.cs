@@ -173,7 +173,7 @@ public sealed partial class MailTestForm : Form
         }
         catch (Exception ex)
         {
-            WriteError(ExceptionFormatter.asc(ex), results);
+            WriteError(ExceptionFormatter.MessageOf(ex), results);
         }
         finally
         {
@@ -262,7 +262,7 @@ public sealed partial class MailTestForm : Form
         }
         catch (Exception ex)
         {
-            WriteError(ExceptionFormatter.asc(ex), results);
+            WriteError(ExceptionFormatter.MessageOf(ex), results);
         }
         finally
         {
@@ -427,7 +427,7 @@ public sealed partial class MailTestForm : Form
         }
         catch (Exception ex)
         {
-            WriteError(ExceptionFormatter.asc(ex), results);
+            WriteError(ExceptionFormatter.MessageOf(ex), results);
         }
         finally
         {
@@ -640,7 +640,7 @@ public sealed partial class MailTestForm : Form
         }
         catch (Exception ex)
         {
-            WriteError(ExceptionFormatter.asc(ex), results);
+            WriteError(ExceptionFormatter.MessageOf(ex), results);
         }
         finally
         {
@@ -804,7 +804,7 @@ public sealed partial class MailTestForm : Form
         }
         catch (Exception ex)
         {
-            WriteError(ExceptionFormatter.asc(ex), results);
+            WriteError(ExceptionFormatter.MessageOf(ex), results);
         }
         finally
         {
@@ -897,7 +897,7 @@ public sealed partial class MailTestForm : Form
         }
         catch (Exception ex)
         {
-            WriteError(ExceptionFormatter.asc(ex), results);
+            WriteError(ExceptionFormatter.MessageOf(ex), results);
         }
         finally
         {
@@ -1031,7 +1031,7 @@ public sealed partial class MailTestForm : Form
         }
         catch (Exception ex)
         {
-            WriteError(ExceptionFormatter.asc(ex), results);
+            WriteError(ExceptionFormatter.MessageOf(ex), results);
         }
         finally
         {

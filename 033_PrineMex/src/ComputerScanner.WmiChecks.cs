@@ -204,7 +204,7 @@ internal sealed partial class ComputerScanner : PrineMex.Interfaces.IComputerSca
                     bool scanningReachabilityCheck = false;
                     foreach (string str in targets)
                     {
-                        scanningReachabilityCheck |= MacAddressHelper.bfa(str, 10, out _);
+                        scanningReachabilityCheck |= MacAddressHelper.IsAlive(str, 10, out _);
                         if (scanningReachabilityCheck)
                             break;
                     }
@@ -369,7 +369,7 @@ internal sealed partial class ComputerScanner : PrineMex.Interfaces.IComputerSca
                     var scanningReachabilityCheck = false;
                     foreach (var target in targets)
                     {
-                        scanningReachabilityCheck |= MacAddressHelper.bfa(target, 10, out _);
+                        scanningReachabilityCheck |= MacAddressHelper.IsAlive(target, 10, out _);
                         if (scanningReachabilityCheck)
                             break;
                     }

@@ -252,8 +252,6 @@ internal static partial class MacAddressHelper
 
     public static void GetNetworkStatus(string host, out string version, out string release) => ReadWindowsVersion(host, out version, out release);
 
-    public static bool bfa(string ipAddress, int timeoutSeconds, out IPStatus status) => IsAlive(ipAddress, timeoutSeconds, out status);
-
     /// <summary>
     /// The address of this server on the network that holds the asset's address (the narrowest
     /// when several do); null when none does.
