@@ -32,7 +32,7 @@ using PrineMex.Interfaces;
 internal sealed partial class ComputerScanner : IComputerScanning
 {
     #region other logs
-    private void ScanWindowsCluster(ScanningAsset asset, string scanId, IDbConnection writecstring)
+    private void ScanWindowsCluster(ScanningAsset asset, string scanId, IDbConnection connection)
     {
         if (!asset.OkToScan(scanId))
         {
@@ -44,7 +44,7 @@ internal sealed partial class ComputerScanner : IComputerScanning
         // SingleEvent or RecurringTimed; every other mode counts as disabled.
         if (scanConfig.LicenseCache.License.HasAccessToFeatures() && (kvp.Mode == ScanItemMode.SingleEvent || kvp.Mode == ScanItemMode.RecurringTimed))
         {
-            using (var db = new DatabaseContext(writecstring))
+            using (var db = new DatabaseContext(connection))
             {
                 // Startscan bypasses the wait-time check. Note that the due check here is keyed on
                 // the SolarWinds log section, not a cluster section.
@@ -66,8 +66,8 @@ internal sealed partial class ComputerScanner : IComputerScanning
                 windowsClusterLogManager.ScanWindowsClusterLogs(credentials, nodeAssetIds, recordTime, db);
                 // The last-scanned times are loaded before the scan record is updated, so the
                 // section times exist for UpdateLastScan.
-                FillLastScannedTimes(asset, writecstring);
-                asset.UpdateLastScan(scanId, recordTime, writecstring, database);
+                FillLastScannedTimes(asset, connection);
+                asset.UpdateLastScan(scanId, recordTime, connection, database);
             }
         }
         else
@@ -76,7 +76,7 @@ internal sealed partial class ComputerScanner : IComputerScanning
         }
     }
 
-    private void ScanHyperV(ScanningAsset asset, string scanId, IDbConnection writecstring)
+    private void ScanHyperV(ScanningAsset asset, string scanId, IDbConnection connection)
     {
         if (!asset.OkToScan(scanId))
         {
@@ -86,7 +86,7 @@ internal sealed partial class ComputerScanner : IComputerScanning
         var kvp = scanConfig.TsysWaitTime.GetData((int) ScanItem.HyperV);
         if (scanConfig.LicenseCache.License.HasAccessToFeatures() && (kvp.Mode == ScanItemMode.SingleEvent || kvp.Mode == ScanItemMode.RecurringTimed))
         {
-            using (var db = new DatabaseContext(writecstring))
+            using (var db = new DatabaseContext(connection))
             {
                 // The numeric ID is preferred, with a fallback to AssetUnique when the ID is not
                 // set (zero or below) or the asset is not found.
@@ -113,8 +113,8 @@ internal sealed partial class ComputerScanner : IComputerScanning
                     var recordTime = dateTimeService.GetDatabaseDateTime();
 
                     hyperVLogManager.ScanHyperVLogs(credentials, scratchAsset, recordTime, db);
-                    FillLastScannedTimes(asset, writecstring);
-                    asset.UpdateLastScan(scanId, recordTime, writecstring, database);
+                    FillLastScannedTimes(asset, connection);
+                    asset.UpdateLastScan(scanId, recordTime, connection, database);
                 }
             }
         }
@@ -124,24 +124,24 @@ internal sealed partial class ComputerScanner : IComputerScanning
         }
     }
 
-    private void FillLastScannedTimes(ScanningAsset assetobj, IDbConnection writecstring)
+    private void FillLastScannedTimes(ScanningAsset asset, IDbConnection connection)
     {
         try
         {
             // The times are loaded only once per asset object. Failures are logged and the times
             // stay null.
-            if (assetobj.SectionLastScannedTimes == null)
+            if (asset.SectionLastScannedTimes == null)
             {
-                Logger.LogSection(LogSection.WithScanning, LogLevel.Verbose, assetobj, "Filling last scanned");
-                using (var db = new DatabaseContext(writecstring))
+                Logger.LogSection(LogSection.WithScanning, LogLevel.Verbose, asset, "Filling last scanned");
+                using (var db = new DatabaseContext(connection))
                 {
-                    assetobj.SectionLastScannedTimes = assetManager.GetLastScannedTimes(assetobj.AssetIdNumeric, db);
+                    asset.SectionLastScannedTimes = assetManager.GetLastScannedTimes(asset.AssetIdNumeric, db);
                 }
             }
         }
         catch (Exception ex)
         {
-            Logger.Info(assetobj, ex, "Error during fill last scanned times");
+            Logger.Info(asset, ex, "Error during fill last scanned times");
         }
     }
 
@@ -153,93 +153,93 @@ internal sealed partial class ComputerScanner : IComputerScanning
     /// Each section runs only while StopScanning is false, so a section that sets it skips
     /// everything after it. The text label passed with each call names that section.
     /// </summary>
-    private void ScanWmi(ScanningAsset e, IDbConnection i)
+    private void ScanWmi(ScanningAsset asset, IDbConnection connection)
     {
 
-        Logger.LogSection(LogSection.WithScanning, LogLevel.Verbose, e, "Scanning WMI");
-        if (!e.StopScanning) wmiScanning.LSSystemEnclosure(e, "SYSTEMENCLOSURE", i);
-        if (!e.StopScanning) wmiScanning.LSOperatingSystem(e, "OS", i);
-        if (!e.StopScanning) wmiScanning.LSMemory(e, "MEMORY", i);
-        if (!e.StopScanning) wmiScanning.LSMemoryArray(e, "MEMORYARRAY", i);
-        if (!e.StopScanning) wmiScanning.LSProcessor(e, "PROCESSOR", i);
-        if (!e.StopScanning) wmiScanning.LSShares(e, "SHARES", i);
-        if (!e.StopScanning) wmiScanning.LSPrinters(e, "PRINTERS", i);
-        if (!e.StopScanning) wmiScanning.LSNetwork(e, "NETWORK", i);
-        if (!e.StopScanning) wmiScanning.LSNetworkAdapter(e, "NETWORKADAPTER", i);
-        if (!e.StopScanning) wmiScanning.LSHarddisk(e, "HARDDISK", i);
-        if (!e.StopScanning) wmiScanning.LSServices(e, "SERVICES", i);
-        if (!e.StopScanning) wmiScanning.LSUsers(e, "USERS", i);
-        if (!e.StopScanning) wmiScanning.LSGroups(e, "GROUPS", i);
-        if (!e.StopScanning) wmiScanning.LSUsersInGroup(e, "USERSINGROUP", i);
-        if (!e.StopScanning) wmiScanning.LSFloppy(e, "FLOPPY", i);
-        if (!e.StopScanning) wmiScanning.LSProcess(e, "PROCESS", i);
-        if (!e.StopScanning) wmiScanning.LSBaseboard(e, "BASEBOARD", i);
-        if (!e.StopScanning) wmiScanning.LSBattery(e, "BATTERY", i);
-        if (!e.StopScanning) wmiScanning.LSBios(e, "BIOS", i);
-        if (!e.StopScanning) wmiScanning.LSBootconfiguration(e, "BOOTCONFIG", i);
-        if (!e.StopScanning) wmiScanning.LSBus(e, "BUS", i);
-        if (!e.StopScanning) wmiScanning.LSCDrom(e, "CDROM", i);
-        if (!e.StopScanning) wmiScanning.LSComponentcat(e, "COMPONENTCAT", i);
-        if (!e.StopScanning) wmiScanning.LSDesktop(e, "DESKTOP", i);
-        if (!e.StopScanning) wmiScanning.LSDesktopMonitor(e, "DESKTOPMON", i);
-        if (!e.StopScanning) wmiScanning.LSDiskPartition(e, "DISKPARTITION", i);
-        if (!e.StopScanning) wmiScanning.LSVolume(e, "VOLUME", i);
-        if (!e.StopScanning) wmiScanning.LSDisplayconf(e, "DISPLAYCONF", i);
-        if (!e.StopScanning) wmiScanning.LSDisplaycontrconf(e, "DISPLAYCONTRCONF", i);
-        if (!e.StopScanning) wmiScanning.LSIDEController(e, "IDECONTROLLER", i);
-        if (!e.StopScanning) wmiScanning.LSInfraredDevice(e, "INFRARED", i);
-        if (!e.StopScanning) wmiScanning.LSKeyboard(e, "KEYBOARD", i);
-        if (!e.StopScanning) wmiScanning.LSNetworkClient(e, "NETWORKCLIENT", i);
-        if (!e.StopScanning) wmiScanning.LSOnBoardDevice(e, "ONBOARDDEVICE", i);
-        if (!e.StopScanning) wmiScanning.LSOSRecoveryConfiguration(e, "OSRECOVERY", i);
-        if (!e.StopScanning) wmiScanning.LSPageFile(e, "PAGEFILE", i);
-        if (!e.StopScanning) wmiScanning.LSParallelPort(e, "PARALLELPORT", i);
-        if (!e.StopScanning) wmiScanning.LSPCMCIAController(e, "PCMCIA", i);
-        if (!e.StopScanning) wmiScanning.LSPointingDevice(e, "POINTING", i);
-        if (!e.StopScanning) wmiScanning.LSPortableBattery(e, "PORTABLEBATTERY", i);
-        if (!e.StopScanning) wmiScanning.LSPortConnector(e, "PORTCONNECTOR", i);
-        if (!e.StopScanning) wmiScanning.LSPOTSModem(e, "POTSMODEM", i);
-        if (!e.StopScanning) wmiScanning.LSQuickFixEngineering(e, "QUICKFIX", i);
-        if (!e.StopScanning) wmiScanning.LSSCSIController(e, "SCSI", i);
-        if (!e.StopScanning) wmiScanning.LSSerialPort(e, "SERIALPORT", i);
-        if (!e.StopScanning) wmiScanning.LSSoundDevice(e, "SOUND", i);
-        if (!e.StopScanning) wmiScanning.LSTapeDrive(e, "TAPE", i);
-        if (!e.StopScanning) wmiScanning.LSUSBController(e, "USBCONTROLLER", i);
-        if (!e.StopScanning) wmiScanning.LSVideoController(e, "VIDEOCONTROLLER", i);
-        if (!e.StopScanning) fileScanning.LSFiles(e, "FILES", i);
-        if (!e.StopScanning) wmiScanning.LSAutorun(e, "AUTORUN", i);
-        if (!e.StopScanning) wmiScanning.LSProxy(e, "PROXY", i);
-        if (!e.StopScanning) wmiScanning.LSCodec(e, "CODEC", i);
-        if (!e.StopScanning) wmiScanning.LSDCOMApplication(e, "DCOMAPP", i);
-        if (!e.StopScanning) wmiScanning.LSCOMApplication(e, "COMAPPLICATION", i);
-        if (!e.StopScanning) wmiScanning.LSEnvironment(e, "ENVIRONMENT", i);
-        if (!e.StopScanning) wmiScanning.LSSQLServer(e, "SQLSERVER", i);
+        Logger.LogSection(LogSection.WithScanning, LogLevel.Verbose, asset, "Scanning WMI");
+        if (!asset.StopScanning) wmiScanning.LSSystemEnclosure(asset, "SYSTEMENCLOSURE", connection);
+        if (!asset.StopScanning) wmiScanning.LSOperatingSystem(asset, "OS", connection);
+        if (!asset.StopScanning) wmiScanning.LSMemory(asset, "MEMORY", connection);
+        if (!asset.StopScanning) wmiScanning.LSMemoryArray(asset, "MEMORYARRAY", connection);
+        if (!asset.StopScanning) wmiScanning.LSProcessor(asset, "PROCESSOR", connection);
+        if (!asset.StopScanning) wmiScanning.LSShares(asset, "SHARES", connection);
+        if (!asset.StopScanning) wmiScanning.LSPrinters(asset, "PRINTERS", connection);
+        if (!asset.StopScanning) wmiScanning.LSNetwork(asset, "NETWORK", connection);
+        if (!asset.StopScanning) wmiScanning.LSNetworkAdapter(asset, "NETWORKADAPTER", connection);
+        if (!asset.StopScanning) wmiScanning.LSHarddisk(asset, "HARDDISK", connection);
+        if (!asset.StopScanning) wmiScanning.LSServices(asset, "SERVICES", connection);
+        if (!asset.StopScanning) wmiScanning.LSUsers(asset, "USERS", connection);
+        if (!asset.StopScanning) wmiScanning.LSGroups(asset, "GROUPS", connection);
+        if (!asset.StopScanning) wmiScanning.LSUsersInGroup(asset, "USERSINGROUP", connection);
+        if (!asset.StopScanning) wmiScanning.LSFloppy(asset, "FLOPPY", connection);
+        if (!asset.StopScanning) wmiScanning.LSProcess(asset, "PROCESS", connection);
+        if (!asset.StopScanning) wmiScanning.LSBaseboard(asset, "BASEBOARD", connection);
+        if (!asset.StopScanning) wmiScanning.LSBattery(asset, "BATTERY", connection);
+        if (!asset.StopScanning) wmiScanning.LSBios(asset, "BIOS", connection);
+        if (!asset.StopScanning) wmiScanning.LSBootconfiguration(asset, "BOOTCONFIG", connection);
+        if (!asset.StopScanning) wmiScanning.LSBus(asset, "BUS", connection);
+        if (!asset.StopScanning) wmiScanning.LSCDrom(asset, "CDROM", connection);
+        if (!asset.StopScanning) wmiScanning.LSComponentcat(asset, "COMPONENTCAT", connection);
+        if (!asset.StopScanning) wmiScanning.LSDesktop(asset, "DESKTOP", connection);
+        if (!asset.StopScanning) wmiScanning.LSDesktopMonitor(asset, "DESKTOPMON", connection);
+        if (!asset.StopScanning) wmiScanning.LSDiskPartition(asset, "DISKPARTITION", connection);
+        if (!asset.StopScanning) wmiScanning.LSVolume(asset, "VOLUME", connection);
+        if (!asset.StopScanning) wmiScanning.LSDisplayconf(asset, "DISPLAYCONF", connection);
+        if (!asset.StopScanning) wmiScanning.LSDisplaycontrconf(asset, "DISPLAYCONTRCONF", connection);
+        if (!asset.StopScanning) wmiScanning.LSIDEController(asset, "IDECONTROLLER", connection);
+        if (!asset.StopScanning) wmiScanning.LSInfraredDevice(asset, "INFRARED", connection);
+        if (!asset.StopScanning) wmiScanning.LSKeyboard(asset, "KEYBOARD", connection);
+        if (!asset.StopScanning) wmiScanning.LSNetworkClient(asset, "NETWORKCLIENT", connection);
+        if (!asset.StopScanning) wmiScanning.LSOnBoardDevice(asset, "ONBOARDDEVICE", connection);
+        if (!asset.StopScanning) wmiScanning.LSOSRecoveryConfiguration(asset, "OSRECOVERY", connection);
+        if (!asset.StopScanning) wmiScanning.LSPageFile(asset, "PAGEFILE", connection);
+        if (!asset.StopScanning) wmiScanning.LSParallelPort(asset, "PARALLELPORT", connection);
+        if (!asset.StopScanning) wmiScanning.LSPCMCIAController(asset, "PCMCIA", connection);
+        if (!asset.StopScanning) wmiScanning.LSPointingDevice(asset, "POINTING", connection);
+        if (!asset.StopScanning) wmiScanning.LSPortableBattery(asset, "PORTABLEBATTERY", connection);
+        if (!asset.StopScanning) wmiScanning.LSPortConnector(asset, "PORTCONNECTOR", connection);
+        if (!asset.StopScanning) wmiScanning.LSPOTSModem(asset, "POTSMODEM", connection);
+        if (!asset.StopScanning) wmiScanning.LSQuickFixEngineering(asset, "QUICKFIX", connection);
+        if (!asset.StopScanning) wmiScanning.LSSCSIController(asset, "SCSI", connection);
+        if (!asset.StopScanning) wmiScanning.LSSerialPort(asset, "SERIALPORT", connection);
+        if (!asset.StopScanning) wmiScanning.LSSoundDevice(asset, "SOUND", connection);
+        if (!asset.StopScanning) wmiScanning.LSTapeDrive(asset, "TAPE", connection);
+        if (!asset.StopScanning) wmiScanning.LSUSBController(asset, "USBCONTROLLER", connection);
+        if (!asset.StopScanning) wmiScanning.LSVideoController(asset, "VIDEOCONTROLLER", connection);
+        if (!asset.StopScanning) fileScanning.LSFiles(asset, "FILES", connection);
+        if (!asset.StopScanning) wmiScanning.LSAutorun(asset, "AUTORUN", connection);
+        if (!asset.StopScanning) wmiScanning.LSProxy(asset, "PROXY", connection);
+        if (!asset.StopScanning) wmiScanning.LSCodec(asset, "CODEC", connection);
+        if (!asset.StopScanning) wmiScanning.LSDCOMApplication(asset, "DCOMAPP", connection);
+        if (!asset.StopScanning) wmiScanning.LSCOMApplication(asset, "COMAPPLICATION", connection);
+        if (!asset.StopScanning) wmiScanning.LSEnvironment(asset, "ENVIRONMENT", connection);
+        if (!asset.StopScanning) wmiScanning.LSSQLServer(asset, "SQLSERVER", connection);
 
-        if (!e.StopScanning) wmiScanning.LSWindowsCluster(e, "WINDOWSCLUSTER", i);
+        if (!asset.StopScanning) wmiScanning.LSWindowsCluster(asset, "WINDOWSCLUSTER", connection);
 
-        if (!e.StopScanning) wmiScanning.GetWmiEncryptableVolume(e, i);
-        if (!e.StopScanning) wmiScanning.GetWmiTpm(e, i);
-        if (!e.StopScanning) wmiScanning.GetWmiAntivirus(e, i);
-        if (!e.StopScanning) wmiScanning.GetWmiWinSat(e, i);
-        if (!e.StopScanning) wmiScanning.GetWmiMsSystemInformation(e, i);
+        if (!asset.StopScanning) wmiScanning.GetWmiEncryptableVolume(asset, connection);
+        if (!asset.StopScanning) wmiScanning.GetWmiTpm(asset, connection);
+        if (!asset.StopScanning) wmiScanning.GetWmiAntivirus(asset, connection);
+        if (!asset.StopScanning) wmiScanning.GetWmiWinSat(asset, connection);
+        if (!asset.StopScanning) wmiScanning.GetWmiMsSystemInformation(asset, connection);
 
         // Credentialfull fingerprinting with WMI
         if (FeatureTogglesProvider.IsCredentialfullFingerprintingEnabled)
         {
             try
             {
-                var systemRecognitionData = recognitionManager.GetSystemRecognitionData(e.AssetIdNumeric, CaptureProtocol.Wmi, i);
+                var systemRecognitionData = recognitionManager.GetSystemRecognitionData(asset.AssetIdNumeric, CaptureProtocol.Wmi, connection);
                 if (systemRecognitionData != null)
                 {
-                    using (var db = new DatabaseContext(i))
+                    using (var db = new DatabaseContext(connection))
                     {
-                        recognitionManager.UpdateDeviceData(e, CaptureProtocol.Wmi, JsonConvert.SerializeObject(systemRecognitionData), db);
+                        recognitionManager.UpdateDeviceData(asset, CaptureProtocol.Wmi, JsonConvert.SerializeObject(systemRecognitionData), db);
                     }
                 }
             }
             catch (Exception ex)
             {
-                Logger.DBG(e, $"Error getting WMI recognition data for asset '{e.AssetUnique}' (Id: {e.AssetIdNumeric}): {ex.Message}");
+                Logger.DBG(asset, $"Error getting WMI recognition data for asset '{asset.AssetUnique}' (Id: {asset.AssetIdNumeric}): {ex.Message}");
             }
 
         }
@@ -420,7 +420,7 @@ internal sealed partial class ComputerScanner : IComputerScanning
         database.ExecuteNonQuery(dbconn, "delete from tblAssets where mac=@mac and (assettype=0 or assettype=3)", database.NewDBParameter("@mac", scanningObject.Mac));
     }
 
-    private static void FillMacAddresses(ScanningAsset scanningObject, IDbConnection writecstring)
+    private static void FillMacAddresses(ScanningAsset scanningObject, IDbConnection connection)
     {
         var wmiquery = new ManagementObjectSearcher("SELECT MACaddress FROM Win32_NetworkAdapterConfiguration where IPEnabled=true and MACaddress IS NOT NULL")
         {
@@ -435,7 +435,7 @@ internal sealed partial class ComputerScanner : IComputerScanning
         try
         {
             string firstMacAddress;
-            using (var db = DbContextFactory.Create(writecstring))
+            using (var db = DbContextFactory.Create(connection))
             {
                 firstMacAddress = AssetNetworkManager.GetMacAddress(Convert.ToInt32(scanningObject.AssetID), scanningObject.IpAddress, db);
             }
@@ -507,16 +507,16 @@ internal sealed partial class ComputerScanner : IComputerScanning
         }
     }
 
-    public void WriteScannedBy(IScanningAsset scanningObject, IDbConnection writecstring)
+    public void WriteScannedBy(IScanningAsset scanningObject, IDbConnection connection)
     {
         // This sets bit 1 of ScannedBy with a bitwise OR, so bits set by other scan types stay as
         // they are.
-        using (DbCommand cmd = database.NewDbCommand(String.Format("update tblAssets set ScannedBy = ScannedBy | {0} where AssetID=@AssetID", 1), writecstring))
+        using (DbCommand cmd = database.NewDbCommand(String.Format("update tblAssets set ScannedBy = ScannedBy | {0} where AssetID=@AssetID", 1), connection))
         {
             database.AddParameterWithValue(cmd, "@AssetID", scanningObject.AssetIdNumeric);
             try
             {
-                database.OpenConn(writecstring);
+                database.OpenConn(connection);
                 cmd.ExecuteNonQuery();
             }
             catch (Exception ex)
@@ -526,18 +526,18 @@ internal sealed partial class ComputerScanner : IComputerScanning
         }
     }
 
-    public void WriteLastSeen(IScanningAsset scanningObject, IDbConnection writecstring)
+    public void WriteLastSeen(IScanningAsset scanningObject, IDbConnection connection)
     {
         // The scan is marked successful before the write, so it stays successful even if the
         // update below fails.
         scanningObject.ScanSuccessful = true;
-        using (DbCommand cmd = database.NewDbCommand("update tblAssets set lastseen=@lastseen where AssetID=@AssetID", writecstring))
+        using (DbCommand cmd = database.NewDbCommand("update tblAssets set lastseen=@lastseen where AssetID=@AssetID", connection))
         {
             database.AddParameterWithValue(cmd, "@lastseen", scanningObject.LoggedOn);
             database.AddParameterWithValue(cmd, "@AssetID", scanningObject.AssetIdNumeric);
             try
             {
-                database.OpenConn(writecstring);
+                database.OpenConn(connection);
                 cmd.ExecuteNonQuery();
             }
             catch (Exception ex)
@@ -547,15 +547,15 @@ internal sealed partial class ComputerScanner : IComputerScanning
         }
     }
 
-    public void WriteLastPerformanceScan(IScanningAsset scanningObject, IDbConnection writecstring)
+    public void WriteLastPerformanceScan(IScanningAsset scanningObject, IDbConnection connection)
     {
-        using (DbCommand cmd = database.NewDbCommand("update tblAssets set LastPerformanceScan=@LastPerformanceScan where AssetID=@AssetID", writecstring))
+        using (DbCommand cmd = database.NewDbCommand("update tblAssets set LastPerformanceScan=@LastPerformanceScan where AssetID=@AssetID", connection))
         {
             database.AddParameterWithValue(cmd, "@LastPerformanceScan", scanningObject.LoggedOn);
             database.AddParameterWithValue(cmd, "@AssetID", scanningObject.AssetIdNumeric);
             try
             {
-                database.OpenConn(writecstring);
+                database.OpenConn(connection);
                 cmd.ExecuteNonQuery();
             }
             catch (Exception ex)
@@ -565,23 +565,23 @@ internal sealed partial class ComputerScanner : IComputerScanning
         }
     }
 
-    public void InsertCompCustomTable(IScanningAsset assetobj, IDbConnection writecstring)
+    public void InsertCompCustomTable(IScanningAsset asset, IDbConnection connection)
     {
 
         //Make sure we have rows in tblAssetCustom and tblAssetGroupLink before scanning.
 
-        database.ExecuteNonQuery(writecstring, "INSERT INTO tblAssetCustom (AssetID) select AssetID from tblAssets where AssetID = @AssetID and AssetID not in (select AssetID from tblAssetCustom)",
-            database.NewDBParameter("@AssetID", assetobj.AssetIdNumeric));
+        database.ExecuteNonQuery(connection, "INSERT INTO tblAssetCustom (AssetID) select AssetID from tblAssets where AssetID = @AssetID and AssetID not in (select AssetID from tblAssetCustom)",
+            database.NewDBParameter("@AssetID", asset.AssetIdNumeric));
 
-        database.ExecuteNonQuery(writecstring, "INSERT INTO tblassetgrouplink (AssetID) select AssetID from tblAssets where AssetID = @AssetID and AssetID not in (select AssetID from tblassetgrouplink where AssetGroupID=0)",
-            database.NewDBParameter("@AssetID", assetobj.AssetIdNumeric));
+        database.ExecuteNonQuery(connection, "INSERT INTO tblassetgrouplink (AssetID) select AssetID from tblAssets where AssetID = @AssetID and AssetID not in (select AssetID from tblassetgrouplink where AssetGroupID=0)",
+            database.NewDBParameter("@AssetID", asset.AssetIdNumeric));
     }
 
 
-    public bool IsAssetValidForEventLogOnly(IScanningAsset assetobj, IDbConnection writecstring)
+    public bool IsAssetValidForEventLogOnly(IScanningAsset asset, IDbConnection connection)
     {
-        using (DataTable compar = database.ExecuteDataset(writecstring, "select AssetID, OScode from tblAssets where AssetUnique = @AssetUnique",
-            database.NewDBParameter("@AssetUnique", assetobj.AssetUnique)))
+        using (DataTable compar = database.ExecuteDataset(connection, "select AssetID, OScode from tblAssets where AssetUnique = @AssetUnique",
+            database.NewDBParameter("@AssetUnique", asset.AssetUnique)))
         {
 
             // The asset must already exist; event-log-only scanning also requires a stored OS
@@ -593,39 +593,39 @@ internal sealed partial class ComputerScanner : IComputerScanning
             else
             {
                 // AssetID is taken from the first matching row.
-                assetobj.AssetID = compar.Rows[0]["assetid"].ToString();
+                asset.AssetID = compar.Rows[0]["assetid"].ToString();
                 return compar.Rows[0]["oscode"] != DBNull.Value;
             }
         }
     }
 
-    public bool GetComputernameForLsTrigger(IScanningAsset assetobj, IDbConnection writecstring)
+    public bool GetComputernameForLsTrigger(IScanningAsset asset, IDbConnection connection)
     {
-        using (DataTable computerinfo = database.ExecuteDataset(writecstring, "select AssetID,fqdn from tblAssets where AssetUnique = @AssetUnique",
-            database.NewDBParameter("@AssetUnique", assetobj.AssetUnique)))
+        using (DataTable computerinfo = database.ExecuteDataset(connection, "select AssetID,fqdn from tblAssets where AssetUnique = @AssetUnique",
+            database.NewDBParameter("@AssetUnique", asset.AssetUnique)))
         {
             if (computerinfo.Rows.Count == 0)
             {
-                DbLogging.LogToDB(ScanningErrorType.BadWMI, assetobj.AssetUnique + ": Lstrigger only works for computers that are already in the database", scanConfig.ThisServer);
+                DbLogging.LogToDB(ScanningErrorType.BadWMI, asset.AssetUnique + ": Lstrigger only works for computers that are already in the database", scanConfig.ThisServer);
                 return false;
             }
 
-            assetobj.AssetID = computerinfo.Rows[0]["AssetID"].ToString();
+            asset.AssetID = computerinfo.Rows[0]["AssetID"].ToString();
             // An FQDN that is already set is kept; the stored one is used only when the current
             // value is an empty string.
-            if (assetobj.FQDN == string.Empty)
+            if (asset.FQDN == string.Empty)
             {
-                assetobj.FQDN = computerinfo.Rows[0]["fqdn"].ToString();
+                asset.FQDN = computerinfo.Rows[0]["fqdn"].ToString();
             }
             return true;
         }
     }
 
-    public void WriteLastTried(IScanningAsset scanningObject, IDbConnection writecstring)
+    public void WriteLastTried(IScanningAsset scanningObject, IDbConnection connection)
     {
         try
         {
-            database.ExecuteNonQuery(writecstring, "update tblAssets set lasttried=@lasttried where AssetID = @AssetID",
+            database.ExecuteNonQuery(connection, "update tblAssets set lasttried=@lasttried where AssetID = @AssetID",
                 database.NewDBParameter("@AssetID", scanningObject.AssetIdNumeric),
                 database.NewDBParameter("@lasttried", scanningObject.LoggedOn));
         }

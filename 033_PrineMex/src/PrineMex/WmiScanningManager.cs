@@ -159,7 +159,7 @@ namespace PrineMex
         /// writes them to tblAssets. Each WMI step has its own try, so one failing query does not
         /// stop the later ones.
         /// </summary>
-        public void GetWindowsVersion(ScanningAsset myScanningAsset, IDbConnection sqlconLSWIndowsversion, bool deployment = false)
+        public void GetWindowsVersion(ScanningAsset myScanningAsset, IDbConnection connection, bool deployment = false)
         {
             ManagementObject objMgmt = null;
             // Stays empty if the version query fails. Utils.GetWindowsVersion and OScode are then
@@ -247,7 +247,7 @@ namespace PrineMex
 
                                     // Uptime is written as double, which is the parameter type
                                     // this column is given here.
-                                    this.db.ExecuteNonQuery(sqlconLSWIndowsversion, "update tblassets set uptime=@uptime where assetid=@assetid",
+                                    this.db.ExecuteNonQuery(connection, "update tblassets set uptime=@uptime where assetid=@assetid",
                                                             this.db.NewDBParameter("@uptime", (double)myScanningAsset.Uptime),
                                                             this.db.NewDBParameter("@assetid", myScanningAsset.AssetIdNumeric));
                                     // Stop after the first successful read and write.
@@ -330,7 +330,7 @@ namespace PrineMex
                     try
                     {
 
-                        myCommand.Connection = (DbConnection)sqlconLSWIndowsversion;
+                        myCommand.Connection = (DbConnection)connection;
                         db.AddParameterWithValue(myCommand, "@oscode", myScanningAsset.OScode);
                         db.AddParameterWithValue(myCommand, "@sp", myScanningAsset.WindowsServicePack);
                         db.AddParameterWithValue(myCommand, "@description", myScanningAsset.Description);
@@ -346,7 +346,7 @@ namespace PrineMex
 
                 // Registers Windows 10-family OS codes in the OS list table. Runs even if the
                 // update above failed.
-                this.UpdateTsysOsList(myScanningAsset.OScode, sqlconLSWIndowsversion, myScanningAsset);
+                this.UpdateTsysOsList(myScanningAsset.OScode, connection, myScanningAsset);
             }
             catch (Exception ex)
             {

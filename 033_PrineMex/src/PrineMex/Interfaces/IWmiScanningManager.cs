@@ -29,9 +29,9 @@ public interface IWmiScanningManager
     /// Gets the windows version.
     /// </summary>
     /// <param name="myScanningAsset">The ms scanning asset.</param>
-    /// <param name="sqlconLSWIndowsversion">The MySql connection</param>
+    /// <param name="connection">The MySql connection</param>
     /// <param name="deployment">Called for a deployment</param>
-    void GetWindowsVersion(ScanningAsset myScanningAsset, IDbConnection sqlconLSWIndowsversion, bool deployment = false);
+    void GetWindowsVersion(ScanningAsset myScanningAsset, IDbConnection connection, bool deployment = false);
 
     /// <summary>
     /// Updates the tsys os list.
