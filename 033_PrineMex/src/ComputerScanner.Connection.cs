@@ -92,15 +92,15 @@ internal sealed partial class ComputerScanner : IComputerScanning
 
   public bool CheckWMIAccessIP(ScanningAsset asset, Func<ScanningAsset, bool> runScan)
   {
-    bool flag1 = false;
-    bool flag2 = false;
-    List<ICredential> iccredentialList1 = new List<ICredential>();
+    bool connected = false;
+    bool accessOk = false;
+    List<ICredential> deniedCredentials = new List<ICredential>();
     int num = 0;
-    bool flag3 = false;
+    bool stopTrying = false;
     try
     {
-      List<ICredential> iccredentialList2 = asset.Credentials.Get(CredentialFamily.Windows);
-      if (iccredentialList2.Count > 0)
+      List<ICredential> windowsCredentials = asset.Credentials.Get(CredentialFamily.Windows);
+      if (windowsCredentials.Count > 0)
       {
         ConnectionOptions connectionOptions = new ConnectionOptions();
         connectionOptions.Timeout = new TimeSpan(0, 10, 0);
@@ -108,15 +108,15 @@ internal sealed partial class ComputerScanner : IComputerScanning
         // Credentials are tried in list order until one connects, all are used up, or a
         // non-credential error sets the abort flag; an access-denied failure moves on to the next
         // credential.
-        while (!flag1 && iccredentialList2.Count != num && !flag3)
+        while (!connected && windowsCredentials.Count != num && !stopTrying)
         {
-          asset.WmiInfo.Options.Username = iccredentialList2[num].Username;
-          asset.WmiInfo.Options.SecurePassword = iccredentialList2[num].Password;
+          asset.WmiInfo.Options.Username = windowsCredentials[num].Username;
+          asset.WmiInfo.Options.SecurePassword = windowsCredentials[num].Password;
           try
           {
             asset.WmiInfo.OmsWMI = new ManagementScope("\\\\" + asset.IpAddress + "\\root\\cimv2", asset.WmiInfo.Options);
             asset.WmiInfo.OmsWMI.Connect();
-            flag1 = true;
+            connected = true;
             asset.ScanDestination = asset.IpAddress;
           }
           catch (COMException ex)
@@ -136,7 +136,7 @@ internal sealed partial class ComputerScanner : IComputerScanning
                 Errortype = PrineMex.Utilities.BaseClasses.AssetErrorType.FirewallBlocked,
                 ErrorText = string.Empty
               });
-              flag3 = true;
+              stopTrying = true;
             }
             else
             {
@@ -145,7 +145,7 @@ internal sealed partial class ComputerScanner : IComputerScanning
                 Errortype = PrineMex.Utilities.BaseClasses.AssetErrorType.Custom,
                 ErrorText = ex.ErrorCode.ToString() + ": " + ex.Message
               });
-              flag3 = true;
+              stopTrying = true;
             }
           }
           catch (Exception ex)
@@ -154,8 +154,8 @@ internal sealed partial class ComputerScanner : IComputerScanning
             // AccessDenied error instead of one error per credential.
             if (ex.Message.ToLower().Contains("0x80070005") || ex.Message.ToLower().Contains("access denied") || ex.GetType() == typeof (UnauthorizedAccessException))
             {
-              if (!iccredentialList1.Contains(iccredentialList2[num]))
-                iccredentialList1.Add(iccredentialList2[num]);
+              if (!deniedCredentials.Contains(windowsCredentials[num]))
+                deniedCredentials.Add(windowsCredentials[num]);
             }
             else
             {
@@ -164,10 +164,10 @@ internal sealed partial class ComputerScanner : IComputerScanning
                 Errortype = PrineMex.Utilities.BaseClasses.AssetErrorType.Custom,
                 ErrorText = ex.Message
               });
-              flag3 = true;
+              stopTrying = true;
             }
           }
-          if (flag1)
+          if (connected)
           {
             try
             {
@@ -249,12 +249,12 @@ internal sealed partial class ComputerScanner : IComputerScanning
             // The bitwise | evaluates both sides, so this reads as (all credentials tried OR loop
             // aborted) AND at least one credential was denied. The access-denied summary is added
             // once, when the loop is about to end.
-            if (iccredentialList2.Count == num | flag3 && iccredentialList1.Count > 0)
+            if (windowsCredentials.Count == num | stopTrying && deniedCredentials.Count > 0)
             {
               try
               {
                 string str = string.Empty;
-                foreach (ICredential iccredential in iccredentialList1)
+                foreach (ICredential iccredential in deniedCredentials)
                   str = str + string.Concat((object) iccredential) + ", ";
                 string description = str.TrimEnd(' ', ',');
                 asset.AssetErrors.Add(new AssetError()
@@ -271,7 +271,7 @@ internal sealed partial class ComputerScanner : IComputerScanning
           }
           // The result mirrors the connect flag, so a successful connection returns true even if
           // the later name or domain lookups failed.
-          flag2 = flag1;
+          accessOk = connected;
         }
       }
       else
@@ -281,7 +281,7 @@ internal sealed partial class ComputerScanner : IComputerScanning
     {
       Logger.Info(ex, "Error updating or inserting last scan - CheckWMIAccessIP");
     }
-    return flag2;
+    return accessOk;
   }
 
   private bool TestWmiConnection(

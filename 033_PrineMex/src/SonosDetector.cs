@@ -18,15 +18,15 @@ internal static class SonosDetector
     /// Returns true whenever the manufacturer matches, even if port 1400 is closed or the XML
     /// cannot be read; the asset type is set before any network access.
     /// </summary>
-    public static bool DetectSonos(IScanningAsset ast)
+    public static bool DetectSonos(IScanningAsset asset)
     {
-        if (ast.Manufacturer.IndexOf("sonos,", StringComparison.InvariantCultureIgnoreCase) != -1)
+        if (asset.Manufacturer.IndexOf("sonos,", StringComparison.InvariantCultureIgnoreCase) != -1)
         {
-            ast.AssetType = AssetTypes.Sonos;
+            asset.AssetType = AssetTypes.Sonos;
 
-            if (ast.PortScanner.CheckOpenPortTcp(1400))
+            if (asset.PortScanner.CheckOpenPortTcp(1400))
             {
-                var doc = HttpUtils.DownloadString("http://" + ast.IpAddress + ":1400/xml/device_description.xml");
+                var doc = HttpUtils.DownloadString("http://" + asset.IpAddress + ":1400/xml/device_description.xml");
 
                 if (!string.IsNullOrEmpty(doc))
                 {
@@ -60,8 +60,8 @@ internal static class SonosDetector
                                         // The first 17 characters of the serial are taken as a MAC
                                         // in "xx-xx-xx-xx-xx-xx" form; a shorter serial is added
                                         // whole.
-                                        ast.MacAddresses.AddLast(MyStrings.Left(n.InnerText, 17));
-                                        ast.SerialNumber = n.InnerText;
+                                        asset.MacAddresses.AddLast(MyStrings.Left(n.InnerText, 17));
+                                        asset.SerialNumber = n.InnerText;
                                     }
                                     catch
                                     { }
@@ -77,7 +77,7 @@ internal static class SonosDetector
                                 case "displayname":
                                     try
                                     {
-                                        ast.AssetName = "Sonos " + n.InnerText;
+                                        asset.AssetName = "Sonos " + n.InnerText;
                                     }
                                     catch
                                     { }
@@ -85,7 +85,7 @@ internal static class SonosDetector
                                 case "modelname":
                                     try
                                     {
-                                        ast.Model = n.InnerText;
+                                        asset.Model = n.InnerText;
                                     }
                                     catch
                                     { }
@@ -93,7 +93,7 @@ internal static class SonosDetector
                                 case "softwareversion":
                                     try
                                     {
-                                        ast.SoftwareVersion = n.InnerText;
+                                        asset.SoftwareVersion = n.InnerText;
                                     }
                                     catch
                                     { }
@@ -104,7 +104,7 @@ internal static class SonosDetector
                         // The room name is appended after the loop so it follows the display name
                         // whatever order the XML lists them in, e.g. "Sonos Play:1 Kitchen".
                         if (zoneName != "")
-                            ast.AssetName += " " + zoneName;
+                            asset.AssetName += " " + zoneName;
                     }
                     catch (Exception ex)
                     {

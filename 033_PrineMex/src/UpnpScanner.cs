@@ -9,17 +9,17 @@ using PrineMex.IBL;
 /// </summary>
 internal static class UpnpScanner
 {
-    public static void ScanUpnp(IScanningAsset ast, IScanConfig scanConfig, ISsdpDiscovery ssdpDiscovery, ref bool isUpnpDevice)
+    public static void ScanUpnp(IScanningAsset asset, IScanConfig scanConfig, ISsdpDiscovery ssdpDiscovery, ref bool isUpnpDevice)
     {
-        var upnp = new UpnpDevice(ast.IpAddress, 1900);
+        var upnp = new UpnpDevice(asset.IpAddress, 1900);
 
-        if (!upnp.GetUPNPOutput(ast, ssdpDiscovery))
+        if (!upnp.GetUPNPOutput(asset, ssdpDiscovery))
             return;
 
         // Set only after a successful query; on failure the caller's flag stays unchanged.
         isUpnpDevice = true;
 
-        ExtraDebugInfoEx.SetDebugField(ref ast.DebugInfo.CustUPNPOutput, upnp.GetGeneralDump(), scanConfig);
-        ExtraDebugInfoEx.SetDebugField(ref ast.DebugInfo.CustUPNPXml, SsdpParser.FormatXml(upnp.GetServicesXmlDoc()), scanConfig);
+        ExtraDebugInfoEx.SetDebugField(ref asset.DebugInfo.CustUPNPOutput, upnp.GetGeneralDump(), scanConfig);
+        ExtraDebugInfoEx.SetDebugField(ref asset.DebugInfo.CustUPNPXml, SsdpParser.FormatXml(upnp.GetServicesXmlDoc()), scanConfig);
     }
 }

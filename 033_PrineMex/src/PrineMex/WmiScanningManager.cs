@@ -2502,7 +2502,7 @@ namespace PrineMex
             ManagementObject queryObj = null;
             DataTable groups = new DataTable();
             ManagementObjectSearcher objMgmt2 = null;
-            DataTable gelezenOp = new DataTable();
+            DataTable scannedGroups = new DataTable();
             int gId;
 
             DbDataAdapter da = db.NewDbDataAdapter();
@@ -2519,7 +2519,7 @@ namespace PrineMex
                 db.AddParameterWithValue(da.SelectCommand, "@AssetID", myScanningAsset.AssetID);
                 da.Fill(groups);
                 groups.Columns["lastchanged"].AllowDBNull = true;
-                gelezenOp = groups.Clone();
+                scannedGroups = groups.Clone();
                 objMgmt2 = new ManagementObjectSearcher(querystr);
                 objMgmt2.Options.ReturnImmediately = true;
                 objMgmt2.Options.Rewindable = false;
@@ -2529,7 +2529,7 @@ namespace PrineMex
                 foreach (ManagementBaseObject momObject in objMgmt2.Get())
                 {
                     queryObj = (ManagementObject)momObject;
-                    gr = gelezenOp.NewRow();
+                    gr = scannedGroups.NewRow();
                     gr["AssetID"] = myScanningAsset.AssetID;
 
 
@@ -2638,7 +2638,7 @@ namespace PrineMex
                     }
 
                     gr["groupid"] = gId;
-                    gelezenOp.Rows.Add(gr);
+                    scannedGroups.Rows.Add(gr);
                     gr = null;
 
                     if (queryObj != null)
@@ -2648,7 +2648,7 @@ namespace PrineMex
                     }
                 }
 
-                DataSetSync.MergeRows(section, groups, gelezenOp, "tblGroups", myScanningAsset, sqlConnection);
+                DataSetSync.MergeRows(section, groups, scannedGroups, "tblGroups", myScanningAsset, sqlConnection);
                 DataTableSaver.UpdateTable(da, "WMI" + section, groups, sqlConnection, false);
             }
             catch (Exception ex)
@@ -2659,7 +2659,7 @@ namespace PrineMex
             AssetExtensions.UpdateLastScan(myScanningAsset, section, localTime, sqlConnection, db);
 
             groups.Dispose();
-            gelezenOp.Dispose();
+            scannedGroups.Dispose();
             da.Dispose();
             objMgmt2?.Dispose();
             queryObj?.Dispose();
