@@ -502,7 +502,7 @@ internal sealed partial class ComputerScanner : IComputerScanning
     // from GetBestRoute means no route, giving null.
     if (ComputerScanner.GetBestRoute(BitConverter.ToUInt32(destinationNetwork.GetAddressBytes(), 0), 0U, out bestRoute) != 0)
       return (IPAddress) null;
-    return new IPAddress((long) bestRoute.Slot4);
+    return new IPAddress((long) bestRoute.ForwardNextHop);
   }
 
   public bool NameResolvesToCorrectIP(string hostname, string ipAddress)

@@ -33,12 +33,13 @@ internal sealed partial class ComputerScanner
     }
 }
 
-// The route that GetBestRoute (iphlpapi) gives: a MIB_IPFORWARDROW, its fields in order (Slot4 the next hop).
+// The route that GetBestRoute (iphlpapi) gives: a MIB_IPFORWARDROW, its fields in order.
 internal sealed partial class ComputerScanner
 {
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
     internal struct BestRouteResult
     {
-        public uint Slot1, Slot2, Slot3, Slot4, Slot5, Slot6, Slot7, Slot8, Slot9, Slot10, Slot11, Slot12, Slot13, Slot14;
+        public uint ForwardDest, ForwardMask, ForwardPolicy, ForwardNextHop, ForwardIfIndex, ForwardType, ForwardProto, ForwardAge,
+            ForwardNextHopAS, ForwardMetric1, ForwardMetric2, ForwardMetric3, ForwardMetric4, ForwardMetric5;
     }
 }
