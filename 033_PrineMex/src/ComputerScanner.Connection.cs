@@ -37,7 +37,7 @@ internal sealed partial class ComputerScanner : IComputerScanning
     try
     {
       this.database.OpenConn(sqlConnection);
-      this.database.ExecuteNonQuery(sqlConnection, "update tblAssets set lasttried=@lasttried,Lasttriggered=@lasttriggered where AssetID = @AssetID", this.database.NewDBParameter("@AssetID", (object) dataRecord.AssetIdNumeric), this.database.NewDBParameter("@lasttried", (object) dataRecord.LoggedOn), this.database.NewDBParameter("@lasttriggered", (object) dataRecord.LoggedOn));
+      this.database.ExecuteNonQuery(sqlConnection, "update tblAssets set lasttried=@lasttried,Lasttriggered=@lasttriggered where AssetID = @AssetID", this.database.NewDBParameter("@AssetID", dataRecord.AssetIdNumeric), this.database.NewDBParameter("@lasttried", dataRecord.LoggedOn), this.database.NewDBParameter("@lasttriggered", dataRecord.LoggedOn));
     }
     catch (Exception ex)
     {
@@ -72,10 +72,10 @@ internal sealed partial class ComputerScanner : IComputerScanning
         this.database.OpenConn(sqlConnection);
         using (IDbCommand command = this.database.NewDbCommand(cmdText, sqlConnection))
         {
-          this.database.AddParameterWithValue((DbCommand) command, "@lasttime", (object) this.dateTimeService.GetDatabaseDateTime());
-          this.database.AddParameterWithValue((DbCommand) command, "@AssetID", (object) asset.AssetIdNumeric);
-          this.database.AddParameterWithValue((DbCommand) command, "@cfgcode", (object) id);
-          this.database.AddParameterWithValue((DbCommand) command, "@scantime", (object) asset.SectionLastScannedTimes[id].ScanTime);
+          this.database.AddParameterWithValue((DbCommand) command, "@lasttime", this.dateTimeService.GetDatabaseDateTime());
+          this.database.AddParameterWithValue((DbCommand) command, "@AssetID", asset.AssetIdNumeric);
+          this.database.AddParameterWithValue((DbCommand) command, "@cfgcode", id);
+          this.database.AddParameterWithValue((DbCommand) command, "@scantime", asset.SectionLastScannedTimes[id].ScanTime);
           command.ExecuteNonQuery();
         }
       }
@@ -86,7 +86,7 @@ internal sealed partial class ComputerScanner : IComputerScanning
     }
     catch (Exception ex)
     {
-      Logger.Info((IHasLoggingDescription) asset, ex, "Error updating last scan");
+      Logger.Info(asset, ex, "Error updating last scan");
     }
   }
 
@@ -219,9 +219,9 @@ internal sealed partial class ComputerScanner : IComputerScanning
               {
                 try
                 {
-                  asset.WmiInfo.MboParamsString["sSubKeyName"] = (object) "Software\\Microsoft\\Windows NT\\CurrentVersion\\Winlogon";
-                  asset.WmiInfo.MboParamsString["sValueName"] = (object) "CachePrimaryDomain";
-                  using (ManagementBaseObject baseObject = asset.WmiInfo.Objregistry.InvokeMethod("GetStringValue", asset.WmiInfo.MboParamsString, new InvokeMethodOptions((ManagementNamedValueCollection) null, new TimeSpan(0, 10, 0))))
+                  asset.WmiInfo.MboParamsString["sSubKeyName"] = "Software\\Microsoft\\Windows NT\\CurrentVersion\\Winlogon";
+                  asset.WmiInfo.MboParamsString["sValueName"] = "CachePrimaryDomain";
+                  using (ManagementBaseObject baseObject = asset.WmiInfo.Objregistry.InvokeMethod("GetStringValue", asset.WmiInfo.MboParamsString, new InvokeMethodOptions(null, new TimeSpan(0, 10, 0))))
                     asset.Domain = baseObject == null ? string.Empty : baseObject["sValue"] as string ?? string.Empty;
                   if (string.IsNullOrWhiteSpace(asset.Domain))
                   {
@@ -255,7 +255,7 @@ internal sealed partial class ComputerScanner : IComputerScanning
               {
                 string str = string.Empty;
                 foreach (ICredential iccredential in deniedCredentials)
-                  str = str + string.Concat((object) iccredential) + ", ";
+                  str = str + string.Concat(iccredential) + ", ";
                 string description = str.TrimEnd(' ', ',');
                 asset.AssetErrors.Add(new AssetError()
                 {
@@ -294,7 +294,7 @@ internal sealed partial class ComputerScanner : IComputerScanning
     SecureString password)
   {
     string str;
-    return this.TestWmiConnection((IScanningAsset) asset, targetIp, namespaceString, out doLsFallback, out noWmi, out str, conn, password);
+    return this.TestWmiConnection(asset, targetIp, namespaceString, out doLsFallback, out noWmi, out str, conn, password);
   }
 
   private bool TestWmiConnection(
@@ -307,13 +307,13 @@ internal sealed partial class ComputerScanner : IComputerScanning
     IDbConnection conn,
     SecureString password)
   {
-    exceptionText = (string) null;
+    exceptionText = null;
     noWmi = false;
     doLsFallback = false;
     bool flag;
     try
     {
-      Logger.LogSection(LogSection.Wmi, LogLevel.Detailed, (IHasLoggingDescription) asset, "Connecting test wmi connection", LoggingType.Scan);
+      Logger.LogSection(LogSection.Wmi, LogLevel.Detailed, asset, "Connecting test wmi connection", LoggingType.Scan);
       asset.WmiInfo.OmsWMI = new ManagementScope("\\\\" + targetIp + "\\" + namespaceString, asset.WmiInfo.Options);
       asset.WmiInfo.OmsWMI.Connect();
       asset.ScanDestination = targetIp;
@@ -321,7 +321,7 @@ internal sealed partial class ComputerScanner : IComputerScanning
     }
     catch (COMException ex)
     {
-      Logger.LogSection(LogSection.Wmi, LogLevel.Detailed, (IHasLoggingDescription) asset, "COM Error " + ex.ErrorCode.ToString(), LoggingType.Scan);
+      Logger.LogSection(LogSection.Wmi, LogLevel.Detailed, asset, "COM Error " + ex.ErrorCode.ToString(), LoggingType.Scan);
       exceptionText = ex.Message;
       doLsFallback = true;
       // This code marks the host as having no WMI, and it is the only COM error that does not
@@ -339,12 +339,12 @@ internal sealed partial class ComputerScanner : IComputerScanning
     }
     catch (Exception ex1)
     {
-      Logger.LogSection(LogSection.Wmi, LogLevel.Detailed, (IHasLoggingDescription) asset, "Error", LoggingType.Scan);
+      Logger.LogSection(LogSection.Wmi, LogLevel.Detailed, asset, "Error", LoggingType.Scan);
       exceptionText = ex1.Message;
       doLsFallback = true;
       // Access-denied errors also skip the fallback, since the same credentials would fail there
       // too; nothing is logged to the database for them.
-      if (ex1.Message.ToLower().Contains("0x80070005") || ex1.HResult.Equals(-2147024891) || ((IEnumerable<string>) new string[2]
+      if (ex1.Message.ToLower().Contains("0x80070005") || ex1.HResult.Equals(-2147024891) || (new string[2]
       {
         "access",
         "denied"
@@ -368,55 +368,55 @@ internal sealed partial class ComputerScanner : IComputerScanning
     asset.FallBack = true;
     int num = 0;
     bool flag = false;
-    Logger.LogSection(LogSection.KustodianFallback, LogLevel.Detailed, (IHasLoggingDescription) asset, "Get Credentials for fallback scanning", LoggingType.Scan);
+    Logger.LogSection(LogSection.KustodianFallback, LogLevel.Detailed, asset, "Get Credentials for fallback scanning", LoggingType.Scan);
     List<ICredential> auth = asset.Credentials.Get(CredentialFamily.Windows);
     if (auth.Count <= 0)
       return;
-    Logger.LogSection(LogSection.KustodianFallback, LogLevel.Detailed, (IHasLoggingDescription) asset, "Credentials found", LoggingType.Scan);
+    Logger.LogSection(LogSection.KustodianFallback, LogLevel.Detailed, asset, "Credentials found", LoggingType.Scan);
     ConnectionOptions connectionOptions = new ConnectionOptions();
     connectionOptions.Timeout = new TimeSpan(0, 10, 0);
     asset.WmiInfo.Options = connectionOptions;
     while (!flag && auth.Count != num)
     {
-      WindowsImpersonationContext impersonationContext = (WindowsImpersonationContext) null;
+      WindowsImpersonationContext impersonationContext = null;
       try
       {
-        Logger.LogSection(LogSection.KustodianFallback, LogLevel.Detailed, (IHasLoggingDescription) asset, "Credentials count: " + auth.Count.ToString() + " Loops: " + num.ToString(), LoggingType.Scan);
+        Logger.LogSection(LogSection.KustodianFallback, LogLevel.Detailed, asset, "Credentials count: " + auth.Count.ToString() + " Loops: " + num.ToString(), LoggingType.Scan);
         impersonationContext = Token.Impersonate(asset, auth[num].Username, auth[num].Password);
         if (impersonationContext != null)
         {
           // This opens and closes a TaskService only to check that the remote Task Scheduler is
           // reachable with the impersonated identity; failure throws into the catch and moves on
           // to the next credential.
-          using (new TaskService(targetIp, (string) null, (string) null, (string) null, !asset.IsVistaOrLater))
+          using (new TaskService(targetIp, null, null, (string) null, !asset.IsVistaOrLater))
           {
           }
-          Logger.LogSection(LogSection.KustodianFallback, LogLevel.Detailed, (IHasLoggingDescription) asset, "Checking remote requirements successful", LoggingType.Scan);
-          if (string.IsNullOrWhiteSpace(DeploymentConfig.FileTransfer((IScanningAsset) asset, "C:\\Windows", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..\\Client\\lspush.exe"), "lspush.exe", new DeploymentLogging(), targetIp, auth[num], ServiceStart.ScanConfig, (Ralvorix.Scanning.IFolderConnecter) new PrineMex.BaseClasses.FolderConnecter())))
+          Logger.LogSection(LogSection.KustodianFallback, LogLevel.Detailed, asset, "Checking remote requirements successful", LoggingType.Scan);
+          if (string.IsNullOrWhiteSpace(DeploymentConfig.FileTransfer(asset, "C:\\Windows", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..\\Client\\lspush.exe"), "lspush.exe", new DeploymentLogging(), targetIp, auth[num], ServiceStart.ScanConfig, new PrineMex.BaseClasses.FolderConnecter())))
           {
-            Logger.LogSection(LogSection.KustodianFallback, LogLevel.Detailed, (IHasLoggingDescription) asset, "Error checking share requirements", LoggingType.Scan);
+            Logger.LogSection(LogSection.KustodianFallback, LogLevel.Detailed, asset, "Error checking share requirements", LoggingType.Scan);
           }
           else
           {
-            using (TaskService taskService = new TaskService(targetIp, (string) null, (string) null, (string) null, !asset.IsVistaOrLater))
+            using (TaskService taskService = new TaskService(targetIp, null, null, (string) null, !asset.IsVistaOrLater))
             {
               using (Microsoft.Win32.TaskScheduler.TaskDefinition newTask = taskService.NewTask())
               {
-                newTask.Actions.Add((Microsoft.Win32.TaskScheduler.Action) new ExecAction("C:\\Windows\\System32\\cmd.exe", "/c C:\\Windows\\LSDeployment\\Lspush.exe /fallback /folder \"C:\\Windows\\LSDeployment\"", (string) null));
+                newTask.Actions.Add((Microsoft.Win32.TaskScheduler.Action) new ExecAction("C:\\Windows\\System32\\cmd.exe", "/c C:\\Windows\\LSDeployment\\Lspush.exe /fallback /folder \"C:\\Windows\\LSDeployment\"", null));
                 newTask.Settings.DisallowStartIfOnBatteries = false;
                 newTask.Settings.StopIfGoingOnBatteries = false;
                 newTask.RegistrationInfo.Description = "RPC unavailable LsPush Scanning";
-                taskService.RootFolder.RegisterTaskDefinition("RPC unavailable LsPush Scanning", (Microsoft.Win32.TaskScheduler.TaskDefinition) newTask, TaskCreation.Create, "system", (string) null, TaskLogonType.ServiceAccount, (string) null);
-                Logger.LogSection(LogSection.KustodianFallback, LogLevel.Detailed, (IHasLoggingDescription) asset, "Starting task", LoggingType.Scan);
+                taskService.RootFolder.RegisterTaskDefinition("RPC unavailable LsPush Scanning", newTask, TaskCreation.Create, "system", null, TaskLogonType.ServiceAccount, null);
+                Logger.LogSection(LogSection.KustodianFallback, LogLevel.Detailed, asset, "Starting task", LoggingType.Scan);
                 taskService.GetTask("RPC unavailable LsPush Scanning").Run(Array.Empty<string>());
-                Logger.LogSection(LogSection.KustodianFallback, LogLevel.Detailed, (IHasLoggingDescription) asset, "Task started", LoggingType.Scan);
+                Logger.LogSection(LogSection.KustodianFallback, LogLevel.Detailed, asset, "Task started", LoggingType.Scan);
                 // The task is given five seconds to start before it is deleted, so it is not left
                 // registered on the target.
                 Thread.Sleep(5000);
                 if (taskService.RootFolder.Tasks.Exists("RPC unavailable LsPush Scanning"))
                 {
                   taskService.RootFolder.DeleteTask("RPC unavailable LsPush Scanning");
-                  Logger.LogSection(LogSection.KustodianFallback, LogLevel.Detailed, (IHasLoggingDescription) asset, "Task deleted", LoggingType.Scan);
+                  Logger.LogSection(LogSection.KustodianFallback, LogLevel.Detailed, asset, "Task deleted", LoggingType.Scan);
                 }
               }
             }
@@ -428,7 +428,7 @@ internal sealed partial class ComputerScanner : IComputerScanning
               // The fallback list is keyed by the lower-cased AssetUnique, and an asset already
               // queued keeps its original entry and time.
               if (!this.fallBackListManager.LsFallBackProcessList.ContainsKey(asset.AssetUnique.ToLower()))
-                this.fallBackListManager.LsFallBackProcessList.Add(asset.AssetUnique.ToLower(), new FallBackClass(this.dateTimeService.GetDatabaseDateTime(), (IScanningAsset) asset));
+                this.fallBackListManager.LsFallBackProcessList.Add(asset.AssetUnique.ToLower(), new FallBackClass(this.dateTimeService.GetDatabaseDateTime(), asset));
             }
             finally
             {
@@ -461,7 +461,7 @@ internal sealed partial class ComputerScanner : IComputerScanning
     // not left marked as in progress.
     if (flag)
       return;
-    Logger.LogSection(LogSection.KustodianFallback, LogLevel.Detailed, (IHasLoggingDescription) asset, "Removing Asset from internal processing queue", LoggingType.Scan);
+    Logger.LogSection(LogSection.KustodianFallback, LogLevel.Detailed, asset, "Removing Asset from internal processing queue", LoggingType.Scan);
     object lockProcessTable = this.processTableManager.LockProcessTable;
     bool lockTaken2 = false;
     try
@@ -491,8 +491,8 @@ internal sealed partial class ComputerScanner : IComputerScanning
     // table is used.
     IPv4AndMask nearestLocalNetwork = MacAddressHelper.GetClosestToAssetsNetwork(assetIPInCidr, this.scanConfig);
     if (nearestLocalNetwork != null)
-      return (object) nearestLocalNetwork.IPv4Address;
-    return (object) this.GetNextHop(assetIPInCidr);
+      return nearestLocalNetwork.IPv4Address;
+    return this.GetNextHop(assetIPInCidr);
   }
 
   public IPAddress GetNextHop(IPAddress destinationNetwork)
@@ -501,8 +501,8 @@ internal sealed partial class ComputerScanner : IComputerScanning
     // The address bytes are read as a UInt32 in the machine's byte order, and a nonzero return
     // from GetBestRoute means no route, giving null.
     if (ComputerScanner.GetBestRoute(BitConverter.ToUInt32(destinationNetwork.GetAddressBytes(), 0), 0U, out bestRoute) != 0)
-      return (IPAddress) null;
-    return new IPAddress((long) bestRoute.ForwardNextHop);
+      return null;
+    return new IPAddress(bestRoute.ForwardNextHop);
   }
 
   public bool NameResolvesToCorrectIP(string hostname, string ipAddress)

@@ -257,14 +257,14 @@ internal sealed partial class ComputerScanner : IComputerScanning
             ITsysDoNotScanCachedRow exclude = scanConfig.TsysDoNotScan.GetData().FirstOrDefault(s => (scanningObject.AssetName.ToUpperInvariant()).Contains((s.Id).Trim().ToUpperInvariant()));
             if (exclude != null)
             {
-                Logger.DBG(scanningObject, "Skipping, excluded by name: " + ((ICachedData<string>)exclude).Id);
+                Logger.DBG(scanningObject, "Skipping, excluded by name: " + exclude.Id);
                 return true;
             }
 
             ITsysDomainExcludeCachedRow excludeDomain = scanConfig.TsysDomainExclude.GetData(scanningObject.Domain);
             if (excludeDomain != null)
             {
-                Logger.DBG(scanningObject, "Skipping, excluded by domain: " + ((ICachedData<string>)excludeDomain).Id);
+                Logger.DBG(scanningObject, "Skipping, excluded by domain: " + excludeDomain.Id);
                 return true;
             }
 
@@ -289,7 +289,7 @@ internal sealed partial class ComputerScanner : IComputerScanning
             });
             if (excludeIpAddress != null)
             {
-                Logger.DBG(scanningObject, "Skipping, excluded by IP: " + ((ICachedData<string>)excludeIpAddress).Id);
+                Logger.DBG(scanningObject, "Skipping, excluded by IP: " + excludeIpAddress.Id);
                 return true;
             }
 

@@ -20,8 +20,8 @@ internal static class HttpAssetDetector
       IScanConfig scanConfig,
       ref bool looksLikeWindows)
     {
-      string url = string.Format("{0}://{1}:{2}", (object) protocol, (object) asset.IpAddress, (object) port);
-      Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, string.Format("Scanning {0}:{1}", (object) url, (object) port));
+      string url = string.Format("{0}://{1}:{2}", protocol, asset.IpAddress, port);
+      Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, string.Format("Scanning {0}:{1}", url, port));
       // Nothing is added to HttpData for a closed port.
       if (!asset.PortScanner.CheckOpenPortTcp(port))
         return;
@@ -34,8 +34,8 @@ internal static class HttpAssetDetector
       // The entry is added before any request, so open ports are listed even if every request
       // fails.
       asset.HttpData.Add(httpInfo);
-      System.Net.WebResponse response = (System.Net.WebResponse) null;
-      System.Net.Security.RemoteCertificateValidationCallback validationCallback = (System.Net.Security.RemoteCertificateValidationCallback) null;
+      System.Net.WebResponse response = null;
+      System.Net.Security.RemoteCertificateValidationCallback validationCallback = null;
       try
       {
         System.Net.HttpWebRequest httpWebRequest = (System.Net.HttpWebRequest) System.Net.WebRequest.Create(url);
@@ -77,7 +77,7 @@ internal static class HttpAssetDetector
         httpWebRequest.Headers.Add("Upgrade-Insecure-Requests", "1");
         httpWebRequest.UserAgent = "Mozilla / 5.0(Windows NT 10.0; …) Gecko / 20100101 Firefox / 62.0";
         httpWebRequest.MaximumAutomaticRedirections = 20;
-        httpWebRequest.Proxy = (System.Net.IWebProxy) null;
+        httpWebRequest.Proxy = null;
         httpWebRequest.KeepAlive = false;
         httpWebRequest.Timeout = 20000;
         response = httpWebRequest.GetResponse();
@@ -112,7 +112,7 @@ internal static class HttpAssetDetector
           // "/imm/".
           if (response.ResponseUri.ToString().CaseInsensitiveContains("/imm/") && string.IsNullOrWhiteSpace(httpInfo.HttpTitle))
             httpInfo.HttpTitle = "IMM";
-          Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, "Title for " + httpInfo.Url + ": " + httpInfo.HttpTitle);
+          Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, "Title for " + httpInfo.Url + ": " + httpInfo.HttpTitle);
           HttpAssetDetector.CheckCiscoPhone(httpInfo.HttpTitle, asset, httpInfo.Url);
         }
         if (protocol == HTTPProtocol.Http)
@@ -131,7 +131,7 @@ internal static class HttpAssetDetector
       }
       try
       {
-        Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, "Processing headers");
+        Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, "Processing headers");
         if (response != null)
         {
           if (response.Headers != null)
@@ -149,32 +149,32 @@ internal static class HttpAssetDetector
             if (authenticateValues != null)
             {
               if (protocol == HTTPProtocol.Http)
-                ExtraDebugInfoEx.SetDebugField(ref asset.DebugInfo.CustHTTPWWWAuthenticate, string.Join("\r\n", (System.Collections.Generic.IEnumerable<string>) authenticateValues), scanConfig);
+                ExtraDebugInfoEx.SetDebugField(ref asset.DebugInfo.CustHTTPWWWAuthenticate, string.Join("\r\n", authenticateValues), scanConfig);
               else
-                ExtraDebugInfoEx.SetDebugField(ref asset.DebugInfo.CustHTTPSWWWAuthenticate, string.Join("\r\n", (System.Collections.Generic.IEnumerable<string>) authenticateValues), scanConfig);
+                ExtraDebugInfoEx.SetDebugField(ref asset.DebugInfo.CustHTTPSWWWAuthenticate, string.Join("\r\n", authenticateValues), scanConfig);
               foreach (string str in authenticateValues)
               {
                 if (!httpInfo.HttpHeaderWwwAuthenticate.Contains(str))
                 {
                   httpInfo.HttpHeaderWwwAuthenticate.Add(str);
-                  Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, "www-Authenticate: " + str);
+                  Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, "www-Authenticate: " + str);
                 }
               }
             }
-            string[] array = System.Linq.Enumerable.ToArray<string>((System.Collections.Generic.IEnumerable<string>) HttpAssetDetector.GetHeaderValues(response.Headers, "server"));
+            string[] array = System.Linq.Enumerable.ToArray<string>(HttpAssetDetector.GetHeaderValues(response.Headers, "server"));
             // Only the first Server value is kept. The set gives no order guarantee when several
             // values exist.
             if (array.Length != 0 && array[0] != null)
             {
               httpInfo.HttpServer = array[0].Trim();
-              Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, "Server: " + httpInfo.HttpServer);
+              Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, "Server: " + httpInfo.HttpServer);
             }
             foreach (string str in HttpAssetDetector.GetHeaderValues(response.Headers, "set-cookie"))
             {
               if (!httpInfo.Cookies.Contains(str))
               {
                 httpInfo.Cookies.Add(str);
-                Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, "Cookie: " + httpInfo.HttpServer);
+                Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, "Cookie: " + httpInfo.HttpServer);
               }
             }
           }
@@ -223,7 +223,7 @@ internal static class HttpAssetDetector
       {
         // Rebuilds the name from its RDN list joined with commas. If parsing throws, the raw name
         // is returned unchanged.
-        return string.Join(",", (System.Collections.Generic.IEnumerable<string>) new DistinguishedName(name).RdnList);
+        return string.Join(",", new DistinguishedName(name).RdnList);
       }
       catch
       {
@@ -237,7 +237,7 @@ internal static class HttpAssetDetector
     {
       // The result is never null. With no matching header it is an empty set.
       System.Collections.Generic.HashSet<string> hashSet = new System.Collections.Generic.HashSet<string>();
-      foreach (string allKey in System.Linq.Enumerable.Where<string>((System.Collections.Generic.IEnumerable<string>) headers.AllKeys, (System.Func<string, bool>) (key => string.Equals(key, headerName, System.StringComparison.InvariantCultureIgnoreCase))))
+      foreach (string allKey in System.Linq.Enumerable.Where<string>(headers.AllKeys, key => string.Equals(key, headerName, System.StringComparison.InvariantCultureIgnoreCase)))
       {
         string[] values = headers.GetValues(allKey);
         if (values != null)
@@ -263,7 +263,7 @@ internal static class HttpAssetDetector
         httpWebRequest.Headers.Add("Upgrade-Insecure-Requests", "1");
         httpWebRequest.UserAgent = "Mozilla / 5.0(Windows NT 10.0; …) Gecko / 20100101 Firefox / 62.0";
         httpWebRequest.MaximumAutomaticRedirections = 20;
-        httpWebRequest.Proxy = (System.Net.IWebProxy) null;
+        httpWebRequest.Proxy = null;
         httpWebRequest.KeepAlive = false;
         httpWebRequest.Timeout = 20000;
         using (System.Net.WebResponse response = httpWebRequest.GetResponse())
@@ -305,11 +305,11 @@ internal static class HttpAssetDetector
         if (loginPage.Contains("<body ng-app=\"esxUiApp\""))
         {
           asset.AssetType = AssetTypes.ESX;
-          Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, "VMware ESX");
+          Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, "VMware ESX");
         }
       }
       else
-        Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, string.Format("Port {0} closed on {1}", (object) port, (object) ipAddress));
+        Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, string.Format("Port {0} closed on {1}", port, ipAddress));
       // The response closes here when the early return above was not taken.
       if (response == null)
         return;
@@ -322,29 +322,29 @@ internal static class HttpAssetDetector
       if (title != null && title.IndexOf("ID_EESX_Welcome", System.StringComparison.InvariantCultureIgnoreCase) > -1)
       {
         asset.AssetType = AssetTypes.ESX;
-        Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, "VMware EESX");
+        Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, "VMware EESX");
       }
       else if (title != null && title.IndexOf("ID_ESX_Welcome", System.StringComparison.InvariantCultureIgnoreCase) > -1)
       {
         asset.AssetType = AssetTypes.ESX;
-        Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, "VMware ESX");
+        Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, "VMware ESX");
       }
       else
       {
         if (title == null || title.IndexOf("ID_VC_Welcome", System.StringComparison.InvariantCultureIgnoreCase) <= -1)
           return;
         asset.AssetType = AssetTypes.vCenter;
-        Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, "VMware vCenter");
+        Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, "VMware vCenter");
       }
     }
 
     private static void DetectDslRouter(HttpInfo httpInfo, IScanningAsset asset)
     {
       // Matching is case-insensitive on each WWW-Authenticate value.
-      if (!System.Linq.Enumerable.Any<string>((System.Collections.Generic.IEnumerable<string>) httpInfo.HttpHeaderWwwAuthenticate, (System.Func<string, bool>) (header => header.ToLowerInvariant().Contains("dsl router"))))
+      if (!System.Linq.Enumerable.Any<string>(httpInfo.HttpHeaderWwwAuthenticate, header => header.ToLowerInvariant().Contains("dsl router")))
         return;
       asset.AssetType = AssetTypes.Router;
-      Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, "DSL router");
+      Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, "DSL router");
     }
 
     private static void ProcessCertificates(
@@ -354,34 +354,34 @@ internal static class HttpAssetDetector
     {
       try
       {
-        Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, "Processing certificates");
+        Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, "Processing certificates");
         // The debug field is set only when at least one issuer was captured. Over plain HTTP the
         // list stays empty and the loop does nothing.
         if (httpInfo.HttpsCertificateIssuers.Count > 0)
-          ExtraDebugInfoEx.SetDebugField(ref asset.DebugInfo.CustHTTPSCertificateIssuers, string.Join("\r\n", (System.Collections.Generic.IEnumerable<string>) httpInfo.HttpsCertificateIssuers), scanConfig);
+          ExtraDebugInfoEx.SetDebugField(ref asset.DebugInfo.CustHTTPSCertificateIssuers, string.Join("\r\n", httpInfo.HttpsCertificateIssuers), scanConfig);
         // Every matching issuer sets ESX again; later matches do not change the result.
         foreach (string certificateIssuer in httpInfo.HttpsCertificateIssuers)
         {
-          Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, "Certificate issuer: " + certificateIssuer);
+          Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, "Certificate issuer: " + certificateIssuer);
           if (string.Equals(certificateIssuer, "o=vmware installer", System.StringComparison.InvariantCultureIgnoreCase))
           {
             asset.AssetType = AssetTypes.ESX;
-            Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, "VMware installer");
+            Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, "VMware installer");
           }
           else if (certificateIssuer.IndexOf("OU=VMware ESX Server Certificate", System.StringComparison.InvariantCultureIgnoreCase) > -1)
           {
             asset.AssetType = AssetTypes.ESX;
-            Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, "VMware ESX");
+            Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, "VMware ESX");
           }
           else if (certificateIssuer.IndexOf("OU=VMware Engineering", System.StringComparison.InvariantCultureIgnoreCase) > -1)
           {
             asset.AssetType = AssetTypes.ESX;
-            Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, "VMware Engineering");
+            Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, "VMware Engineering");
           }
           else if (HttpAssetDetector.IsVsphereCertificate(certificateIssuer))
           {
             asset.AssetType = AssetTypes.ESX;
-            Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, "vsphere");
+            Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, "vsphere");
           }
         }
       }
@@ -399,7 +399,7 @@ internal static class HttpAssetDetector
         return;
       try
       {
-        Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, "Checking Cisco phone");
+        Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, "Checking Cisco phone");
         string str = HttpUtils.DownloadString(url + "/DeviceInformationX");
         if (!string.IsNullOrEmpty(str))
         {
@@ -440,7 +440,7 @@ internal static class HttpAssetDetector
         // Type and manufacturer are set as soon as the rows exist, before any field is parsed.
         asset.AssetType = AssetTypes.IPPhone;
         asset.Manufacturer = "Cisco Systems";
-        foreach (HtmlAgilityPack.HtmlNode htmlNode1 in (System.Collections.Generic.IEnumerable<HtmlAgilityPack.HtmlNode>) htmlNodeCollection)
+        foreach (HtmlAgilityPack.HtmlNode htmlNode1 in htmlNodeCollection)
         {
           // A failing row is skipped without stopping the others.
           try
@@ -452,7 +452,7 @@ internal static class HttpAssetDetector
               string lowerInvariant = htmlNode1.ChildNodes[0].InnerText?.ToLowerInvariant().Replace(" ", string.Empty);
               HtmlAgilityPack.HtmlNode htmlNode2 = htmlNode1.ChildNodes[1];
               // Line breaks are removed from values, so wrapped cells become one line.
-              string str = ((htmlNode2 != null ? htmlNode2.InnerText : (string) null) ?? string.Empty).Trim().Replace("\n", string.Empty).Replace("\r", string.Empty);
+              string str = ((htmlNode2 != null ? htmlNode2.InnerText : null) ?? string.Empty).Trim().Replace("\n", string.Empty).Replace("\r", string.Empty);
               if (!string.IsNullOrWhiteSpace(lowerInvariant) && !string.IsNullOrWhiteSpace(str))
               {
                 switch (lowerInvariant)
@@ -463,19 +463,19 @@ internal static class HttpAssetDetector
                     if (!asset.MacAddresses.IsNullOrEmpty<string>())
                       continue;
                     asset.MacAddresses.AddFirst(str);
-                    Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, "Cisco MAC: " + asset.Mac);
+                    Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, "Cisco MAC: " + asset.Mac);
                     continue;
                   case "hostname":
                     asset.AssetName = str;
-                    Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, "Cisco hostname: " + asset.AssetName);
+                    Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, "Cisco hostname: " + asset.AssetName);
                     continue;
                   case "serialnumber":
                     asset.SerialNumber = str;
-                    Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, "Cisco serial: " + asset.SerialNumber);
+                    Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, "Cisco serial: " + asset.SerialNumber);
                     continue;
                   case "productid":
                     asset.Model = str;
-                    Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, "Cisco model: " + asset.Model);
+                    Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, "Cisco model: " + asset.Model);
                     continue;
                   default:
                     continue;
@@ -506,7 +506,7 @@ internal static class HttpAssetDetector
       {
         System.Xml.XmlDataDocument xmlDataDocument = new System.Xml.XmlDataDocument()
         {
-          XmlResolver = (System.Xml.XmlResolver) null
+          XmlResolver = null
         };
         xmlDataDocument.LoadXml(xml);
         System.Xml.XmlNodeList elementsByTagName = xmlDataDocument.GetElementsByTagName("DeviceInformation");
@@ -530,19 +530,19 @@ internal static class HttpAssetDetector
               case "macaddress":
                 string macAddress = xmlNode.InnerText;
                 asset.MacAddresses.AddFirst(macAddress);
-                Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, "Cisco MAC: " + asset.Mac);
+                Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, "Cisco MAC: " + asset.Mac);
                 break;
               case "hostname":
                 asset.AssetName = xmlNode.InnerText;
-                Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, "Cisco hostname: " + asset.AssetName);
+                Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, "Cisco hostname: " + asset.AssetName);
                 break;
               case "serialnumber":
                 asset.SerialNumber = xmlNode.InnerText;
-                Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, "Cisco serial: " + asset.SerialNumber);
+                Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, "Cisco serial: " + asset.SerialNumber);
                 break;
               case "modelnumber":
                 asset.Model = xmlNode.InnerText;
-                Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, (IHasLoggingDescription) asset, "Cisco model: " + asset.Model);
+                Logger.LogSection(LogSection.SystemScanning, LogLevel.Verbose, asset, "Cisco model: " + asset.Model);
                 break;
             }
           }
@@ -576,7 +576,7 @@ internal static class HttpAssetDetector
     {
       // Whitespace is stripped before matching, so "DC=local, DC=vsphere, CN=CA" and
       // "dc=local,dc=vsphere,cn=ca" both match.
-      return new string(System.Linq.Enumerable.ToArray<char>(System.Linq.Enumerable.Where<char>((System.Collections.Generic.IEnumerable<char>) issuer, (System.Func<char, bool>) (c => !char.IsWhiteSpace(c))))).IndexOf(HttpAssetDetector.VsphereCaDistinguishedName, System.StringComparison.InvariantCultureIgnoreCase) > -1;
+      return new string(System.Linq.Enumerable.ToArray<char>(System.Linq.Enumerable.Where<char>(issuer, c => !char.IsWhiteSpace(c)))).IndexOf(HttpAssetDetector.VsphereCaDistinguishedName, System.StringComparison.InvariantCultureIgnoreCase) > -1;
     }
 
     internal static bool AcceptAnyCertificate(

@@ -277,12 +277,12 @@ internal sealed class MonitorScanner : IAssetSaver
 
 					// Bytes 8 and 9 pack three 5-bit letters, where 1 = 'A'. For example 0x10 0xAC
 					// gives 4, 5 and 12, which is "DEL".
-					var n1 = (int)((nValue & 0xFC) >> 2);
+					var n1 = (nValue & 0xFC) >> 2;
 
-					var n2 = (int)(((nValue & 0x3) << 3) +
-								   ((nValue1 & 0xE0) >> 5));
+					var n2 = ((nValue & 0x3) << 3) +
+                                   ((nValue1 & 0xE0) >> 5);
 
-					var n3 = (int)(nValue1 & 0x1F);
+					var n3 = nValue1 & 0x1F;
 
 					string id = "";
 

@@ -583,7 +583,7 @@ internal sealed class PackageScheduler
             {
                 // A failure stops the rest of this batch. Entries already taken off the list but
                 // not yet started or put back are not restored.
-                Logger.Info("Deployment: " + (ex == null ? (string)null : ex.ToString()));
+                Logger.Info("Deployment: " + (ex == null ? null : ex.ToString()));
             }
         }
         else
@@ -874,7 +874,7 @@ internal sealed class PackageScheduler
         }
         catch (Exception ex)
         {
-            Logger.Info("Error during package schedule worker: " + (ex == null ? (string)null : ex.ToString()));
+            Logger.Info("Error during package schedule worker: " + (ex == null ? null : ex.ToString()));
         }
         finally
         {

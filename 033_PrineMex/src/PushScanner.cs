@@ -966,7 +966,7 @@ internal sealed class PushScanner : IPushScanning
                                     monitorSerial = null;
                                 }
                                 monitorSerial = MonitorSerialNumberFixes.FixSerial(monitorSerial, serialHex, keyManufacturer, monitorModel);
-                                monitorSerial = ((IDataTranslator)scanConfig).TranslateSerial(monitorSerial);
+                                monitorSerial = scanConfig.TranslateSerial(monitorSerial);
 
                                 PrineMex.Utilities.BaseClasses.Monitor newMonitor = new PrineMex.Utilities.BaseClasses.Monitor()
                                 {
@@ -2430,7 +2430,7 @@ internal sealed class PushScanner : IPushScanning
                                         {
                                             if (MyStrings.Trim(MyStrings.Replace(xmlNode2.Attributes[0].InnerText.XMLDecode().Trim(), "\t", string.Empty)) == string.Empty)
                                             {
-                                                paramDatalist.Add(db.NewDBParameter("@" + xmlNode2.Name, (string)null));
+                                                paramDatalist.Add(db.NewDBParameter("@" + xmlNode2.Name, null));
                                             }
                                             else
                                             {

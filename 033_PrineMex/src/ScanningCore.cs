@@ -90,7 +90,7 @@ internal sealed class ScanningCore : IScanningCore
 			}
 			return;
 		}
-		Logger.DBG((IHasLoggingDescription)asset, e, "Connection error in section " + section);
+		Logger.DBG(asset, e, "Connection error in section " + section);
 		this.InsertError(asset, section, e.Message, conn);
 	}
 	/// <summary>

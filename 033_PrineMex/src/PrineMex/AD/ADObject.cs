@@ -357,7 +357,7 @@ namespace PrineMex.AD
                 // list empty.
                 for (int k = 1; k <= 4; k++)
                 {
-                    primaryGroupID = (primaryGroupID << 8) + (byte)bSid[bSid.Count - k];
+                    primaryGroupID = (primaryGroupID << 8) + bSid[bSid.Count - k];
                 }
                 if (primaryGroupID > 0)
                 {

@@ -53,7 +53,7 @@ namespace PrineMex.BaseClasses
                     {
                         username = null;
                         password = null;
-                        domain = (string)null;
+                        domain = null;
                     }
                     else if (userName.Contains('\\'))
                     {

@@ -462,7 +462,7 @@ namespace PrineMex.Linux
                     // An InstallDate that cannot be parsed leaves InstallDateUtc NULL, while the
                     // raw text is still stored in InstallDate.
                     DateTime? dateTime = Utils.ConvertStringToDateTime(linuxSoftware.InstallDate);
-                    dataRow["InstallDateUtc"] = dateTime.HasValue ? (object)dateTimeService.DatabaseToUtcDateTime(dateTime.Value) : DBNull.Value;
+                    dataRow["InstallDateUtc"] = dateTime.HasValue ? dateTimeService.DatabaseToUtcDateTime(dateTime.Value) : DBNull.Value;
                     dataRow["AssetID"] = assetId;
                     dataRow["Version"] = linuxSoftware.Version;
                     dataRow["Release"] = linuxSoftware.Release;

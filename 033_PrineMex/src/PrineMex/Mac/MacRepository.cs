@@ -258,8 +258,8 @@ namespace PrineMex.Mac
 					// or any other text becomes DBNull. The same mapping is used for the display
 					// and disc burner flags.
 					dr["AutoMounted"] = macnetworkvolume.AutoMounted == null
-						? (object) DBNull.Value
-						: macnetworkvolume.AutoMounted.ToLower() == "yes"
+						? DBNull.Value
+                        : macnetworkvolume.AutoMounted.ToLower() == "yes"
 							? "true"
 							: macnetworkvolume.AutoMounted.ToLower() == "no"
 								? "false"
@@ -351,8 +351,8 @@ namespace PrineMex.Mac
 						dr["DeviceType"] = mymacdisplay.DeviceType;
 						dr["DisplayType"] = mymacdisplay.DisplayType;
 						dr["BuiltIn"] = mymacdisplay.BuiltIn == null
-							? (object) DBNull.Value
-							: mymacdisplay.BuiltIn.ToLower() == "yes"
+							? DBNull.Value
+                            : mymacdisplay.BuiltIn.ToLower() == "yes"
 								? "true"
 								: mymacdisplay.BuiltIn.ToLower() == "no"
 									? "false"
@@ -360,8 +360,8 @@ namespace PrineMex.Mac
 
 						dr["Depth"] = mymacdisplay.Depth;
 						dr["Main"] = mymacdisplay.Main == null
-							? (object) DBNull.Value
-							: mymacdisplay.Main.ToLower() == "yes"
+							? DBNull.Value
+                            : mymacdisplay.Main.ToLower() == "yes"
 								? "true"
 								: mymacdisplay.Main.ToLower() == "no"
 									? "false"
@@ -369,8 +369,8 @@ namespace PrineMex.Mac
 
 						dr["Mirror"] = mymacdisplay.Mirror;
 						dr["Online"] = mymacdisplay.Online == null
-							? (object) DBNull.Value
-							: mymacdisplay.Online.ToLower() == "yes"
+							? DBNull.Value
+                            : mymacdisplay.Online.ToLower() == "yes"
 								? "true"
 								: mymacdisplay.Online.ToLower() == "no"
 									? "false"
@@ -572,8 +572,8 @@ namespace PrineMex.Mac
 					dr["Interconnect"] = macdiscburning.Interconnect;
 					dr["BurnSupport"] = macdiscburning.BurnSupport;
 					dr["BurnUnderrunProtection"] = macdiscburning.BurnUnderrunProt == null
-						? (object) DBNull.Value
-						: macdiscburning.BurnUnderrunProt.ToLower() == "yes"
+						? DBNull.Value
+                        : macdiscburning.BurnUnderrunProt.ToLower() == "yes"
 							? "true"
 							: macdiscburning.BurnUnderrunProt.ToLower() == "no"
 								? "false"
@@ -583,16 +583,16 @@ namespace PrineMex.Mac
 					dr["CDWrite"] = macdiscburning.CDWrite;
 					dr["DVDWrite"] = macdiscburning.DVDWrite;
 					dr["Media"] = macdiscburning.Media == null
-						? (object) DBNull.Value
-						: macdiscburning.Media.ToLower() == "yes"
+						? DBNull.Value
+                        : macdiscburning.Media.ToLower() == "yes"
 							? "true"
 							: macdiscburning.Media.ToLower() == "no"
 								? "false"
 								: DBNull.Value;
 
 					dr["ReadDVD"] = macdiscburning.ReadDVD == null
-						? (object) DBNull.Value
-						: macdiscburning.ReadDVD.ToLower() == "yes"
+						? DBNull.Value
+                        : macdiscburning.ReadDVD.ToLower() == "yes"
 							? "true"
 							: macdiscburning.ReadDVD.ToLower() == "no"
 								? "false"
@@ -853,8 +853,8 @@ namespace PrineMex.Mac
 				try
 				{
 					dr["Packages"] = myMac.MacScanResult.MacHwOverview.Packages == null
-						? (object) DBNull.Value
-						: Convert.ToInt32(myMac.MacScanResult.MacHwOverview.Packages);
+						? DBNull.Value
+                        : Convert.ToInt32(myMac.MacScanResult.MacHwOverview.Packages);
 				}
 				catch (Exception ex)
 				{

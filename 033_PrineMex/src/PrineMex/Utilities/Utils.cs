@@ -27,7 +27,7 @@ public static class Utils
 
     public static DateTime FixDbNullDateTime(object value) => IsNull(value) ? DateTime.MinValue : Convert.ToDateTime(value);
 
-    public static DateTime? FixDbNullNullableDateTime(this object value) => IsNull(value) ? (DateTime?)null : Convert.ToDateTime(value);
+    public static DateTime? FixDbNullNullableDateTime(this object value) => IsNull(value) ? null : Convert.ToDateTime(value);
 
     /// <summary>
     /// A lock column: a field whose lock is set keeps the value a user entered.
@@ -41,7 +41,7 @@ public static class Utils
         IsNull(value) ? Enumerable.Empty<T>() : value is IEnumerable items && !(value is string) ? items.Cast<T>() : new[] { (T)value };
 
     public static DateTime? ConvertStringToDateTime(string text) =>
-        DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) ? date : (DateTime?)null;
+        DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) ? date : null;
 
     /// <summary>
     /// "6.1.7601" gives <see cref="WinOsVersion.WinServer2008r2"/> (61): major times ten plus minor.

@@ -268,7 +268,7 @@ NetApiBufferFree(domain);
 }
 // The domain buffer is freed even when the call fails; only a successful call reporting a domain
 // join counts as true.
-return (long)num == 0L && status == NetJoinStatus.NetSetupDomainName;
+return num == 0L && status == NetJoinStatus.NetSetupDomainName;
 }
 public static string GetCurrentNetBiosDomainAPI()
 {
@@ -372,10 +372,10 @@ throw new Win32Exception(num);
 // The table starts with a 4-byte row count, and the rows follow packed at IpNetRowSize each; for
 // example, row 2 is read at base + 4 + 2 * IpNetRowSize.
 int num3 = Marshal.ReadInt32(intPtr);
-IntPtr ptr = new IntPtr(intPtr.ToInt64() + (long)Marshal.SizeOf(typeof(int)));
+IntPtr ptr = new IntPtr(intPtr.ToInt64() + Marshal.SizeOf(typeof(int)));
 for (num2 = 0; num2 < num3; num2++)
 {
-row = (IpNetRow)Marshal.PtrToStructure(new IntPtr(ptr.ToInt64() + (long)(num2 * IpNetRowSize)), IpNetRowType);
+row = (IpNetRow)Marshal.PtrToStructure(new IntPtr(ptr.ToInt64() + num2 * IpNetRowSize), IpNetRowType);
 // Only the first six physical address bytes are formatted, whatever PhysAddrLen says.
 string mac = string.Format("{0:x2}:{1:x2}:{2:x2}:{3:x2}:{4:x2}:{5:x2}", row.PhysAddr0, row.PhysAddr1, row.PhysAddr2, row.PhysAddr3, row.PhysAddr4, row.PhysAddr5);
 // All-zero and all-ones addresses are skipped, so incomplete and broadcast entries never reach the

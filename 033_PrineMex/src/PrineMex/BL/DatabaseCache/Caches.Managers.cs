@@ -125,7 +125,7 @@ public class ExtendedDisplayUniCache
         return text.Split('\n').Select(l => l.TrimEnd('\r').Split('\t')).Where(f => f.Length >= 2 && f[1].Length > 0)
             .Select(f => new ExtendedDisplayUni
             {
-                Manufacturer = f[0], Model = f[1], DisplayName = f.ElementAtOrDefault(2), ScreenSize = decimal.TryParse(f.ElementAtOrDefault(3), System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out var size) ? size : (decimal?)null,
+                Manufacturer = f[0], Model = f[1], DisplayName = f.ElementAtOrDefault(2), ScreenSize = decimal.TryParse(f.ElementAtOrDefault(3), System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out var size) ? size : null,
                 Resolution = f.ElementAtOrDefault(4), PanelType = f.ElementAtOrDefault(5)
             }).ToList();
     }

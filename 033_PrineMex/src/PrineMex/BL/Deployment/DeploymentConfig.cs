@@ -99,7 +99,7 @@ public static class DeploymentConfig
         {
             db.ExecuteNonQuery("INSERT INTO tsysPackageLogs (AssetID, PackageID, Success, Errorcode, Errormessage, LastStepID, TypeID, ServerName, Ipaddress, Guid, Version, Executor, PackageScheduleID, Destination, Added) " +
                 "VALUES (@AssetID, @PackageID, @Success, @Errorcode, @Errormessage, @LastStepID, @TypeID, @ServerName, @Ipaddress, @Guid, @Version, @Executor, @PackageScheduleID, @Destination, @Added)",
-                db.NewDBParameter("@AssetID", log.AssetID == 0 ? (object)DBNull.Value : log.AssetID), db.NewDBParameter("@PackageID", log.PackageID),
+                db.NewDBParameter("@AssetID", log.AssetID == 0 ? DBNull.Value : log.AssetID), db.NewDBParameter("@PackageID", log.PackageID),
                 db.NewDBParameter("@Success", log.Success), db.NewDBParameter("@Errorcode", log.Errorcode),
                 db.NewDBParameter("@Errormessage", log.Errormessage ?? ""), db.NewDBParameter("@LastStepID", log.LastStepID ?? DBNull.Value),
                 db.NewDBParameter("@TypeID", log.TypeID), db.NewDBParameter("@ServerName", log.Servername ?? ""),

@@ -82,8 +82,8 @@ namespace PrineMex.BL.Softwares
                 DB.Instance.NewDBParameter("@a", assetId), DB.Instance.NewDBParameter("@o", OsType.Windows)).Rows.Cast<DataRow>().Select(r => new Software
             {
                 AssetId = assetId, SoftwareUniId = r["softID"].FixDbNullInt(), SoftwareVersion = r["softwareVersion"] as string, InstallLocation = r["InstallLocation"] as string,
-                InstallDate = r["InstallDate"].FixDbNullNullableDateTime(), CatalogSoftwareId = r["CatalogSoftwareId"] as long? ?? (r["CatalogSoftwareId"] is DBNull ? (long?)null : Convert.ToInt64(r["CatalogSoftwareId"])),
-                Is32Bit = r["Is32Bit"] is DBNull ? (bool?)null : Convert.ToBoolean(r["Is32Bit"]), CurrentUser = r["CurrentUser"].FixDbNull<bool>(), MSI = r["MSI"].FixDbNull<bool>(),
+                InstallDate = r["InstallDate"].FixDbNullNullableDateTime(), CatalogSoftwareId = r["CatalogSoftwareId"] as long? ?? (r["CatalogSoftwareId"] is DBNull ? null : Convert.ToInt64(r["CatalogSoftwareId"])),
+                Is32Bit = r["Is32Bit"] is DBNull ? null : Convert.ToBoolean(r["Is32Bit"]), CurrentUser = r["CurrentUser"].FixDbNull<bool>(), MSI = r["MSI"].FixDbNull<bool>(),
                 MsStore = r["MsStore"].FixDbNull<bool>(), LastChanged = Utils.FixDbNullDateTime(r["lastchanged"]),
                 SoftwareUni = new SoftwareUni { Id = r["softID"].FixDbNullInt(), SoftwareName = r["softwareName"] as string, SoftwarePublisher = r["softwarePublisher"] as string, OSType = r["OSType"].FixDbNullInt() }
             }).ToList();

@@ -79,7 +79,7 @@ namespace PrineMex.BL
                         servers.Add(new SqlServer
                         {
                             Version = properties.TryGetValue("VERSION", out var v) ? v?.ToString() : null,
-                            SpLevel = properties.TryGetValue("SPLEVEL", out var sp) && int.TryParse(sp?.ToString(), out var level) ? level : (int?)null
+                            SpLevel = properties.TryGetValue("SPLEVEL", out var sp) && int.TryParse(sp?.ToString(), out var level) ? level : null
                         });
                     }
 

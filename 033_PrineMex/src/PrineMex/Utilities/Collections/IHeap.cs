@@ -43,7 +43,7 @@ public class FibonacciHeap<TKey, TValue> : IHeap<TKey, TValue>
     }
 
     public KeyValuePair<TKey, TValue>? Peek() =>
-        items.Count == 0 ? (KeyValuePair<TKey, TValue>?)null : new KeyValuePair<TKey, TValue>(items[0].Key, items[0].Value);
+        items.Count == 0 ? null : new KeyValuePair<TKey, TValue>(items[0].Key, items[0].Value);
 
     public KeyValuePair<TKey, TValue>? Pop()
     {

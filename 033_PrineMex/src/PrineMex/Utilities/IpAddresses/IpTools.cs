@@ -33,7 +33,7 @@ public static class IpTools
     /// The address as a number (a*2^24 + b*2^16 + c*2^8 + d); null when it is no IPv4 address.
     /// </summary>
     public static long? IPtoIPnumeric(string ipAddress) =>
-        IPAddress.TryParse(ipAddress ?? "", out var ip) && ip.AddressFamily == AddressFamily.InterNetwork ? ip.IPAddressToNumber() : (long?)null;
+        IPAddress.TryParse(ipAddress ?? "", out var ip) && ip.AddressFamily == AddressFamily.InterNetwork ? ip.IPAddressToNumber() : null;
 
     /// <summary>
     /// Whether the address is in a private range (RFC 1918: 10/8, 172.16/12, 192.168/16).

@@ -45,7 +45,7 @@ namespace PrineMex.Utilities.Xml
                 {
                     Section = section, Name = XmlCertificateDataExtractor.Field(i, "Name"), Version = XmlCertificateDataExtractor.Field(i, "Version"),
                     Provider = XmlCertificateDataExtractor.Field(i, "Provider"),
-                    DriverDate = DateTime.TryParse(XmlCertificateDataExtractor.Field(i, "DriverDate"), out var date) ? date : (DateTime?)null,
+                    DriverDate = DateTime.TryParse(XmlCertificateDataExtractor.Field(i, "DriverDate"), out var date) ? date : null,
                 }));
             }
 
