@@ -65,7 +65,7 @@ namespace ASP
 
             __w.Write("    <script src=\"" + General.PathPrefix() + "js/main.master.js.aspx?webversion=" + HttpUtility.UrlEncode(General.GetWebversion(false))
                 + "&amp;canconfigure=" + (user.IsInRole(Permission.Configuration) ? "1" : "0") + "&amp;agent=" + (user.IsAgent() ? "1" : "0")
-                + "&amp;servers=" + ((global::main)this).ScanServers.Rows.Count + "\" type=\"text/javascript\"></script>\r\n");
+                + "&amp;servers=" + this.ScanServers.Rows.Count + "\" type=\"text/javascript\"></script>\r\n");
             if (modern && FeatureTogglesProvider.IsUiNotificationsEnabled)
             {
                 __w.Write("    <script src=\"" + General.PathPrefix() + "js/MenuNotifications.js.aspx?" + version + "\" type=\"text/javascript\"></script>\r\n");

@@ -30,7 +30,7 @@ namespace ASP
             {
                 form.Controls.Add(id.StartsWith("existing") || id.StartsWith("new") ? new RadioButton { ID = id, GroupName = id.Contains("Aws") ? "awsCredential" : "msCredential", Checked = id.StartsWith("existing") }
                     : id.StartsWith("ch") || id.StartsWith("No") || id == "AssetCollection" || id == "Enabled" ? new CheckBox { ID = id, Checked = id == "Enabled", Text = id.StartsWith("ch") ? id.Substring(2) : id }
-                    : (Control)new TextBox { ID = id, Text = id == "Timeout" ? "1" : id == "SshPort" ? "22" : id == "SipPort" ? "5060" : string.Empty });
+                    : new TextBox { ID = id, Text = id == "Timeout" ? "1" : id == "SshPort" ? "22" : id == "SipPort" ? "5060" : string.Empty });
             }
 
             form.SetRenderMethodDelegate(this.__Renderaddscanningtargetfrm);

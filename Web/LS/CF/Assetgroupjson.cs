@@ -57,7 +57,7 @@ namespace LS.CF
                 else if (known)
                 {
                     DB.Execute("INSERT INTO tblAssetGroupLink (AssetGroupID, AssetID) SELECT @group, AssetID FROM tblAssets WHERE Assettype = @type AND AssetID NOT IN (SELECT AssetID FROM tblAssetGroupLink WHERE AssetGroupID = @group)",
-                        DB.NewDBParameter("@group", group), DB.NewDBParameter("@type", int.TryParse(request.Form["assettype"], out var type) ? type : (object)null));
+                        DB.NewDBParameter("@group", group), DB.NewDBParameter("@type", int.TryParse(request.Form["assettype"], out var type) ? type : null));
                 }
 
                 General.Answer(known ? null : "The asset group was not found.");

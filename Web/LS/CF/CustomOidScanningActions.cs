@@ -51,7 +51,7 @@ namespace LS.CF
                 {
                     DB.Execute(id == 0 ? "INSERT INTO tsysCustomOidScanning (Name, Oid, AssetType, Manufacturer, Model, CustomField) VALUES (@name, @oid, @type, @manufacturer, @model, @field)"
                             : "UPDATE tsysCustomOidScanning SET Name = @name, Oid = @oid, AssetType = @type, Manufacturer = @manufacturer, Model = @model, CustomField = @field WHERE Id = @id",
-                        DB.NewDBParameter("@name", form["name"].Trim()), DB.NewDBParameter("@oid", form["oid"].TrimStart('.')), DB.NewDBParameter("@type", int.TryParse(form["assettype"], out var type) ? type : (object)null),
+                        DB.NewDBParameter("@name", form["name"].Trim()), DB.NewDBParameter("@oid", form["oid"].TrimStart('.')), DB.NewDBParameter("@type", int.TryParse(form["assettype"], out var type) ? type : null),
                         DB.NewDBParameter("@manufacturer", Blank(form["manufacturer"])), DB.NewDBParameter("@model", Blank(form["model"])), DB.NewDBParameter("@field", field), DB.NewDBParameter("@id", id));
                 }
 

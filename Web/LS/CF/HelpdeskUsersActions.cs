@@ -46,7 +46,7 @@ namespace LS.CF
                     break;
                 case "setrole":
                     refused = !known ? "The user was not found." : role != 0 && !WebroleController.GetCachedWebRoles().ContainsKey(role) ? "The role was not found." : null;
-                    Run(refused, "UPDATE htblusers SET roleid = @value WHERE userid = @id", id, role == 0 ? null : (object)role);
+                    Run(refused, "UPDATE htblusers SET roleid = @value WHERE userid = @id", id, role == 0 ? null : role);
                     break;
                 case "promote":
                     refused = !known ? "The user was not found." : null;

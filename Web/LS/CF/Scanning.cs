@@ -170,7 +170,7 @@ namespace LS.CF
                 for (var day = 0; day < 7; day++)
                 {
                     values["Day" + (day + 1)] = form["ch" + Days[day]] != null;
-                    values[$"Day{day + 1}time"] = DateTime.TryParse(form["txt" + Days[day]], out var time) ? DateTime.Today.Add(time.TimeOfDay) : (object)null;
+                    values[$"Day{day + 1}time"] = DateTime.TryParse(form["txt" + Days[day]], out var time) ? DateTime.Today.Add(time.TimeOfDay) : null;
                 }
             }
 

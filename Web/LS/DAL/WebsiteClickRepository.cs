@@ -11,7 +11,7 @@ namespace LS.DAL
         public void Add(string section, WebsiteClickType type, string userId, DateTime date)
         {
             DB.Execute("INSERT INTO tsysWebsiteClicks (Section, ClickType, UserId, ClickDate) VALUES (@section, @type, @user, @date)",
-                DB.NewDBParameter("@section", section), DB.NewDBParameter("@type", (int)type), DB.NewDBParameter("@user", int.TryParse(userId, out var id) ? (object)id : null), DB.NewDBParameter("@date", date));
+                DB.NewDBParameter("@section", section), DB.NewDBParameter("@type", (int)type), DB.NewDBParameter("@user", int.TryParse(userId, out var id) ? id : null), DB.NewDBParameter("@date", date));
         }
     }
 }

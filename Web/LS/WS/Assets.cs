@@ -43,7 +43,7 @@ namespace LS.WS
             var request = HttpContext.Current.Request;
             var rows = DB.ExecuteDataset("SELECT a.AssetID, a.AssetName, a.IPAddress, a.Description, a.Lastseen, t.AssetTypename FROM tblAssets a LEFT JOIN tsysAssetTypes t ON t.AssetType = a.Assettype"
                 + " WHERE (@type IS NULL OR a.Assettype = @type) AND (a.AssetName LIKE @search OR a.IPAddress LIKE @search OR a.Description LIKE @search) ORDER BY a.AssetName",
-                DB.NewDBParameter("@type", int.TryParse(request["type"], out var type) ? type : (object)null), DB.NewDBParameter("@search", "%" + request["search"] + "%"));
+                DB.NewDBParameter("@type", int.TryParse(request["type"], out var type) ? type : null), DB.NewDBParameter("@search", "%" + request["search"] + "%"));
             var page = Math.Max(0, Math.Min(int.TryParse(request["page"], out var p) ? p : 0, (rows.Rows.Count - 1) / 100));
             var model = new AssetsViewModel { Total = rows.Rows.Count, Page = page, Assets = rows.Clone() };
             foreach (var row in rows.AsEnumerable().Skip(page * 100).Take(100))
@@ -99,7 +99,7 @@ namespace LS.WS
                 }
 
                 var values = new[] { DB.NewDBParameter("@id", asid), DB.NewDBParameter("@name", form["AssetName"].Trim()), DB.NewDBParameter("@description", form["Description"]),
-                    DB.NewDBParameter("@type", int.TryParse(form["Assettype"], out var type) ? type : (object)null), DB.NewDBParameter("@state", int.TryParse(form["State"], out var state) ? state : (object)null),
+                    DB.NewDBParameter("@type", int.TryParse(form["Assettype"], out var type) ? type : null), DB.NewDBParameter("@state", int.TryParse(form["State"], out var state) ? state : null),
                     DB.NewDBParameter("@manufacturer", form["Manufacturer"]), DB.NewDBParameter("@model", form["Model"]) };
                 DB.Execute("UPDATE tblAssets SET AssetName = @name, Assetnamelock = 1, Description = @description, Descriptionlock = 1, Assettype = COALESCE(@type, Assettype), AssetTypeLock = 1 WHERE AssetID = @id;"
                     + " IF NOT EXISTS (SELECT 1 FROM tblAssetCustom WHERE AssetID = @id) INSERT INTO tblAssetCustom (AssetID) VALUES (@id);"

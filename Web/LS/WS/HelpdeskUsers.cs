@@ -50,8 +50,8 @@ namespace LS.WS
                 + " AND (@team IS NULL OR a.agentid IN (SELECT agentid FROM htblagentteams WHERE teamid = @team))"
                 + " ORDER BY " + (sort.TryGetValue(request["sort"] ?? string.Empty, out var column) ? column + (request["order"] == "desc" ? " DESC" : string.Empty) + ", " : string.Empty) + "u.name",
                 DB.NewDBParameter("@name", like("name")), DB.NewDBParameter("@email", like("email")), DB.NewDBParameter("@username", like("username")),
-                DB.NewDBParameter("@role", int.TryParse(request["role"], out var role) && role > 0 ? (object)role : null), DB.NewDBParameter("@active", request["active"] == "1" || request["active"] == "0" ? (object)(request["active"] == "1") : null),
-                DB.NewDBParameter("@team", int.TryParse(request["team"], out var team) && team > 0 ? (object)team : null));
+                DB.NewDBParameter("@role", int.TryParse(request["role"], out var role) && role > 0 ? role : null), DB.NewDBParameter("@active", request["active"] == "1" || request["active"] == "0" ? request["active"] == "1" : null),
+                DB.NewDBParameter("@team", int.TryParse(request["team"], out var team) && team > 0 ? team : null));
             teams = DB.ExecuteDataset("SELECT l.agentid, t.teamid, t.teamname FROM htblagentteams l JOIN htblteams t ON t.teamid = l.teamid ORDER BY t.teamname");
             users.Columns.Add("teams");
             foreach (DataRow user in users.Rows)
