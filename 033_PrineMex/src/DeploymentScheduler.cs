@@ -888,15 +888,10 @@ internal static class DeploymentScheduler
     /// </summary>
     private static void CheckAfterScanDeploymentOnAsset(IDB agentDb, IScanConfig settings, IDateTimeService dateTimeService, IAssetFactory assetFactory, DeploymentPackage packageToCheck)
     {
-        DeploymentPackage package = packageToCheck;
-        IDB temp = agentDb;
-        IScanConfig temp2 = settings;
-        IDateTimeService temp3 = dateTimeService;
-        IAssetFactory temp4 = assetFactory;
         // The task copies the package, so later changes to packageToCheck do not reach it.
         var task = new Task(() =>
             {
-                CheckAfterScanDeployOnOnePackage(new DeploymentPackage(package), temp, temp2, temp3, temp4);
+                CheckAfterScanDeployOnOnePackage(new DeploymentPackage(packageToCheck), agentDb, settings, dateTimeService, assetFactory);
             });
         _taskHandler.AddTask(task);
     }

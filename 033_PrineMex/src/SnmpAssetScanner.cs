@@ -558,13 +558,12 @@ internal sealed class SnmpAssetScanner : ICredentialScanner
     
     public static bool MatchesIpAddress(string macAddressString, string ipAddressString)
     {
-        var ipAddressString1 = ipAddressString;
-        if (string.IsNullOrWhiteSpace(macAddressString) || string.IsNullOrWhiteSpace(ipAddressString1)) return false;
+        if (string.IsNullOrWhiteSpace(macAddressString) || string.IsNullOrWhiteSpace(ipAddressString)) return false;
         if (macAddressString.Contains(';'))
         {
-            return macAddressString.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Any(x => x.Trim().Equals(ipAddressString1.Trim()));
+            return macAddressString.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Any(x => x.Trim().Equals(ipAddressString.Trim()));
         }
-        return macAddressString.Trim().Equals(ipAddressString1.Trim());
+        return macAddressString.Trim().Equals(ipAddressString.Trim());
     }
 
     /// <summary>

@@ -93,18 +93,17 @@ internal sealed class UpgradeManager
 
     public void PerformSqlServerUpgrade(IDbConnection conn)
     {
-        IDbConnection connection = conn;
         // Only SQL Server databases are upgraded here.
         if (!ServiceStart.ScanConfig.IsSqlServer) return;
 
-        DB.Instance.OpenConnBreakingNetwork(connection);
-        var schemaversion = GetCurrSchemaVersion(connection);
+        DB.Instance.OpenConnBreakingNetwork(conn);
+        var schemaversion = GetCurrSchemaVersion(conn);
         // We can't upgrade this schema
         if (schemaversion == int.MaxValue) return;
         // The schema version is already the current one or higher
         if (schemaversion >= TargetSchemaVersion) return;
 
-        Telemetry.Instance.Execute(activity => Execute(connection, schemaversion, activity));
+        Telemetry.Instance.Execute(activity => Execute(conn, schemaversion, activity));
     }
 
     private void Execute(IDbConnection conn, int version, Activity activity)

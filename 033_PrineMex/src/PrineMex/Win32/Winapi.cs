@@ -227,14 +227,13 @@ public const uint ERROR_SUCCESS = 0u;
 public const uint ERROR_MORE_DATA = 234u;
 public static WorkstationInfo GetWorkstationInfo(string servername)
 {
-string server = servername;
 try
 {
 // The native call can block on an unreachable server, so it is capped at 30 seconds; a timeout or
 // any other exception yields null.
 return Utils.DoWithTimeout(new Func<WorkstationInfo>(() =>
 {
-return GetWorkstationInfoCore(server);
+return GetWorkstationInfoCore(servername);
 }), 30000);
 }
 catch
