@@ -73,6 +73,10 @@ namespace Tests.Service
             Assert.True(v3.Valid);
             Assert.Equal("probe-host", v3.Get(SysName).GetSnmpString());
             Assert.Equal(system.Keys.Take(8), v3.Walk("1.3.6.1.2.1.1", "", 1).Keys.Take(8));
+            // A bulk walk keeps to its subtree: the interfaces' ifIndex column, none of ifInOctets (...2.2.1.10) and later.
+            var ifIndex = v2.GetBulk("1.3.6.1.2.1.2.2.1.1", 100);
+            Assert.NotEmpty(ifIndex);
+            Assert.All(ifIndex.Keys, oid => Assert.StartsWith("1.3.6.1.2.1.2.2.1.1.", oid.ToString()));
 
             // No UPS MIB: the asset stays as it was. A wrong community or password gets no answer.
             Ups.UpsSnmp(asset, v2);
