@@ -397,9 +397,9 @@ internal sealed partial class ComputerScanner : IComputerScanning
             "Checking if AWS asset " + scanAsset.AssetUnique + " with id " + scanAsset.AssetID +
             " needs to be merged");
 
-        // The MAC is lowercased inside FindAwsAssetByMac but passed as-is to the duplicate count, so
+        // The MAC is lowercased inside FindAssetByMac but passed as-is to the duplicate count, so
         // a mixed-case MAC can count a duplicate here and still find no row.
-        ScanningAsset existingWindowsAsset = FindAwsAssetByMac(connection, scanAsset);
+        ScanningAsset existingWindowsAsset = FindAssetByMac(connection, scanAsset);
         // merge an existing asset with the same mac address into this one
         if (existingWindowsAsset != null && !string.IsNullOrEmpty(existingWindowsAsset.AssetID) &&
             !existingWindowsAsset.AssetID.Equals("-1"))
@@ -463,30 +463,7 @@ internal sealed partial class ComputerScanner : IComputerScanning
         Logger.Info($"Merge AWS Asset into Windows: affected rows: {resultCount}");
     }
 
-    private ScanningAsset FindAssetByMac(IDbConnection connection, string macaddress)
-    {
-        using (DataTable dt = database.ExecuteDataset(connection, @"SELECT tblAssets.AssetId, tblAssets.AssetUnique FROM tblAssetMacAddress
-                JOIN tblAssets on tblAssets.AssetId = tblAssetMacAddress.AssetId
-                WHERE tblAssetMacAddress.Mac = @macAddress", database.NewDBParameter("@macAddress", macaddress?.ToLower())))
-        {
-            ScanningAsset existingInstance = assetFactory.Create();
-            // When several assets share the MAC, only the first returned row is used, and the
-            // query has no ORDER BY, so which one is picked is up to the database.
-            if (dt != null && dt.Rows.Count > 0)
-            {
-                existingInstance.AssetID = dt.Rows[0]["AssetId"].ToString();
-                existingInstance.AssetUnique = dt.Rows[0]["AssetUnique"].ToString();
-            }
-            else
-            {
-                Logger.Info("No instance could be found that has a Mac Address of " + macaddress);
-            }
-
-            return existingInstance;
-        }
-    }
-
-    private ScanningAsset FindAwsAssetByMac(IDbConnection connection, IScanningAsset scanAsset)
+    private ScanningAsset FindAssetByMac(IDbConnection connection, IScanningAsset scanAsset)
     {
         using (DataTable dt = database.ExecuteDataset(connection, @"SELECT tblAssets.AssetId, tblAssets.AssetUnique FROM tblAssetMacAddress
                 JOIN tblAssets on tblAssets.AssetId = tblAssetMacAddress.AssetId
@@ -496,6 +473,8 @@ internal sealed partial class ComputerScanner : IComputerScanning
             database.NewDBParameter("@Assettype", AssetTypes.ComputerAws)))
         {
             ScanningAsset existingInstance = assetFactory.Create();
+            // When several assets share the MAC, only the first returned row is used, and the
+            // query has no ORDER BY, so which one is picked is up to the database.
             if (dt != null && dt.Rows.Count > 0)
             {
                 existingInstance.AssetID = dt.Rows[0]["AssetId"].ToString();

@@ -45,14 +45,7 @@ namespace PrineMex.UpgradeActions
                     ExecuteUpgrade(upgradeI.Action, upgradeI.Version);
                     // Runs only after the action returned without throwing. An unknown action name
                     // also returns normally, so its pair is removed as well.
-                    if (failedCount == 0)
-                    {
-                        RemoveFirstUpgradeLine();
-                    }
-                    else
-                    {
-                        RemoveUpgradePair(failedCount);
-                    }
+                    RemoveUpgradePair(failedCount);
                 }
                 catch (Exception ex)
                 {
@@ -97,27 +90,12 @@ namespace PrineMex.UpgradeActions
             return null;
         }
 
-        private static void RemoveFirstUpgradeLine()
-        {
-            string upgradefilename = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) ?? string.Empty, "PrineMex.UpgradeActions.txt");
-            // Skip(2) drops one version line and one action line, always the first pair in the
-            // file. When no lines remain, the file is deleted, so the next start finds no file and
-            // runs nothing.
-            string[] array = File.ReadAllLines(upgradefilename).Skip(2).ToArray();
-            if (array.Length > 0)
-            {
-                File.WriteAllLines(upgradefilename, array);
-            }
-            else
-            {
-                File.Delete(upgradefilename);
-            }
-        }
-
         private static void RemoveUpgradePair(int pairIndex)
         {
             string upgradefilename = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) ?? string.Empty, "PrineMex.UpgradeActions.txt");
-            // Drops the version and action lines of the pair at pairIndex, keeping the pairs before it.
+            // Drops the version and action lines of the pair at pairIndex (the failed pairs before it
+            // stay). When no lines remain, the file is deleted, so the next start finds no file and
+            // runs nothing.
             string[] lines = File.ReadAllLines(upgradefilename);
             string[] array = lines.Take(pairIndex * 2).Concat(lines.Skip(pairIndex * 2 + 2)).ToArray();
             if (array.Length > 0)
