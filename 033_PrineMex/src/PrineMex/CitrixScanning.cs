@@ -71,42 +71,36 @@ namespace PrineMex
             
             foreach (CitrixHost host in citrixPool.Hosts)
             {
-                // Hosts previously flagged as master are cleared and not probed here; only the
-                // host that now accepts a login is flagged.
-                if (host.IsMaster)
+                // A flag from an earlier scan is cleared and every host is probed; only the host
+                // that now accepts a login is flagged.
+                host.IsMaster = false;
+                foreach (CitrixPhysicalInterface physicalInterface in host.PhysicalInterfaces)
                 {
-                    host.IsMaster = false;
-                }
-                else
-                {
-                    foreach (CitrixPhysicalInterface physicalInterface in host.PhysicalInterfaces)
+                    foreach (ICredential credential in _scanConfig.CredentialManager.GetAllCredentialsForIp(physicalInterface.Ip, physicalInterface.Mac).Get(CredentialType.XendCredential))
                     {
-                        foreach (ICredential credential in _scanConfig.CredentialManager.GetAllCredentialsForIp(physicalInterface.Ip, physicalInterface.Mac).Get(CredentialType.XendCredential))
+                        tuple = TryConnectCitrixUsingCredential(physicalInterface.Ip, credential.Username, credential.Password.SecureStringToString());
+                        if (tuple.Item1 == CitrixConnectionResult.Success)
                         {
-                            tuple = TryConnectCitrixUsingCredential(physicalInterface.Ip, credential.Username, credential.Password.SecureStringToString());
-                            if (tuple.Item1 == CitrixConnectionResult.Success)
-                            {
-                                host.IsMaster = true;
-                                pIp = physicalInterface.Ip;
-                            }
-                            if (tuple.Item1 == CitrixConnectionResult.NoPolicies)
-                                list.Add(credential.DisplayName);
-                            // A slave reply means this host is not the master, so the remaining
-                            // credentials and interfaces of this host are skipped.
-                            if (tuple.Item1 == CitrixConnectionResult.HostIsSlave)
-                                break;
-                            if (tuple.Item1 == CitrixConnectionResult.Success)
-                                break;
+                            host.IsMaster = true;
+                            pIp = physicalInterface.Ip;
                         }
+                        if (tuple.Item1 == CitrixConnectionResult.NoPolicies)
+                            list.Add(credential.DisplayName);
+                        // A slave reply means this host is not the master, so the remaining
+                        // credentials and interfaces of this host are skipped.
                         if (tuple.Item1 == CitrixConnectionResult.HostIsSlave)
                             break;
                         if (tuple.Item1 == CitrixConnectionResult.Success)
                             break;
                     }
-                    // Stops after the first success so pIp and IsMaster refer to one host only.
+                    if (tuple.Item1 == CitrixConnectionResult.HostIsSlave)
+                        break;
                     if (tuple.Item1 == CitrixConnectionResult.Success)
                         break;
                 }
+                // Stops after the first success so pIp and IsMaster refer to one host only.
+                if (tuple.Item1 == CitrixConnectionResult.Success)
+                    break;
             }
             // Only a successful connection yields a pool, so this selects the save path.
             if (tuple.Item2 != null)
