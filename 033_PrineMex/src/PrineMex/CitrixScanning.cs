@@ -71,8 +71,8 @@ namespace PrineMex
             
             foreach (CitrixHost host in citrixPool.Hosts)
             {
-                // A flag from an earlier scan is cleared and every host is probed; only the host
-                // that now accepts a login is flagged.
+                // A flag from an earlier scan is cleared and the host probed, the old master too; only
+                // the host that now accepts a login is flagged.
                 host.IsMaster = false;
                 foreach (CitrixPhysicalInterface physicalInterface in host.PhysicalInterfaces)
                 {
